@@ -1,0 +1,12 @@
+namespace Domain
+{
+    /// <summary>
+    /// 数据库类型
+    /// </summary>
+    public enum DbType
+    {
+        Sqlite,
+
+        SqlServer
+    }
+}

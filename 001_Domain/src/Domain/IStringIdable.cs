@@ -1,0 +1,8 @@
+namespace Domain
+{
+    public interface IStringIdable
+    {
+        string Id { get; set; }
+    }
+
+}

@@ -1,0 +1,67 @@
+using Application.DbBackups;
+using Core;
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Mvc;
+
+
+namespace HostApp.Controllers.AdminApi.v1
+{
+    public class DbBackupsController : AdminApiController
+    {
+        private readonly DbBackupService backupService;
+        public DbBackupsController(DbBackupService backupService)
+        {
+            this.backupService = backupService;
+        }
+
+        [HttpGet]
+        public ApiResult<Page<DbFileInfo>> Get(int pageIndex, int pageSize, string orderBy = "CreateTime desc")
+        {
+            var predicate = GetQueryPredicate<DbFileInfo>(true);
+            var data = backupService.GetBackupFiles().ToArray();
+            var page = data
+                .AsQueryable()
+                .Where(predicate)
+                .OrderBy(orderBy)
+                .Skip(pageIndex * pageSize)
+                .Take(pageSize)
+                .ToArray();
+
+            return new Page<DbFileInfo>
+            {
+                DataArray = page,
+                PageIndex = pageIndex,
+                PageSize = pageSize,
+                TotalCount = data.Length,
+            };        
+        
+        }
+
+        [HttpPost("{name}")]
+        public ApiResult<bool> Add(string name)
+        {
+            var result = backupService.Backup(name);
+            return result;
+        }
+
+        [HttpDelete("{filepath}")]
+        public ApiResult<bool> Delete(string filepath)
+        {
+            File.Delete(filepath);
+            return true;
+        }
+
+        [HttpPut("{filepath}")]
+        public async Task<ApiResult<bool>> RestoreAsync(string filepath)
+        {
+            var result = await backupService.RestoreAsync(filepath);
+            return result;
+        }
+
+
+
+    }
+}

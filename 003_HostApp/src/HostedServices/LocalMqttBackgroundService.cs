@@ -1,0 +1,37 @@
+using Core;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+using MQTTnet.Server;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace HostApp.HostedServices
+{
+    public class LocalMqttBackgroundService : HostedBackgroundService
+    {
+        private readonly IMqttServer mqttServer;
+        private readonly ILogger<LocalMqttBackgroundService> logger;
+        private readonly IOptionsMonitor<MqttServerOptionsBuilder> optionsBuilder;
+
+        public LocalMqttBackgroundService(
+            IServiceProvider services,
+            IMqttServer mqttServer,
+            ILogger<LocalMqttBackgroundService> logger,
+            IOptionsMonitor<MqttServerOptionsBuilder> options)
+            : base(services)
+        {
+            this.mqttServer = mqttServer;
+            this.logger = logger;
+            this.optionsBuilder = options;
+        }
+
+        protected override async Task ExecuteAsync(
+            CancellationToken stoppingToken)
+        {
+            var options = this.optionsBuilder.CurrentValue.Build();
+            await this.mqttServer.StartAsync(options);
+            this.logger.LogInformation($"Now listening on: mqtt://{options.DefaultEndpointOptions.BoundInterNetworkAddress}:{options.DefaultEndpointOptions.Port}");
+        }
+    }
+}
