@@ -6,7 +6,6 @@ using Domain.Models;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
-using Domain.Interface;
 using Microsoft.EntityFrameworkCore.Metadata;
 using System.Security;
 
@@ -63,7 +62,7 @@ namespace Domain
                 foreach (var property in entity.GetProperties())
                 {
                     // sqlserver: column name
-                    property.SetColumnName(property.GetColumnBaseName().ToLowerInvariant());
+                    property.SetColumnName(property.GetColumnName().ToLowerInvariant());
                 }
             }
         }

@@ -1,0 +1,112 @@
+using Application;
+using Application.CloudMqtts;
+using Application.LocalMqtts;
+using Application.LocalNetworks;
+using Domain;
+using HostApp.HostedServices;
+using HostApp.Midlewares;
+using Microsoft.AspNetCore.Authentication.Cookies;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.DataProtection;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http.Features;
+using Microsoft.AspNetCore.StaticFiles;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using MQTTnet.Server;
+using Principal;
+using System;
+
+namespace HostApp
+{
+    public class Startup
+    {
+        /// <summary>
+        /// 上传文件的大小限制
+        /// </summary>
+        private const long MaxBodySize = 1024L * 1024 * 1024;
+
+        public IConfiguration Configuration { get; }
+
+        public Startup(IConfiguration configuration)
+        {
+            this.Configuration = configuration;
+        }
+
+        public void ConfigureServices(IServiceCollection services)
+        {
+            var assemblies = new[] { typeof(Startup).Assembly, typeof(ListenOptions).Assembly, typeof(MachineApi.IApiResult).Assembly };
+            services.AddDependencies(this.Configuration, assemblies);
+            services.AddSqlDbContext(this.Configuration);
+            services.AddMemoryCache();
+            services.AddHttpContextAccessor();
+            services.AddScoped<IUserAccessor, HttpUserAccessor>();
+
+            services.AddDataProtection().PersistKeysToFileSystem(DataProtectionKey.Directory);
+            services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme).AddCookie();
+            services.Configure<FormOptions>(options => options.MultipartBodyLengthLimit = MaxBodySize);
+            services.PostConfigure<Microsoft.AspNetCore.Server.Kestrel.Core.KestrelServerOptions>(options =>
+            {
+                options.Limits.MaxRequestBodySize = MaxBodySize;
+                options.ListenAnyIP(this.Configuration.GetValue<int>("ListenOptions:Tcp:Http"));
+            });
+
+            services.AddControllers()
+                .AddApplicationPart(typeof(MachineApi.IApiResult).Assembly)
+                .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new System.Text.Json.Serialization.JsonLocalDateTimeConverter("yyyy-MM-dd HH:mm:ss")));
+
+            // 本地mqtt服务
+            var mqttPort = this.Configuration.GetValue<int>("ListenOptions:Tcp:Mqtt");
+            services.Configure<MqttServerOptionsBuilder>(builder => builder.WithDefaultEndpoint().WithDefaultEndpointPort(mqttPort));
+            services.AddSingleton(serviceProvider =>
+            {
+                var options = serviceProvider.GetRequiredService<IOptionsMonitor<MqttServerOptionsBuilder>>().CurrentValue.Build();
+                var mqttServer = new MqttServerFactory().CreateMqttServer(options);
+                var validator = serviceProvider.GetRequiredService<MqttClientIdIConflictProvider>();
+                var stateHandler = serviceProvider.GetRequiredService<LocalMqttClientStateHandler>();
+                mqttServer.ValidatingConnectionAsync += validator.ValidateConnectionAsync;
+                mqttServer.ClientConnectedAsync += stateHandler.HandleClientConnectedAsync;
+                mqttServer.ClientDisconnectedAsync += stateHandler.HandleClientDisconnectedAsync;
+                serviceProvider.GetRequiredService<MqttSubscriptionProvider>().Attach(mqttServer);
+                return mqttServer;
+            });
+
+            // 后台服务，按启动顺序添加
+            services.AddHostedService<EnvironmentHostedService>();
+            if (OperatingSystem.IsWindows())
+            {
+                services.AddHostedService<V1UninstallHostedService>();
+            }
+            services.AddHostedService<DbMigrationHostedService>();
+            services.AddHostedService<MachineStateBackgroundService>();
+            services.AddHostedService<LocalMqttBackgroundService>();
+            services.AddHostedService<UdpBroadcastBackgroundervice>();
+            services.AddHostedService<CloudMqttBackgroundService>();
+            services.AddHostedService<V1MigrateBackgroundService>();
+            if (OperatingSystem.IsWindows())
+            {
+                services.AddHostedService<FirewallBackgroundService>();
+            }
+            services.AddHostedService<RtspBackgroundService>();
+            services.AddHostedService<BaiduceNetworkBackgroundService>();
+            services.AddHostedService<AutoUpgradeBackgroundService>();
+            services.AddHostedService<DbBackupBackgroundService>();
+            services.AddHostedService<LogsCleanBackgroundService>();
+        }
+
+        public void Configure(IApplicationBuilder app)
+        {
+            app.UseMiddleware<UpgradeLimitMiddleware>();
+
+            var contentTypeProvider = new FileExtensionContentTypeProvider();
+            contentTypeProvider.Mappings[".apk"] = "application/vnd.android.package-archive";
+            app.UseStaticFiles(new StaticFileOptions { ContentTypeProvider = contentTypeProvider });
+
+            app.UseRouting();
+            app.UseAuthentication();
+            app.UseMiddleware<FormToJsonBodyMiddleware>();
+            app.UseEndpoints(endpoints => endpoints.MapControllers());
+        }
+    }
+}

@@ -1,0 +1,63 @@
+// Stand-in for WebApiClientCore: the DI registration of HTTP-API interfaces and of their client-credentials token provider.
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Options;
+using WebApiClientCore;
+using WebApiClientCore.Extensions.OAuths.TokenProviders;
+
+namespace Microsoft.Extensions.DependencyInjection
+{
+    /// <summary>
+    /// HTTP接口的注册
+    /// </summary>
+    public static class HttpApiServiceCollectionExtensions
+    {
+        /// <summary>
+        /// 注册接口THttpApi（瞬时），其选项先由configureOptions设置，再由与接口同名的配置节（如"IIotApi": { "HttpHost": ... }）覆盖
+        /// </summary>
+        /// <returns>接口所用的命名HttpClient的创建者</returns>
+        public static IHttpClientBuilder AddHttpApi<THttpApi>(this IServiceCollection services, Action<HttpApiOptions>? configureOptions = null)
+            where THttpApi : class
+        {
+            var name = typeof(THttpApi).Name;
+            if (configureOptions != null)
+            {
+                services.Configure(name, configureOptions);
+            }
+            BindSection<HttpApiOptions>(services, name);
+
+            services.AddTransient(serviceProvider =>
+            {
+                var httpClient = serviceProvider.GetRequiredService<IHttpClientFactory>().CreateClient(name);
+                var options = serviceProvider.GetRequiredService<IOptionsMonitor<HttpApiOptions>>().Get(name);
+                return HttpApiProxy.Create<THttpApi>(serviceProvider, httpClient, options);
+            });
+            return services.AddHttpClient(name);
+        }
+
+        /// <summary>
+        /// 注册接口THttpApi的客户端凭证token提供者（OAuthTokenAttribute使用），
+        /// 选项从与接口同名的配置节（Endpoint、Credentials:Client_id/Client_secret/Scope）绑定
+        /// </summary>
+        public static OptionsBuilder<ClientCredentialsOptions> AddClientCredentialsTokenProvider<THttpApi>(this IServiceCollection services)
+            where THttpApi : class
+        {
+            var name = typeof(THttpApi).Name;
+            services.AddHttpClient();
+            BindSection<ClientCredentialsOptions>(services, name);
+            services.AddKeyedSingleton(typeof(THttpApi), (serviceProvider, key) => new ClientCredentialsTokenProvider(
+                name,
+                serviceProvider.GetRequiredService<IHttpClientFactory>(),
+                serviceProvider.GetRequiredService<IOptionsMonitor<ClientCredentialsOptions>>()));
+            return services.AddOptions<ClientCredentialsOptions>(name);
+        }
+
+        private static void BindSection<TOptions>(IServiceCollection services, string name) where TOptions : class
+        {
+            services.AddOptions();
+            services.AddSingleton<IConfigureOptions<TOptions>>(serviceProvider => new ConfigureNamedOptions<TOptions>(name, options =>
+            {
+                serviceProvider.GetService<IConfiguration>()?.GetSection(name).Bind(options);
+            }));
+        }
+    }
+}
