@@ -1,5 +1,4 @@
 // Stand-in for WebApiClientCore: the DI registration of HTTP-API interfaces and of their client-credentials token provider.
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using WebApiClientCore;
 using WebApiClientCore.Extensions.OAuths.TokenProviders;
@@ -19,11 +18,7 @@ namespace Microsoft.Extensions.DependencyInjection
             where THttpApi : class
         {
             var name = typeof(THttpApi).Name;
-            if (configureOptions != null)
-            {
-                services.Configure(name, configureOptions);
-            }
-            BindSection<HttpApiOptions>(services, name);
+            services.AddOptions<HttpApiOptions>(name).Configure(options => configureOptions?.Invoke(options)).BindConfiguration(name);
 
             services.AddTransient(serviceProvider =>
             {
@@ -43,21 +38,11 @@ namespace Microsoft.Extensions.DependencyInjection
         {
             var name = typeof(THttpApi).Name;
             services.AddHttpClient();
-            BindSection<ClientCredentialsOptions>(services, name);
             services.AddKeyedSingleton(typeof(THttpApi), (serviceProvider, key) => new ClientCredentialsTokenProvider(
                 name,
                 serviceProvider.GetRequiredService<IHttpClientFactory>(),
                 serviceProvider.GetRequiredService<IOptionsMonitor<ClientCredentialsOptions>>()));
-            return services.AddOptions<ClientCredentialsOptions>(name);
-        }
-
-        private static void BindSection<TOptions>(IServiceCollection services, string name) where TOptions : class
-        {
-            services.AddOptions();
-            services.AddSingleton<IConfigureOptions<TOptions>>(serviceProvider => new ConfigureNamedOptions<TOptions>(name, options =>
-            {
-                serviceProvider.GetService<IConfiguration>()?.GetSection(name).Bind(options);
-            }));
+            return services.AddOptions<ClientCredentialsOptions>(name).BindConfiguration(name);
         }
     }
 }

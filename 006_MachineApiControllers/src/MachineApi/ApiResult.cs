@@ -34,3 +34,35 @@ namespace MachineApi
         object Data { get; set; }
     }
 }
+
+namespace MachineApi
+{
+    /// <summary>
+    /// 设备接口结果
+    /// </summary>
+    public class ApiResult<T> : IApiResult
+    {
+        /// <summary>
+        /// 状态码，0：无错误
+        /// </summary>
+        public Code Code { get; set; }
+
+        /// <summary>
+        /// 消息
+        /// </summary>
+        public string Msg { get; set; } = string.Empty;
+
+        /// <summary>
+        /// 数据
+        /// </summary>
+        public T Data { get; set; } = default!;
+
+        object IApiResult.Data
+        {
+            get => this.Data!;
+            set => this.Data = (T)value;
+        }
+
+        public static implicit operator ApiResult<T>(T value) => new() { Code = Code.NoError, Data = value };
+    }
+}
