@@ -1,4 +1,7 @@
 using Application;
+using Application.BaiduAis;
+using Application.Iots;
+using Application.ThirdClouds;
 using Application.CloudMqtts;
 using Application.LocalMqtts;
 using Application.LocalNetworks;
@@ -51,6 +54,12 @@ namespace HostApp
                 options.Limits.MaxRequestBodySize = MaxBodySize;
                 options.ListenAnyIP(this.Configuration.GetValue<int>("ListenOptions:Tcp:Http"));
             });
+
+            services.AddHttpApi<IBaidubceFaceApi>();
+            services.AddClientCredentialsTokenProvider<IBaidubceFaceApi>();
+            services.AddHttpApi<IIotApi>();
+            services.AddHttpApi<IThirdCloudApi>();
+            services.AddHttpMouseClient();
 
             services.AddControllers()
                 .AddApplicationPart(typeof(MachineApi.IApiResult).Assembly)

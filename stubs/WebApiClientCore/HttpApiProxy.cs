@@ -12,7 +12,7 @@ namespace WebApiClientCore
     /// <summary>
     /// 接口的运行时代理
     /// </summary>
-    public class HttpApiProxy : DispatchProxy
+    internal class HttpApiProxy : DispatchProxy
     {
         private static readonly ConcurrentDictionary<MethodInfo, ApiAction> actions = new();
 

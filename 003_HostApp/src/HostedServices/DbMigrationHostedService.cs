@@ -4,7 +4,6 @@ using Domain.Models;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using MQTTnet.Client;
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;

@@ -10,13 +10,13 @@ namespace HostApp.HostedServices
 {
     public class LocalMqttBackgroundService : HostedBackgroundService
     {
-        private readonly IMqttServer mqttServer;
+        private readonly MqttServer mqttServer;
         private readonly ILogger<LocalMqttBackgroundService> logger;
         private readonly IOptionsMonitor<MqttServerOptionsBuilder> optionsBuilder;
 
         public LocalMqttBackgroundService(
             IServiceProvider services,
-            IMqttServer mqttServer,
+            MqttServer mqttServer,
             ILogger<LocalMqttBackgroundService> logger,
             IOptionsMonitor<MqttServerOptionsBuilder> options)
             : base(services)
@@ -30,7 +30,7 @@ namespace HostApp.HostedServices
             CancellationToken stoppingToken)
         {
             var options = this.optionsBuilder.CurrentValue.Build();
-            await this.mqttServer.StartAsync(options);
+            await this.mqttServer.StartAsync();
             this.logger.LogInformation($"Now listening on: mqtt://{options.DefaultEndpointOptions.BoundInterNetworkAddress}:{options.DefaultEndpointOptions.Port}");
         }
     }

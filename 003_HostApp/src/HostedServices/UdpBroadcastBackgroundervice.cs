@@ -203,12 +203,12 @@ namespace HostApp.HostedServices
         /// <returns></returns>
         private Task<SysConfig> GetSysConfigAsync()
         {
-            return this.memoryCache.GetOrCreateAsync("SysConfig", e =>
+            return this.memoryCache.GetOrCreateAsync("SysConfig", async e =>
             {
                 e.SetAbsoluteExpiration(TimeSpan.FromSeconds(10d));
                 using var scope = this.CreateScopeServiceProvider();
                 var sqlDbContext = scope.GetService<SqlDbContext>();
-                return sqlDbContext.SysConfig.AsNoTracking().FirstOrDefaultAsync();
+                return await sqlDbContext.SysConfig.AsNoTracking().FirstOrDefaultAsync();
             });
         }
 

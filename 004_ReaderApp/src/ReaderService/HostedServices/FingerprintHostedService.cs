@@ -35,6 +35,10 @@ namespace ReaderService.HostedServices
                     logger.LogError((ex.InnerException ?? ex).Message);
                     await Task.Delay(1000, stoppingToken);
                 }
+                finally
+                {
+                    await Task.Delay(interval, stoppingToken);
+                }
             }
         }
     }

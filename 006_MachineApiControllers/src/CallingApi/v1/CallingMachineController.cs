@@ -1,6 +1,5 @@
 using Application.RoomStructs;
 using Application.SysConfigs;
-using Core.Exceptions;
 using Domain.Dtos;
 using Domain.Models;
 using Microsoft.AspNetCore.Http.Features;

@@ -1,4 +1,3 @@
-using Infrastructure.Extends;
 using Application.SysConfigs;
 using Domain;
 using Domain.Dtos;

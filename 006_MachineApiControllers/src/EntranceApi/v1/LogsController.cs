@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
 using Application.ApiEvents;
 using Application.Logs;
-using Core.Exceptions;
 using Domain;
 using Domain.Enums;
 using Domain.Logs;

@@ -3,7 +3,6 @@ using Core;
 using Domain.Models;
 using System;
 using System.Threading.Tasks;
-using AutoMapper;
 using Domain.Views;
 using Microsoft.AspNetCore.Mvc;
 using Application.Houses;

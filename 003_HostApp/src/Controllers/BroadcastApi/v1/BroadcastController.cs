@@ -3,7 +3,6 @@ using Application;
 using Microsoft.AspNetCore.Mvc;
 using Domain.Dtos;
 using Domain.Enums;
-using Application.BroadcastMachines;
 
 namespace HostApp.Controllers.BroadcastApi.v1
 {

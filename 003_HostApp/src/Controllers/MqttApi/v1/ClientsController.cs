@@ -1,12 +1,9 @@
-using HostApp.Services;
 using Application.LocalMqtts;
 using Core;
 using Microsoft.AspNetCore.Mvc;
-using MQTTnet.Authentication;
 using MQTTnet.Server;
 using System.Threading.Tasks;
 using System;
-using MQTTnet.Server.Status;
 using System.Linq;
 
 namespace HostApp.Controllers.MqttApi.v1
@@ -33,19 +30,19 @@ namespace HostApp.Controllers.MqttApi.v1
         /// </summary>
         /// <returns></returns>
         [HttpGet("ClientStatus")]
-        public async Task<ApiResult<IMqttClientStatus[]>> GetClientStatusAsync([FromServices] IMqttServer mqttServer)
+        public async Task<ApiResult<MqttClientStatus[]>> GetClientStatusAsync([FromServices] MqttServer mqttServer)
         {
-            return (await mqttServer.GetClientStatusAsync()).ToArray();
+            return (await mqttServer.GetClientsAsync()).ToArray();
         }
         /// <summary>
         /// 获取指定clientid的Mqtt客户端状态
         /// </summary>
         /// <returns></returns>
         [HttpGet("{clientId}/ClientStatus")]
-        public async Task<ApiResult<IMqttClientStatus>> GetClientStatusAsync([FromServices] IMqttServer mqttServer, string clientId)
+        public async Task<ApiResult<MqttClientStatus>> GetClientStatusAsync([FromServices] MqttServer mqttServer, string clientId)
         {
-            var result = (await mqttServer.GetClientStatusAsync())
-                .Where(item => item.ClientId.EqualsIgnoreCase(clientId))
+            var result = (await mqttServer.GetClientsAsync())
+                .Where(item => item.Id.EqualsIgnoreCase(clientId))
                 .FirstOrDefault();
 
             return ApiResult.NoError(result);
@@ -57,19 +54,19 @@ namespace HostApp.Controllers.MqttApi.v1
         /// </summary>
         /// <returns></returns>
         [HttpGet("SessionStatus")]
-        public async Task<ApiResult<IMqttSessionStatus[]>> GetSessionStatusAsync([FromServices] IMqttServer mqttServer)
+        public async Task<ApiResult<MqttSessionStatus[]>> GetSessionStatusAsync([FromServices] MqttServer mqttServer)
         {
-            return (await mqttServer.GetSessionStatusAsync()).ToArray();
+            return (await mqttServer.GetSessionsAsync()).ToArray();
         }
         /// <summary>
         /// 获取指定clientid的Mqtt客户端会话状态
         /// </summary>
         /// <returns></returns>
         [HttpGet("{clientId}/SessionStatus")]
-        public async Task<ApiResult<IMqttSessionStatus>> GetSessionStatusAsync([FromServices] IMqttServer mqttServer, string clientId)
+        public async Task<ApiResult<MqttSessionStatus>> GetSessionStatusAsync([FromServices] MqttServer mqttServer, string clientId)
         {
-            var result = (await mqttServer.GetSessionStatusAsync())
-                .Where(item => item.ClientId.EqualsIgnoreCase(clientId))
+            var result = (await mqttServer.GetSessionsAsync())
+                .Where(item => item.Id.EqualsIgnoreCase(clientId))
                 .FirstOrDefault();
 
             return ApiResult.NoError(result);

@@ -1,0 +1,117 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Http.Json;
+using System.Net.Sockets;
+using System.Text.Json;
+using Xunit;
+
+namespace HostApp.Tests
+{
+    /// <summary>
+    /// Starts the host's own executable from a copy of its build output, on free ports, once for all host tests.
+    /// </summary>
+    public sealed class HostFixture : IDisposable
+    {
+        public static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
+
+        private readonly Process process;
+
+        public string Folder { get; }
+        public int HttpPort { get; } = FreePort(SocketType.Stream);
+        public int MqttPort { get; } = FreePort(SocketType.Stream);
+        public int UdpPort { get; } = FreePort(SocketType.Dgram);
+        public Uri BaseAddress => new($"http://127.0.0.1:{this.HttpPort}/");
+
+        public HostFixture()
+        {
+            var configuration = typeof(HostFixture).Assembly.Location.Contains("Release") ? "Release" : "Debug";
+            var output = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../003_HostApp/src/bin", configuration, "net10.0"));
+            this.Folder = Path.Combine(Path.GetTempPath(), "hostapp-" + Guid.NewGuid().ToString("N"));
+            CopyDirectory(output, this.Folder);
+            foreach (var state in new[] { "db", "logs", "keys" })
+            {
+                if (Directory.Exists(Path.Combine(this.Folder, state)))
+                    Directory.Delete(Path.Combine(this.Folder, state), true);
+            }
+
+            var arguments = $"--ListenOptions:Tcp:Http={this.HttpPort} --ListenOptions:Tcp:Mqtt={this.MqttPort} --ListenOptions:Udp:Broadcast={this.UdpPort} " +
+                $"--ListenOptions:Udp:RM_Reply={FreePort(SocketType.Dgram)} --ThirdCloudOptions:CommunityValidateUri={this.BaseAddress}thirdCloudApi/Communities/{{id}} " +
+                Environment.GetEnvironmentVariable("HOSTAPP_TEST_ARGS");
+            this.process = Process.Start(new ProcessStartInfo(Path.Combine(this.Folder, "HostApp"), arguments)
+            {
+                WorkingDirectory = this.Folder,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            })!;
+            this.process.OutputDataReceived += (_, e) => { };
+            this.process.ErrorDataReceived += (_, e) => { };
+            this.process.BeginOutputReadLine();
+            this.process.BeginErrorReadLine();
+
+            using var client = new HttpClient { BaseAddress = this.BaseAddress };
+            for (var i = 0; i < 300; i++)
+            {
+                try
+                {
+                    if (client.GetAsync("adminapi/systems/version").Result.IsSuccessStatusCode)
+                        return;
+                }
+                catch (Exception) when (!this.process.HasExited)
+                {
+                }
+                Thread.Sleep(200);
+            }
+            throw new InvalidOperationException("the host did not answer HTTP");
+        }
+
+        /// <summary>
+        /// A client with its own cookie container.
+        /// </summary>
+        public HttpClient CreateClient() => new(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = this.BaseAddress };
+
+        /// <summary>
+        /// A client signed in as the seeded administrator.
+        /// </summary>
+        public async Task<HttpClient> CreateAdminClientAsync()
+        {
+            var client = this.CreateClient();
+            var response = await client.PostAsJsonAsync("adminapi/systems", new { account = "admin", password = "123456" });
+            var result = await response.Content.ReadFromJsonAsync<JsonElement>();
+            Assert.Equal(0, result.GetProperty("code").GetInt32());
+            return client;
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                this.process.Kill(true);
+                this.process.WaitForExit();
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+
+        private static int FreePort(SocketType socketType)
+        {
+            using var socket = new Socket(AddressFamily.InterNetwork, socketType, socketType == SocketType.Stream ? ProtocolType.Tcp : ProtocolType.Udp);
+            socket.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+            return ((IPEndPoint)socket.LocalEndPoint!).Port;
+        }
+
+        private static void CopyDirectory(string source, string target)
+        {
+            foreach (var dir in Directory.GetDirectories(source, "*", SearchOption.AllDirectories))
+                Directory.CreateDirectory(dir.Replace(source, target));
+            Directory.CreateDirectory(target);
+            foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                File.Copy(file, file.Replace(source, target));
+        }
+    }
+
+    [CollectionDefinition("host")]
+    public class HostCollection : ICollectionFixture<HostFixture>
+    {
+    }
+}
