@@ -116,6 +116,23 @@ namespace System.Linq
         /// </summary>
         public static IOrderedQueryable<T> OrderBy<T>(this IQueryable<T> source, string ordering) => DynamicQueryableExtensions.OrderBy(source, ordering);
     }
+
+    /// <summary>
+    /// 集合拓展
+    /// </summary>
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// 对每个元素执行操作
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source)
+            {
+                action(item);
+            }
+        }
+    }
 }
 
 namespace System.Net.Http

@@ -13,7 +13,7 @@ namespace Application.ApiEvents
     /// </summary>
     public class MqttApiEventPublisher : IApiEventPublisher, IScopedDependency
     {
-        private readonly IMqttServer mqttServer;
+        private readonly MqttServer mqttServer;
         private readonly ILogger<MqttApiEventPublisher> logger;
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace Application.ApiEvents
         /// <param name="mqttServer"></param>
         /// <param name="logger"></param>
         public MqttApiEventPublisher(
-            IMqttServer mqttServer,
+            MqttServer mqttServer,
             ILogger<MqttApiEventPublisher> logger)
         {
             this.mqttServer = mqttServer;
@@ -54,10 +54,10 @@ namespace Application.ApiEvents
                 var message = new MqttApplicationMessage
                 {
                     Topic = channel,
-                    Payload = payload
+                    PayloadSegment = payload
                 };
 
-                await this.mqttServer.PublishAsync(message);
+                await this.mqttServer.InjectApplicationMessage(new InjectedMqttApplicationMessage(message));
                 this.logger.LogInformation($"publish event to {channel} ok.");
             }
             catch (Exception ex)

@@ -4,11 +4,9 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using MQTTnet;
-using MQTTnet.Client;
-using MQTTnet.Client.Connecting;
-using MQTTnet.Client.Disconnecting;
-using MQTTnet.Client.Options;
+using MQTTnet.Formatter;
 using MQTTnet.Protocol;
+using System.Buffers;
 using System;
 using System.IO;
 using System.Linq;
@@ -23,7 +21,7 @@ namespace Application.CloudMqtts
     /// </summary>
     public class CloudMqttClient : ScopedApplicationService
     {
-        private readonly IMqttClient mqttClient = new MqttFactory().CreateMqttClient();
+        private readonly IMqttClient mqttClient = new MqttClientFactory().CreateMqttClient();
         /// <summary>
         /// 服务端协调id
         /// </summary>
@@ -93,8 +91,8 @@ namespace Application.CloudMqtts
             }
 
             this.pubTopic = "pub/" + coId;
-            mqttClient.UseApplicationMessageReceivedHandler(e => this.HanleMqttMessageAsync(e));
-            mqttClient.UseConnectedHandler(async e =>
+            mqttClient.ApplicationMessageReceivedAsync += e => { this.HanleMqttMessageAsync(e); return Task.CompletedTask; };
+            mqttClient.ConnectedAsync += async e =>
             {
                 try
                 {
@@ -105,10 +103,10 @@ namespace Application.CloudMqtts
                 {
                     this.logger.LogError(ex, "mqtt订阅异常");
                 }
-            });
+            };
 
             var stopReconnectFlag = false;
-            mqttClient.UseDisconnectedHandler(Handler);
+            mqttClient.DisconnectedAsync += Handler;
 
             async Task Handler(MqttClientDisconnectedEventArgs e)
             {
@@ -128,12 +126,13 @@ namespace Application.CloudMqtts
                 {
                     await Task.Delay(TimeSpan.FromSeconds(10));
                     this.logger.LogInformation("mqtt重连ing...");
-                    await this.mqttClient.ReconnectAsync();
+                    var reconnectResult = await this.mqttClient.ConnectAsync(this.mqttClient.Options);
+                    if (reconnectResult.ResultCode == MqttClientConnectResultCode.NotAuthorized)
+                    {
+                        stopReconnectFlag = true;
+                        return;
+                    }
                     this.logger.LogInformation("mqtt重连ok.");
-                }
-                catch (MQTTnet.Adapter.MqttConnectingFailedException ex) when (ex.ResultCode == MqttClientConnectResultCode.NotAuthorized)
-                {
-                    stopReconnectFlag = true;
                 }
                 catch (Exception ex)
                 {
@@ -148,6 +147,7 @@ namespace Application.CloudMqtts
                 .WithCleanSession(false)
                 .WithTcpServer(this.options.Server, this.options.Port)
                 .WithKeepAlivePeriod(TimeSpan.FromSeconds(30))
+                .WithProtocolVersion(MqttProtocolVersion.V311)
                 .Build();
 
             var result = await mqttClient.ConnectAsync(mqttClientOptions);
@@ -175,7 +175,7 @@ namespace Application.CloudMqtts
         {
             try
             {
-                var context = new CloudMqttContext(arg.ApplicationMessage.Payload);
+                var context = new CloudMqttContext(arg.ApplicationMessage.Payload.ToArray());
                 await this.handler(context);
 
                 if (context.Message.Mode == RequestMode.Request && context.Response is not null)
@@ -195,7 +195,7 @@ namespace Application.CloudMqtts
             var message = new MqttApplicationMessage
             {
                 Topic = pubTopic,
-                Payload = payload
+                PayloadSegment = payload
             };
 
             return this.mqttClient.PublishAsync(message);

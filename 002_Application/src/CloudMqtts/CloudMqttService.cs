@@ -2,9 +2,7 @@ using Core;
 using Domain;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using MQTTnet.Adapter;
-using MQTTnet.Client;
-using MQTTnet.Client.Connecting;
+using MQTTnet;
 using System;
 using System.Threading.Tasks;
 
@@ -51,15 +49,12 @@ namespace Application.CloudMqtts
                 {
                     this.mqttClientScope = this.serviceProvider.CreateScope();
                     this.mqttClient = this.mqttClientScope.ServiceProvider.GetService<CloudMqttClient>();
-                    try
-                    {
-                        await this.mqttClient.ConnectAsync(coId);
-                        this.logger.LogInformation($"云端mqtt连接小区成功：{coId}");
-                    }
-                    catch(MqttConnectingFailedException ex)when(ex.ResultCode == MqttClientConnectResultCode.BadUserNameOrPassword)
+                    var code = await this.mqttClient.ConnectAsync(coId);
+                    if (code == MqttClientConnectResultCode.BadUserNameOrPassword)
                     {
                         throw new ArgumentException(Resx.thirdcloud_coid_has_used);
                     }
+                    this.logger.LogInformation($"云端mqtt连接小区成功：{coId}");
                 }
             }
         }

@@ -5,10 +5,8 @@ using Application.RoomStructs;
 using Core;
 using Domain;
 using Domain.Models;
-using Domain.Services;
 using Domain.Views;
 using Microsoft.EntityFrameworkCore;
-using MQTTnet.Client;
 using QMapper;
 using System;
 using System.Linq;
@@ -167,6 +165,7 @@ namespace Application.EntranceMachines
 
             if (input.LocalIp.IsNullOrEmpty())
             {
+                ipManager.Return(model.LocalIp);
                 input.LocalIp = ipManager.Allocate();
             }
             else if (model.LocalIp != input.LocalIp)

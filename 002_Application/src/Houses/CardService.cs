@@ -160,12 +160,12 @@ namespace Application.Houses
             var house = new House
             {
                 Id = Guid16.NewGuid16().ToString(),
-                AuditState = AuditState.通过,
+                AuditState = AuditState.Pass,
                 BirthDay = DateTime.Now,
                 CreateTime = DateTime.Now,
-                HouseType = HouseType.业主,
+                HouseType = HouseType.House,
                 Gender = Gender.保密,
-                IdentityType = IdentityType.身份证,
+                IdentityType = IdentityType.IdCard,
                 Name = roomStructName
             };
 

@@ -72,7 +72,7 @@ namespace Application.Houses
                 .Select(item => new { item.CitizenshipImageBase64, item.HouseType })
                 .FirstOrDefaultAsync();
 
-            if (house?.HouseType == HouseType.hukou)
+            if (house?.HouseType == HouseType.Visitors)
             {
                 if (house.CitizenshipImageBase64.IsNullOrEmpty())
                 {

@@ -24,6 +24,30 @@ namespace Application.Houses
         }
 
         /// <summary>
+        /// 房屋门口机视图
+        /// </summary>
+        private IQueryable<HouseEntranceMachineView> HouseEntranceMachineView =>
+            from hem in Db.HouseEntranceMachine
+            join h in Db.House on hem.HouseId equals h.Id
+            join em in Db.EntranceMachine on hem.EntranceMachineId equals em.Id
+            join rs in Db.RoomStruct on em.RoomStructId equals rs.Id
+            select new HouseEntranceMachineView
+            {
+                HEM_ID = hem.Id,
+                HouseId = hem.HouseId,
+                EntranceMachineId = hem.EntranceMachineId,
+                CreateTime = hem.CreateTime,
+                HouseName = h.Name,
+                HouseType = h.HouseType,
+                HouseAdress = h.HouseAdress,
+                EmName = em.Name,
+                Num = em.Num,
+                LoginAccount = em.LoginAccount,
+                StructName = rs.Name,
+                FullName = rs.FullName
+            };
+
+        /// <summary>
         /// 分页查询
         /// </summary>
         /// <param name="orderBy"></param>
@@ -33,14 +57,14 @@ namespace Application.Houses
         /// <returns>视图模型</returns>
         public async Task<Page<HouseEntranceMachineView>> GetPageViewAsync(string orderBy, int pageIndex, int pageSize, Expression<Func<HouseEntranceMachineView, bool>> where)
         {
-            var viewHE = from view in Db.HouseEntranceMachineView select view;
+            var viewHE = from view in this.HouseEntranceMachineView select view;
 
             if (string.IsNullOrEmpty(orderBy) == true)
             {
                 orderBy = nameof(HouseEntranceMachine.CreateTime) + " desc";
             }
 
-            return await viewHE.ToPageAsync(orderBy, pageIndex, pageSize, where);
+            return await viewHE.Where(where).ToPageAsync(orderBy, pageIndex, pageSize);
         }
         /// <summary>
         /// 根据查询条件集合
@@ -49,7 +73,7 @@ namespace Application.Houses
         /// <returns></returns>
         public async Task<HouseEntranceMachineView[]> GetManyAsync(Expression<Func<HouseEntranceMachineView, bool>> where)
         {
-            return await Db.HouseEntranceMachineView.Where(where).ToArrayAsync();
+            return await this.HouseEntranceMachineView.Where(where).ToArrayAsync();
         }
 
         public async Task<int> AddAsync(string houseId, params string[] entranceMachineIds)

@@ -32,7 +32,7 @@ namespace Application.Houses
         /// </summary>
         [Required(ErrorMessage = "审核状态不能为空")]
         [EnumDataType(typeof(AuditState))]
-        public AuditState AuditState { get; set; } = AuditState.Opend;
+        public AuditState AuditState { get; set; } = AuditState.Pass;
 
 
 
@@ -54,7 +54,7 @@ namespace Application.Houses
         /// 性别
         /// </summary>
         [Required(ErrorMessage = "性别不能为空"), EnumDataType(typeof(Gender))]
-        public Gender Gender { get; set; } = Gender.Man;
+        public Gender Gender { get; set; } = Gender.Male;
 
         /// <summary>
         /// 民族

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using MQTTnet.Server;
-using MQTTnet.Server.Status;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -17,7 +16,7 @@ namespace Application.LocalMqtts
     /// <summary>
     /// 本地mqtt的客户端状态
     /// </summary>
-    public class LocalMqttClientStateHandler : ISingletonDependency, IMqttServerClientConnectedHandler, IMqttServerClientDisconnectedHandler
+    public class LocalMqttClientStateHandler : ISingletonDependency
     {
         private readonly IServiceProvider services;
         private readonly ILogger<LocalMqttClientStateHandler> logger;
@@ -46,7 +45,7 @@ namespace Application.LocalMqtts
         /// </summary>
         /// <param name="eventArgs"></param>
         /// <returns></returns>
-        Task IMqttServerClientConnectedHandler.HandleClientConnectedAsync(MqttServerClientConnectedEventArgs eventArgs)
+        public Task HandleClientConnectedAsync(ClientConnectedEventArgs eventArgs)
         {
             return HandleMqttClientAsync(eventArgs.ClientId, true);
         }
@@ -55,10 +54,10 @@ namespace Application.LocalMqtts
         /// 处理客户端已断开事件
         /// </summary>
         /// <param name="eventArgs"></param>
-        async Task IMqttServerClientDisconnectedHandler.HandleClientDisconnectedAsync(MqttServerClientDisconnectedEventArgs eventArgs)
+        public async Task HandleClientDisconnectedAsync(ClientDisconnectedEventArgs eventArgs)
         {
-            var clients = await services.GetRequiredService<IMqttServer>().GetClientStatusAsync();
-            if (clients.Any(item => item.ClientId == eventArgs.ClientId) == false)
+            var clients = await services.GetRequiredService<MqttServer>().GetClientsAsync();
+            if (clients.Any(item => item.Id == eventArgs.ClientId) == false)
             {
                 await HandleMqttClientAsync(eventArgs.ClientId, false);
             }
@@ -127,10 +126,10 @@ namespace Application.LocalMqtts
 #nullable disable
                 using var scope = services.CreateScope();
                 var db = scope.ServiceProvider.GetService<SqlDbContext>();
-                var entranceType = db.EntranceMachine.Where(item => item.Id == clientId).Select(em => MachineType.EntranceMachine);
-                var callingType = db.CallingMachine.Where(item => item.Id == clientId).Select(cm => MachineType.CallingMachine);
-                var indoorType = db.IndoorMachine.Where(item => item.Id == clientId).Select(im => MachineType.IndoorMachine);
-                var roomType = db.RoomEntranceMachine.Where(item => item.Id == clientId).Select(rm => MachineType.RoomEntranceMachine);
+                var entranceType = db.EntranceMachine.Where(item => item.Id == clientId).Select(em => MachineType.EM);
+                var callingType = db.CallingMachine.Where(item => item.Id == clientId).Select(cm => MachineType.CM);
+                var indoorType = db.IndoorMachine.Where(item => item.Id == clientId).Select(im => MachineType.IM);
+                var roomType = db.RoomEntranceMachine.Where(item => item.Id == clientId).Select(rm => MachineType.RM);
                 return await entranceType.Union(callingType).Union(indoorType).Union(roomType).FirstOrDefaultAsync();
 #nullable enable
             });

@@ -2,7 +2,6 @@ using Domain;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using MQTTnet.Server;
-using MQTTnet.Server.Status;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -14,7 +13,7 @@ namespace Application.LocalMqtts
     /// </summary>
     public class LocalMqttClientStateSyncService : ScopedApplicationService
     {
-        private readonly IMqttServer mqttServer;
+        private readonly MqttServer mqttServer;
         private readonly LocalMqttClientStateHandler clientStateHandler;
         private readonly SqlDbContext db;
         private readonly ILogger<LocalMqttClientStateSyncService> logger;
@@ -27,7 +26,7 @@ namespace Application.LocalMqtts
         /// <param name="clientStateHandler"></param>
         /// <param name="db"></param>
         /// <param name="logger"></param>
-        public LocalMqttClientStateSyncService(IMqttServer mqttServer, LocalMqttClientStateHandler clientStateHandler, SqlDbContext db, ILogger<LocalMqttClientStateSyncService> logger)
+        public LocalMqttClientStateSyncService(MqttServer mqttServer, LocalMqttClientStateHandler clientStateHandler, SqlDbContext db, ILogger<LocalMqttClientStateSyncService> logger)
         {
             this.mqttServer = mqttServer;
             this.clientStateHandler = clientStateHandler;
@@ -48,8 +47,8 @@ namespace Application.LocalMqtts
         /// <returns></returns>
         public async Task SyncClientStatesAsync()
         {
-            var clientStatus = await mqttServer.GetClientStatusAsync();
-            var onlineClientIds = clientStatus.Select(item => item.ClientId).ToArray();
+            var clientStatus = await mqttServer.GetClientsAsync();
+            var onlineClientIds = clientStatus.Select(item => item.Id).ToArray();
 
             var clientIds = await db.EntranceMachine.Select(item => item.Id) // 门口机
                 .Union(db.CallingMachine.Select(item => item.Id))             // 呼叫主机

@@ -14,7 +14,7 @@ namespace Application.LocalMqtts
     /// </summary>
     public class LocalMqttService : ISingletonDependency
     {
-        private readonly IMqttServer mqttServer;
+        private readonly MqttServer mqttServer;
         private readonly ILogger<LocalMqttService> logger;
         private readonly TaskPipeScheduler scheduler = TaskPipeScheduler.Create(20);
 
@@ -23,7 +23,7 @@ namespace Application.LocalMqtts
         /// </summary>
         /// <param name="mqttServer"></param>
         /// <param name="logger"></param>
-        public LocalMqttService(IMqttServer mqttServer, ILogger<LocalMqttService> logger)
+        public LocalMqttService(MqttServer mqttServer, ILogger<LocalMqttService> logger)
         {
             this.mqttServer = mqttServer;
             this.logger = logger;
@@ -37,7 +37,7 @@ namespace Application.LocalMqtts
         {
             try
             {
-                var clients = await this.mqttServer.GetClientStatusAsync();
+                var clients = await this.mqttServer.GetClientsAsync();
                 foreach (var client in clients)
                 {
                     await client.DisconnectAsync();
@@ -103,9 +103,9 @@ namespace Application.LocalMqtts
                     var msg = new MqttApplicationMessage
                     {
                         Topic = topic,
-                        Payload = payload
+                        PayloadSegment = payload
                     };
-                    await mqttServer.PublishAsync(msg);
+                    await mqttServer.InjectApplicationMessage(new InjectedMqttApplicationMessage(msg));
                 }
                 catch (Exception ex)
                 {

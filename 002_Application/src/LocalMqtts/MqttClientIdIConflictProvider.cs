@@ -10,7 +10,7 @@ namespace Application.LocalMqtts
     /// <summary>
     /// mqtt客户端id冲突提供者
     /// </summary>
-    public class MqttClientIdIConflictProvider : IMqttServerConnectionValidator, ISingletonDependency
+    public class MqttClientIdIConflictProvider : ISingletonDependency
     {
         private readonly object root = new();
         private readonly HashSet<ClientIdIPAddress> hashSet = new();
@@ -36,9 +36,9 @@ namespace Application.LocalMqtts
             }
         }
 
-        Task IMqttServerConnectionValidator.ValidateConnectionAsync(MqttConnectionValidatorContext context)
+        public Task ValidateConnectionAsync(ValidatingConnectionEventArgs context)
         {
-            if (IPEndPoint.TryParse(context.Endpoint, out var ipEndPoint) == true)
+            if (context.RemoteEndPoint is IPEndPoint ipEndPoint)
             {
                 lock (root)
                 {

@@ -1,11 +1,11 @@
 using Core;
-using MQTTnet;
+using MQTTnet.Packets;
 using MQTTnet.Server;
 using QMapper;
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Linq;
-using System.Reflection;
+using System.Threading.Tasks;
 
 namespace Application.LocalMqtts
 {
@@ -27,38 +27,45 @@ namespace Application.LocalMqtts
 
     /// <summary>
     /// mqtt订阅者提供者
+    /// 跟踪mqtt服务的订阅事件，记录每个客户端的订阅
     /// </summary>
     public class MqttSubscriptionProvider : ISingletonDependency
     {
-        private readonly IMqttServer mqttServer;
-        private readonly Func<IMqttServer, MqttClientSessionsManager> sessionsManagerFunc;
-        private readonly Func<MqttClientSessionsManager, Dictionary<string, MqttClientSession>> sessionsFunc;
-        private readonly Func<MqttClientSubscriptionsManager, Dictionary<string, MqttTopicFilter>> subscriptionsFunc;
+        private readonly ConcurrentDictionary<string, ConcurrentDictionary<string, MqttTopicFilter>> sessions = new();
 
         /// <summary>
-        /// mqtt订阅者提供者
+        /// 关联mqtt服务，需在服务启动前调用
         /// </summary>
         /// <param name="mqttServer"></param>
-        public MqttSubscriptionProvider(IMqttServer mqttServer)
+        public void Attach(MqttServer mqttServer)
         {
-            this.mqttServer = mqttServer;
-            this.sessionsManagerFunc = CreateGetFunc<IMqttServer, MqttClientSessionsManager>(mqttServer);
-            this.sessionsFunc = CreateGetFunc<MqttClientSessionsManager, Dictionary<string, MqttClientSession>>();
-            this.subscriptionsFunc = CreateGetFunc<MqttClientSubscriptionsManager, Dictionary<string, MqttTopicFilter>>();
-        }
-
-        /// <summary>
-        /// 创建获取字段值的委托
-        /// </summary>
-        /// <typeparam name="T"></typeparam>
-        /// <typeparam name="TField"></typeparam>
-        /// <param name="instance"></param>
-        private static Func<T, TField> CreateGetFunc<T, TField>(T? instance = default)
-        {
-            var type = instance?.GetType() ?? typeof(T);
-            var fields = type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic);
-            var field = fields.Where(item => item.FieldType == typeof(TField)).FirstOrDefault();
-            return field.CreateGetFunc<T, TField>();
+            mqttServer.ClientSubscribedTopicAsync += e =>
+            {
+                this.sessions.GetOrAdd(e.ClientId, _ => new())[e.TopicFilter.Topic] = e.TopicFilter;
+                return Task.CompletedTask;
+            };
+            mqttServer.ClientUnsubscribedTopicAsync += e =>
+            {
+                if (this.sessions.TryGetValue(e.ClientId, out var dict))
+                {
+                    dict.TryRemove(e.TopicFilter, out _);
+                }
+                return Task.CompletedTask;
+            };
+            mqttServer.SessionDeletedAsync += e =>
+            {
+                this.sessions.TryRemove(e.Id, out _);
+                return Task.CompletedTask;
+            };
+            // 清除会话的连接会替换旧会话，而不触发会话删除事件
+            mqttServer.ValidatingConnectionAsync += e =>
+            {
+                if (e.CleanSession == true)
+                {
+                    this.sessions.TryRemove(e.ClientId, out _);
+                }
+                return Task.CompletedTask;
+            };
         }
 
         /// <summary>
@@ -67,13 +74,9 @@ namespace Application.LocalMqtts
         /// <returns></returns>
         public MqttSubscription[] GetSubscriptions()
         {
-            var sessionsManager = this.sessionsManagerFunc.Invoke(mqttServer);
-            var sessions = sessionsFunc.Invoke(sessionsManager);
-
-            return sessions.Select(item =>
+            return this.sessions.Select(item =>
             {
-                var subscriptionsManager = item.Value.SubscriptionsManager;
-                var dict = subscriptionsFunc.Invoke(subscriptionsManager);
+                var dict = item.Value;
                 return new MqttSubscription
                 {
                     ClientId = item.Key,

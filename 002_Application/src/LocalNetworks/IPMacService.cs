@@ -29,7 +29,7 @@ public class IPMacService : ScopedApplicationService
             {
                 item.LocalIp,
                 item.RoomStructId,
-                MachineType = MachineType.EntranceMachine
+                MachineType = MachineType.EM
             }
             ).Union(
                 from item in db.IndoorMachine
@@ -37,7 +37,7 @@ public class IPMacService : ScopedApplicationService
                 {
                     item.LocalIp,
                     item.RoomStructId,
-                    MachineType = MachineType.IndoorMachine
+                    MachineType = MachineType.IM
                 }
                 ).Union(
                     from item in db.CallingMachine
@@ -45,7 +45,7 @@ public class IPMacService : ScopedApplicationService
                     {
                         item.LocalIp,
                         item.RoomStructId,
-                        MachineType = MachineType.CallingMachine
+                        MachineType = MachineType.CM
                     }
                     ).Union(
                         from item in db.RoomEntranceMachine
@@ -53,7 +53,7 @@ public class IPMacService : ScopedApplicationService
                         {
                             item.LocalIp,
                             item.RoomStructId,
-                            MachineType = MachineType.RoomEntranceMachine
+                            MachineType = MachineType.RM
                         }
                         ).Union(
                             from item in db.MultiChannelAlarm
@@ -61,7 +61,7 @@ public class IPMacService : ScopedApplicationService
                             {
                                 item.LocalIp,
                                 item.RoomStructId,
-                                MachineType = MachineType.MultiChannelAlarm
+                                MachineType = MachineType.MA
                             }
                             );
 

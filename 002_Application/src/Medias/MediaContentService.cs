@@ -131,7 +131,7 @@ namespace Application.Medias
             ZipFile.ExtractToDirectory(zipFile, zipPath); // 解压目录
             File.Delete(zipFile);
 
-            await File.WriteAllBytesAsync(Path.Combine(zipPath, options.ConfigFile), config.SerializeToUtf8Bytes(config.GetType())); // 写入配置文件
+            await File.WriteAllBytesAsync(Path.Combine(zipPath, options.ConfigFile), JsonTextSerializer.SerializeToUtf8Bytes(config, config.GetType())); // 写入配置文件
             ZipFile.CreateFromDirectory(zipPath, zipFile, CompressionLevel.Fastest, false); // 导出
             return new Uri("/" + WwwFileService.MediaDirectory + "/" + fileName, UriKind.Relative).ToString(); // 更新zipurl
         }

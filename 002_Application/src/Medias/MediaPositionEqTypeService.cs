@@ -42,7 +42,7 @@ namespace Application.Medias
             var model = await Db.MediaPositionEqType.RemoveAsync(item => item.Id == Id);
             var result = await Db.SaveChangesAsync();
             var machineIds = await Db.EntranceMachine.Where(item => item.Type == model.EqType).Select(item => item.Id).ToArrayAsync();
-            var msg = new LocalMqttMessage(new DeleteKey(Id), LocalMessageType.MP_AddOrUpdate);
+            var msg = new LocalMqttMessage(new DeleteKey(model.PositionId), LocalMessageType.MP_Delete);
             await this.mqttService.PushAsync(msg, machineIds);
             return result;
         }

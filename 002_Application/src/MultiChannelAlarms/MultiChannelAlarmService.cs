@@ -117,8 +117,13 @@ namespace Application.MultiChannelAlarms
 
         public async Task DeleteAsync(string id)
         {
-            await Db.MultiChannelAlarm.RemoveAsync(id);
+            var model = await Db.MultiChannelAlarm.RemoveAsync(id);
             await Db.SaveChangesAsync();
+            if (model != null)
+            {
+                this.ipManager.Return(model.LocalIp);
+                this.ipManager.SaveChanges();
+            }
         }
     }
 

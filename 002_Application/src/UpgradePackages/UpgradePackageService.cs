@@ -120,23 +120,23 @@ namespace Application.UpgradePackages
         {
             string[] ids = Array.Empty<string>();
 
-            if (machineType == MachineType.CallingMachine)
+            if (machineType == MachineType.CM)
             {
                 ids = await Db.CallingMachine.Select(item => item.Id).ToArrayAsync();
             }
-            else if (machineType == MachineType.EntranceMachine)
+            else if (machineType == MachineType.EM)
             {
                 ids = await Db.EntranceMachine.Select(item => item.Id).ToArrayAsync();
             }
-            else if (machineType == MachineType.IndoorMachine)
+            else if (machineType == MachineType.IM)
             {
                 ids = await Db.IndoorMachine.Select(item => item.Id).ToArrayAsync();
             }
-            else if (machineType == MachineType.RoomEntranceMachine)
+            else if (machineType == MachineType.RM)
             {
                 ids = await Db.RoomEntranceMachine.Select(item => item.Id).ToArrayAsync();
             }
-            else if (machineType == MachineType.MultiChannelAlarm)
+            else if (machineType == MachineType.MA)
             {
                 ids = await Db.MultiChannelAlarm.Select(item => item.Id).ToArrayAsync();
             }

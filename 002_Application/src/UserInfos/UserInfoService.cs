@@ -7,7 +7,6 @@ using Domain.Models;
 using System.Runtime;
 using System.Security;
 using QMapper;
-using Domain.Services;
 using Microsoft.Extensions.Logging;
 using Microsoft.EntityFrameworkCore;
 

@@ -7,6 +7,8 @@ namespace Domain.Enums
     /// </summary>
     public enum Gender
     {
+        [Display(Name = "保密")]
+        保密 = 0,
         [Display(Name = "女")]
         Female = 1,
         [Display(Name = "男")]

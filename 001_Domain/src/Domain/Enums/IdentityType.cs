@@ -8,6 +8,11 @@ namespace Domain.Enums
     public enum IdentityType
     {
         /// <summary>
+        /// 一体机读取
+        /// </summary>
+        [Display(Name = "一体机")]
+        一体机 = 0,
+        /// <summary>
         /// 身份证
         /// </summary>
         [Display(Name = "身份证")]

@@ -1,7 +1,8 @@
 /*
- * Adds two optional text columns, kernelversion and softwareversion, to the roomentrancemachine
- * table, and drops them again when the step is reverted. Up and Down are exact mirrors, so
- * applying and then reverting leaves roomentrancemachine with its earlier column set.
+ * Adds two optional text columns, kernelversion and softwareversion, to each of the
+ * roomentrancemachine, indoormachine and callingmachine tables, and drops them again when the step
+ * is reverted. Up and Down are exact mirrors, so applying and then reverting leaves the three tables
+ * with their earlier column sets.
  * BuildTargetModel describes every entity, column, index and foreign key as they stand once Up has
  * run. EF Core reads this model as the target state of this step, so it must agree with Up for
  * later schema diffs to come out right. The relationship blocks near the end make deletes cascade:
@@ -27,9 +28,9 @@ namespace HostApp.Migrations
     public class roommachine_versionable : Migration
     {
         /// <summary>
-        /// Runs both column additions inside one migration step. EF Core records the step as
-        /// applied only after both operations succeed. If either name already exists on
-        /// roomentrancemachine, the database rejects that operation and the step is not recorded.
+        /// Runs all six column additions inside one migration step. EF Core records the step as
+        /// applied only after every operation succeeds. If a name already exists on its table, the
+        /// database rejects that operation and the step is not recorded.
         /// </summary>
         protected override void Up(MigrationBuilder migrationBuilder)
         {
@@ -52,12 +53,37 @@ namespace HostApp.Migrations
                 table: "roomentrancemachine",
                 maxLength: 300,
                 nullable: true);
+
+            // The indoor and calling machines report the same two versions, with the same shape.
+            migrationBuilder.AddColumn<string>(
+                name: "kernelversion",
+                table: "indoormachine",
+                maxLength: 300,
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "softwareversion",
+                table: "indoormachine",
+                maxLength: 300,
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "kernelversion",
+                table: "callingmachine",
+                maxLength: 300,
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "softwareversion",
+                table: "callingmachine",
+                maxLength: 300,
+                nullable: true);
         }
 
         /// <summary>
-        /// Undoes Up by removing the two columns. Any version strings stored in them are lost, and
-        /// running Up again restores the columns with NULL in every row. The two drops are
-        /// independent of each other, so their order does not matter.
+        /// Undoes Up by removing the six columns. Any version strings stored in them are lost, and
+        /// running Up again restores the columns with NULL in every row. The drops are independent
+        /// of each other, so their order does not matter.
         /// </summary>
         protected override void Down(MigrationBuilder migrationBuilder)
         {
@@ -72,6 +98,22 @@ namespace HostApp.Migrations
             migrationBuilder.DropColumn(
                 name: "softwareversion",
                 table: "roomentrancemachine");
+
+            migrationBuilder.DropColumn(
+                name: "kernelversion",
+                table: "indoormachine");
+
+            migrationBuilder.DropColumn(
+                name: "softwareversion",
+                table: "indoormachine");
+
+            migrationBuilder.DropColumn(
+                name: "kernelversion",
+                table: "callingmachine");
+
+            migrationBuilder.DropColumn(
+                name: "softwareversion",
+                table: "callingmachine");
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using Microsoft.EntityFrameworkCore.Migrations;
 #pragma warning disable 1591
 
@@ -20,6 +21,12 @@ namespace HostApp.Migrations
                 type: "INTEGER",
                 nullable: false,
                 defaultValue: 2);
+
+            migrationBuilder.AddColumn<DateTime>(
+                name: "effecttime",
+                table: "upgradepackage",
+                type: "TEXT",
+                nullable: true);
         }
 
         protected override void Down(MigrationBuilder migrationBuilder)
@@ -31,6 +38,10 @@ namespace HostApp.Migrations
             migrationBuilder.DropColumn(
                 name: "upgradepackageprotectdays",
                 table: "t_sys_config");
+
+            migrationBuilder.DropColumn(
+                name: "effecttime",
+                table: "upgradepackage");
         }
     }
 }

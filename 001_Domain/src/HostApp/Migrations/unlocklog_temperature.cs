@@ -1,5 +1,6 @@
 /*
- * Adds a nullable temperature column to the _unlocklog table and records the full SQLite model
+ * Adds a nullable temperature column to the _unlocklog table and a nullable remotecommunityname
+ * column to the t_sys_config table, and records the full SQLite model
  * that results. EF Core runs Up when the database is brought forward to this step and Down when it
  * is rolled back before it. BuildTargetModel is not called by Up or Down. It describes every
  * table, column, index and foreign key as they stand once Up has run, and it names entities by
@@ -24,9 +25,9 @@ namespace HostApp.Migrations
     public class unlocklog_temperature : Migration
     {
         /// <summary>
-        /// Makes one schema change. Because the new column is nullable, existing unlock rows need
-        /// no default value and read back with a null temperature, and code that still writes rows
-        /// without a temperature keeps working.
+        /// Makes two schema changes. Because the new columns are nullable, existing rows need no
+        /// default value and read back with a null temperature or community name, and code that
+        /// still writes rows without them keeps working.
         /// </summary>
         protected override void Up(MigrationBuilder migrationBuilder)
         {
@@ -38,18 +39,29 @@ namespace HostApp.Migrations
                 name: "temperature",
                 table: "_unlocklog",
                 nullable: true);
+
+            // The remote community's name, kept beside its id; at most 50 characters in the model.
+            migrationBuilder.AddColumn<string>(
+                name: "remotecommunityname",
+                table: "t_sys_config",
+                maxLength: 50,
+                nullable: true);
         }
 
         /// <summary>
-        /// Reverses Up by removing the same column from the same table. The table and column names
-        /// must match those in Up exactly, and any temperatures stored since Up ran are gone once
-        /// it completes.
+        /// Reverses Up by removing the same columns from the same tables. The table and column names
+        /// must match those in Up exactly, and any temperatures and community names stored since Up
+        /// ran are gone once it completes.
         /// </summary>
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.DropColumn(
                 name: "temperature",
                 table: "_unlocklog");
+
+            migrationBuilder.DropColumn(
+                name: "remotecommunityname",
+                table: "t_sys_config");
         }
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace Application.CloudMqtts.CloudMessageHandlers
                 return true;
             }
 
-            return await faceService.UpdateAsync(face.Id, base64: data.FaceBase64);
+            return await faceService.UpdateAsync(face.Id, face.ExpiredData, data: data.FaceBase64);
         }
     }
 }

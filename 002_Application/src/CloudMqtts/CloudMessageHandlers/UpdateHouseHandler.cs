@@ -27,11 +27,11 @@ namespace Application.CloudMqtts.CloudMessageHandlers
             return context.Message.Action == MqttAction.UpdateHouse;
         }
 
-        protected override Task<bool> HandleAsync(DataOfHouse data)
+        protected override async Task<bool> HandleAsync(DataOfHouse data)
         {
             using var scope = this.appServices.CreateScope();
             var houseService = scope.ServiceProvider.GetService<Application.Houses.HouseService>();
-            return houseService.UpdateAsync(data);
+            return await houseService.UpdateAsync(data);
         }
     }
 }
