@@ -1,0 +1,56 @@
+using Application.LocalMqtts;
+using Application.Medias;
+using Domain.Models;
+using Microsoft.Extensions.DependencyInjection;
+using System.Reflection;
+
+namespace Application.Tests;
+
+/// <summary>
+/// The data-type check every pushed local MQTT message goes through (N2).
+/// </summary>
+public sealed class LocalMqttMessageTests : IDisposable
+{
+    private readonly AppServices app = new();
+
+    [Fact]
+    public void EveryMessageTypeDeclaresItsDataType()
+    {
+        var missing = typeof(LocalMessageType).GetFields(BindingFlags.Public | BindingFlags.Static)
+            .Where(item => item.GetCustomAttribute<DataAttribute>() == null)
+            .Select(item => item.Name);
+
+        Assert.Empty(missing);
+    }
+
+    [Fact]
+    public async Task Push_RejectsDataOfAnotherType_AndAcceptsMatchingOrNoData()
+    {
+        var mqttService = this.app.Services.GetRequiredService<LocalMqttService>();
+
+        await mqttService.PushAsync(new LocalMqttMessage(new Card(), LocalMessageType.Card_AddOrUpdate), "em1");
+        await mqttService.PushAsync(new LocalMqttMessage<DeleteKey> { Data = new DeleteKey("c1"), Type = LocalMessageType.Card_Delete });
+        await mqttService.PushAsync(new LocalMqttMessage { Type = LocalMessageType.Reboot }, "em1");
+
+        var ex = await Assert.ThrowsAsync<Exception>(() => mqttService.PushAsync(new LocalMqttMessage(new DeleteKey("c1"), LocalMessageType.Card_AddOrUpdate), "em1"));
+        Assert.Contains(nameof(Card), ex.Message);
+    }
+
+    [Fact]
+    public async Task RemovingAPositionDeviceType_PushesAValidDelete()
+    {
+        var id = await this.app.InScopeAsync(async sp =>
+        {
+            var db = sp.GetRequiredService<Domain.SqlDbContext>();
+            db.MediaPosition.Add(new MediaPosition { Id = "p1", Name = "首页" });
+            await db.SaveChangesAsync();
+            var service = sp.GetRequiredService<MediaPositionEqTypeService>();
+            await service.AddAsync("T1", "p1");
+            return (await service.FindAsync(item => item.EqType == "T1"))!.Id;
+        });
+
+        Assert.Equal(1, await this.app.InScopeAsync(sp => sp.GetRequiredService<MediaPositionEqTypeService>().DeleteAsync(id)));
+    }
+
+    public void Dispose() => this.app.Dispose();
+}
