@@ -2,6 +2,7 @@ using Application;
 using Application.BaiduAis;
 using Application.Iots;
 using Application.ThirdClouds;
+using Core;
 using Application.CloudMqtts;
 using Application.LocalMqtts;
 using Application.LocalNetworks;
@@ -45,6 +46,11 @@ namespace HostApp
             services.AddMemoryCache();
             services.AddHttpContextAccessor();
             services.AddScoped<IUserAccessor, HttpUserAccessor>();
+            services.AddScoped(serviceProvider => serviceProvider.GetRequiredService<IpFactory>().CreateIpManager());
+            foreach (var handlerType in typeof(ICloudMqttMessageHandler).Assembly.GetTypes().Where(item => item.IsClass && !item.IsAbstract && typeof(ICloudMqttMessageHandler).IsAssignableFrom(item)))
+            {
+                services.AddSingleton(typeof(ICloudMqttMessageHandler), handlerType);
+            }
 
             services.AddDataProtection().PersistKeysToFileSystem(DataProtectionKey.Directory);
             services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme).AddCookie();

@@ -132,6 +132,11 @@ namespace System.Linq
                 action(item);
             }
         }
+
+        /// <summary>
+        /// 按键去重，保留每个键的第一个元素
+        /// </summary>
+        public static IEnumerable<T> Distinct<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector) => source.DistinctBy(keySelector);
     }
 }
 

@@ -1,4 +1,5 @@
 using Application;
+using Application.LocalMqtts;
 using Application.LocalNetworks;
 using Core;
 using Domain;
@@ -6,6 +7,8 @@ using Domain.Models;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using MQTTnet.Server;
+using System.Net;
+using System.Net.Sockets;
 
 namespace Application.Tests;
 
@@ -17,6 +20,8 @@ public sealed class AppServices : IDisposable
     private readonly string dbFile = Path.Combine(Path.GetTempPath(), $"app-tests-{Guid.NewGuid():N}.db");
 
     public ServiceProvider Services { get; }
+
+    public int MqttPort { get; } = GetFreePort();
 
     public AppServices()
     {
@@ -31,7 +36,17 @@ public sealed class AppServices : IDisposable
         services.AddMemoryCache();
         services.AddDependencies(configuration, typeof(ListenOptions).Assembly);
         services.AddSqlDbContext(configuration);
-        services.AddSingleton(new MqttServerFactory().CreateMqttServer(new MqttServerOptionsBuilder().Build()));
+        services.AddSingleton(sp =>
+        {
+            // joined as the host joins it; started only by the tests that connect to it
+            var mqttServer = new MqttServerFactory().CreateMqttServer(new MqttServerOptionsBuilder().WithDefaultEndpoint().WithDefaultEndpointPort(this.MqttPort).Build());
+            var stateHandler = sp.GetRequiredService<LocalMqttClientStateHandler>();
+            mqttServer.ValidatingConnectionAsync += sp.GetRequiredService<MqttClientIdIConflictProvider>().ValidateConnectionAsync;
+            mqttServer.ClientConnectedAsync += stateHandler.HandleClientConnectedAsync;
+            mqttServer.ClientDisconnectedAsync += stateHandler.HandleClientDisconnectedAsync;
+            sp.GetRequiredService<MqttSubscriptionProvider>().Attach(mqttServer);
+            return mqttServer;
+        });
         services.AddScoped(sp => sp.GetRequiredService<IpFactory>().CreateIpManager());
         this.Services = services.BuildServiceProvider();
 
@@ -49,6 +64,15 @@ public sealed class AppServices : IDisposable
     {
         using var scope = this.Services.CreateScope();
         return await action(scope.ServiceProvider);
+    }
+
+    private static int GetFreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 
     public void Dispose()

@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Principal;
-using QMapper.Core;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -48,13 +48,13 @@ namespace MachineApi.Controllers.EntranceApi.v1
 
             switch (logType)
             {
-                case LogType.Alarm:
+                case LogType.AlarmLog:
                     log = await this.alarmLogService.UpdateImageAsync(id, path);
                     break;
-                case LogType.Unlock:
+                case LogType.UnlockLog:
                     log = await this.unlockLogService.UpdateImageAsync(id, path);
                     break;
-                case LogType.Intercom:
+                case LogType.IntercomLog:
                     log = await this.intercomLogService.UpdateImageAsync(id, path);
                     break;
             }
