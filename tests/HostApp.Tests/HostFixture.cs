@@ -22,17 +22,44 @@ namespace HostApp.Tests
         public int UdpPort { get; } = FreePort(SocketType.Dgram);
         public Uri BaseAddress => new($"http://127.0.0.1:{this.HttpPort}/");
 
-        public HostFixture()
+        private readonly System.Text.StringBuilder output = new();
+
+        /// <summary>
+        /// What the host wrote to its console so far.
+        /// </summary>
+        public string Output
         {
-            var configuration = typeof(HostFixture).Assembly.Location.Contains("Release") ? "Release" : "Debug";
-            var output = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../003_HostApp/src/bin", configuration, "net10.0"));
-            this.Folder = Path.Combine(Path.GetTempPath(), "hostapp-" + Guid.NewGuid().ToString("N"));
-            CopyDirectory(output, this.Folder);
-            foreach (var state in new[] { "db", "logs", "keys" })
+            get { lock (this.output) return this.output.ToString(); }
+        }
+
+        public HostFixture()
+            : this(null)
+        {
+        }
+
+        /// <summary>
+        /// Starts the host again in the folder of an earlier one.
+        /// </summary>
+        public static HostFixture StartIn(string folder) => new(folder);
+
+        /// <summary>
+        /// Starts the host in <paramref name="folder"/>, or in a fresh copy of the build output when it is null.
+        /// </summary>
+        private HostFixture(string? folder)
+        {
+            if (folder == null)
             {
-                if (Directory.Exists(Path.Combine(this.Folder, state)))
-                    Directory.Delete(Path.Combine(this.Folder, state), true);
+                var configuration = typeof(HostFixture).Assembly.Location.Contains("Release") ? "Release" : "Debug";
+                var build = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../003_HostApp/src/bin", configuration, "net10.0"));
+                folder = Path.Combine(Path.GetTempPath(), "hostapp-" + Guid.NewGuid().ToString("N"));
+                CopyDirectory(build, folder);
+                foreach (var state in new[] { "db", "logs", "keys" })
+                {
+                    if (Directory.Exists(Path.Combine(folder, state)))
+                        Directory.Delete(Path.Combine(folder, state), true);
+                }
             }
+            this.Folder = folder;
 
             var arguments = $"--ListenOptions:Tcp:Http={this.HttpPort} --ListenOptions:Tcp:Mqtt={this.MqttPort} --ListenOptions:Udp:Broadcast={this.UdpPort} " +
                 $"--ListenOptions:Udp:RM_Reply={FreePort(SocketType.Dgram)} --ThirdCloudOptions:CommunityValidateUri={this.BaseAddress}thirdCloudApi/Communities/{{id}} " +
@@ -43,8 +70,8 @@ namespace HostApp.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
             })!;
-            this.process.OutputDataReceived += (_, e) => { };
-            this.process.ErrorDataReceived += (_, e) => { };
+            this.process.OutputDataReceived += (_, e) => { lock (this.output) this.output.AppendLine(e.Data); };
+            this.process.ErrorDataReceived += (_, e) => { lock (this.output) this.output.AppendLine(e.Data); };
             this.process.BeginOutputReadLine();
             this.process.BeginErrorReadLine();
 
@@ -61,7 +88,7 @@ namespace HostApp.Tests
                 }
                 Thread.Sleep(200);
             }
-            throw new InvalidOperationException("the host did not answer HTTP");
+            throw new InvalidOperationException("the host did not answer HTTP: " + this.Output);
         }
 
         /// <summary>
