@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -32,6 +33,8 @@ namespace HostApp
             return Host.CreateDefaultBuilder(args)
                 .UseContentRoot(AppContext.BaseDirectory)
                 .ConfigureAppConfiguration(config => config.AddJsonFile("dbsettings.json", optional: true))
+                // 按天的日志文件logs/log{yyyyMMdd}.txt，云端可以读取
+                .ConfigureLogging(logging => logging.AddFile("logs/log{Date}.txt"))
                 .ConfigureWebHostDefaults(web => web.UseStartup<Startup>());
         }
     }

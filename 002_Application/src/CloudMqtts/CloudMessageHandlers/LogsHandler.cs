@@ -15,7 +15,7 @@ namespace Application.CloudMqtts.CloudMessageHandlers
 
         protected override async Task<string> HandleAsync(DateTime data)
         {
-            var filePath = @$"logs\log{data.ToString("yyyyMMdd")}.txt";
+            var filePath = Path.Combine("logs", $"log{data.ToString("yyyyMMdd")}.txt");
             if (File.Exists(filePath) == false)
             {
                 throw new ArgumentException($"{data.Date}无日志文件");
