@@ -3,6 +3,7 @@ using Application.BaiduAis;
 using Application.Iots;
 using Application.ThirdClouds;
 using Core;
+using Core.Web;
 using Application.CloudMqtts;
 using Application.LocalMqtts;
 using Application.LocalNetworks;
@@ -14,6 +15,8 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.DataProtection;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http.Features;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -21,6 +24,7 @@ using Microsoft.Extensions.Options;
 using MQTTnet.Server;
 using Principal;
 using System;
+using System.Linq;
 
 namespace HostApp
 {
@@ -67,8 +71,24 @@ namespace HostApp
             services.AddHttpApi<IThirdCloudApi>();
             services.AddHttpMouseClient();
 
-            services.AddControllers()
+            services.AddControllers(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true)
                 .AddApplicationPart(typeof(MachineApi.IApiResult).Assembly)
+                .ConfigureApiBehaviorOptions(options => options.InvalidModelStateResponseFactory = context =>
+                {
+                    // 参数错误以各自的接口结果回复
+                    var message = context.ModelState.Values.SelectMany(item => item.Errors).Select(item => item.ErrorMessage).FirstOrDefault();
+                    if (context.ActionDescriptor is ControllerActionDescriptor action && typeof(MachineApi.ApiController).IsAssignableFrom(action.ControllerTypeInfo))
+                    {
+                        var machineResult = context.ActionDescriptor.CreateDeclaredResult<MachineApi.IApiResult>(new MachineApi.ApiResult<object>());
+                        machineResult.Code = MachineApi.Code.ParameterError;
+                        machineResult.Msg = message;
+                        return new ObjectResult(machineResult);
+                    }
+                    var result = context.ActionDescriptor.CreateDeclaredResult<ApiResult>(new ApiResult<object>());
+                    result.Code = Code.ParameterError;
+                    result.Message = message;
+                    return new ObjectResult(result);
+                })
                 .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new System.Text.Json.Serialization.JsonLocalDateTimeConverter("yyyy-MM-dd HH:mm:ss")));
 
             // 本地mqtt服务

@@ -24,6 +24,7 @@ namespace Servers
                 options.Listen(IPAddress.Loopback, tunnelPort);
             });
 
+            builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
             var app = builder.Build();
             var cloudBroker = new CloudBroker(configuration, app.Logger);
             await cloudBroker.StartAsync(mqttPort);

@@ -110,7 +110,7 @@ namespace Servers
             TunnelResponse response;
             try
             {
-                response = await tunnel.SendAsync(tunnelRequest, context.RequestAborted).WaitAsync(this.timeout);
+                response = await tunnel.SendAsync(tunnelRequest, this.timeout, context.RequestAborted);
             }
             catch (TimeoutException)
             {
@@ -155,9 +155,9 @@ namespace Servers
             public WebSocket WebSocket { get; set; } = default!;
 
             /// <summary>
-            /// 发送请求并等待客户端的响应
+            /// 发送请求并在超时前等待客户端的响应
             /// </summary>
-            public async Task<TunnelResponse> SendAsync(TunnelRequest request, CancellationToken cancellationToken)
+            public async Task<TunnelResponse> SendAsync(TunnelRequest request, TimeSpan timeout, CancellationToken cancellationToken)
             {
                 var answer = new TaskCompletionSource<TunnelResponse>(TaskCreationOptions.RunContinuationsAsynchronously);
                 this.pending[request.Id] = answer;
@@ -172,7 +172,7 @@ namespace Servers
                     {
                         this.sendLock.Release();
                     }
-                    return await answer.Task.WaitAsync(cancellationToken);
+                    return await answer.Task.WaitAsync(timeout, cancellationToken);
                 }
                 finally
                 {

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
+using Core.Web;
 using Principal;
 using System;
 using System.Threading.Tasks;
@@ -54,8 +55,10 @@ namespace MachineApi
     {
         public void OnException(ExceptionContext context)
         {
-            var code = context.Exception is ArgumentException ? Code.ParameterError : Code.ServiceError;
-            context.Result = new ObjectResult(new ApiResult<object> { Code = code, Msg = context.Exception.Message });
+            var result = context.ActionDescriptor.CreateDeclaredResult<IApiResult>(new ApiResult<object>());
+            result.Code = context.Exception is ArgumentException ? Code.ParameterError : Code.ServiceError;
+            result.Msg = context.Exception.Message;
+            context.Result = new ObjectResult(result);
             context.ExceptionHandled = true;
         }
     }

@@ -76,9 +76,30 @@ namespace Core.Web
         public void OnException(ExceptionContext context)
         {
             var exception = context.Exception is AggregateException aggregate ? aggregate.GetBaseException() : context.Exception;
-            var code = exception is ArgumentException ? Code.ParameterError : Code.ServiceError;
-            context.Result = new ObjectResult(new ApiResult<object> { Code = code, Message = exception.Message });
+            var result = context.ActionDescriptor.CreateDeclaredResult<ApiResult>(new ApiResult<object>());
+            result.Code = exception is ArgumentException ? Code.ParameterError : Code.ServiceError;
+            result.Message = exception.Message;
+            context.Result = new ObjectResult(result);
             context.ExceptionHandled = true;
+        }
+    }
+
+    /// <summary>
+    /// Action描述拓展
+    /// </summary>
+    public static class ActionDescriptorExtensions
+    {
+        /// <summary>
+        /// 创建action声明的返回类型的结果对象，使错误结果的数据为该类型的默认值
+        /// </summary>
+        public static TResult CreateDeclaredResult<TResult>(this Microsoft.AspNetCore.Mvc.Abstractions.ActionDescriptor descriptor, TResult fallback) where TResult : class
+        {
+            var type = (descriptor as Microsoft.AspNetCore.Mvc.Controllers.ControllerActionDescriptor)?.MethodInfo.ReturnType;
+            if (type is { IsGenericType: true } && type.GetGenericTypeDefinition() == typeof(Task<>))
+            {
+                type = type.GetGenericArguments()[0];
+            }
+            return type != null && !type.IsAbstract && typeof(TResult).IsAssignableFrom(type) ? (TResult)Activator.CreateInstance(type)! : fallback;
         }
     }
 
