@@ -67,9 +67,10 @@ namespace HostApp
             services.AddHttpApi<IThirdCloudApi>();
             services.AddHttpMouseClient();
 
-            services.AddControllers()
+            services.AddControllers(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true)
                 .AddApplicationPart(typeof(MachineApi.IApiResult).Assembly)
-                .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new System.Text.Json.Serialization.JsonLocalDateTimeConverter("yyyy-MM-dd HH:mm:ss")));
+                .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new System.Text.Json.Serialization.JsonLocalDateTimeConverter("yyyy-MM-dd HH:mm:ss")))
+                .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new FormToJsonValueConverter()));
 
             // 本地mqtt服务
             var mqttPort = this.Configuration.GetValue<int>("ListenOptions:Tcp:Mqtt");
