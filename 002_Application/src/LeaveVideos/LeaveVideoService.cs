@@ -188,6 +188,7 @@ namespace Application.LeaveVideos
             catch (Exception ex)
             {
                 logger.LogError(ex, "启动音频提升单量转换进程异常");
+                manualTask.SetResult(null);
             }
             await manualTask;
         }
