@@ -1,0 +1,89 @@
+using System.Net;
+using System.Net.Http.Json;
+using System.Text.Json;
+using Xunit;
+using static HostApp.Tests.JsonResults;
+
+namespace HostApp.Tests
+{
+    /// <summary>
+    /// The rules the device jobs rest on: form posts turned into JSON, device authorization, the V1 page and device results.
+    /// </summary>
+    [Collection("host")]
+    public class DeviceRulesTests
+    {
+        private readonly HostFixture host;
+
+        public DeviceRulesTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public async Task FormValuesReachAJsonBoundActionWithTheirTypes()
+        {
+            var site = await DeviceSite.CreateAsync(this.host);
+            using var entrance = await site.LoginEntranceAsync(site.Entrance1);
+            var form = Form(("unlockType", "Face"), ("isIn", "true"), ("temperature", "36.5"), ("similarity", ""), ("unlockTime", "2026-12-18 10:05:00"), ("houseName", site.Entrance1));
+            await entrance.PostAsync("api/entrance/logs/unlock", form).DataAsync();
+
+            var logs = (await site.Admin.GetAsync("adminapi/logs/unlocks?pageIndex=0&pageSize=1000").DataAsync()).GetProperty("dataArray");
+            var log = logs.EnumerateArray().Single(item => item.GetProperty("houseName").GetString() == site.Entrance1);
+            Assert.Equal(6, log.GetProperty("unlockType").GetInt32());
+            Assert.True(log.GetProperty("isIn").GetBoolean());
+            Assert.Equal(36.5, log.GetProperty("temperature").GetDouble());
+            Assert.Equal(JsonValueKind.Null, log.GetProperty("similarity").ValueKind);
+            Assert.Equal("2026-12-18 10:05:00", log.GetProperty("unlockTime").GetString());
+
+            var wrong = await entrance.PostAsync("api/entrance/logs/alarm", Form(("alarmType", "none"), ("alarmTime", "2026-12-18 10:05:00"))).ReadAsync();
+            Assert.Equal(10, wrong.GetProperty("code").GetInt32());
+        }
+
+        [Fact]
+        public async Task DeviceRoutesAcceptOnlyTheirMachineTypeAndIndoorRoutesAreOpen()
+        {
+            var site = await DeviceSite.CreateAsync(this.host);
+            using var entrance = await site.LoginEntranceAsync(site.Entrance1);
+            using var calling = await site.LoginCallingAsync();
+            using var anonymous = this.host.CreateClient();
+
+            foreach (var (client, route) in new[] { (calling, "api/entrance/indoormachine/getall"), (entrance, "api/calling/indoormachine/getall"), (anonymous, "api/entrance/media/positions") })
+            {
+                var response = await client.GetAsync(route);
+                Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+                Assert.Equal(2, (await response.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
+            }
+            var upload = await anonymous.PostAsync("api/entrance/logs/updateimage?id=x&logType=AlarmLog", new ByteArrayContent(new byte[] { 1 }));
+            Assert.Equal(HttpStatusCode.Unauthorized, upload.StatusCode);
+
+            await entrance.GetAsync("api/entrance/indoormachine/getall").DataAsync();
+            await calling.GetAsync("api/calling/indoormachine/getall").DataAsync();
+            await anonymous.GetAsync($"api/indoor/indoormachine/getall?roomStructId={site.Room1Id}").DataAsync();
+        }
+
+        [Fact]
+        public async Task V1PageHasItsFourFieldsAndPagesThroughTheRows()
+        {
+            var site = await DeviceSite.CreateAsync(this.host);
+            using var entrance = await site.LoginEntranceAsync(site.Entrance1);
+            var first = await entrance.GetAsync("api/entrance/house/getpage?pageIndex=0&pageSize=1").DataAsync();
+            Assert.Equal(new[] { "pageIndex", "pageSize", "totalCount", "dataArray" }, first.EnumerateObject().Select(item => item.Name));
+            Assert.Equal((0, 1, 2), (first.GetProperty("pageIndex").GetInt32(), first.GetProperty("pageSize").GetInt32(), first.GetProperty("totalCount").GetInt32()));
+
+            var second = await entrance.GetAsync("api/entrance/house/getpage?pageIndex=1&pageSize=1").DataAsync();
+            var houses = first.GetProperty("dataArray").Ids().Concat(second.GetProperty("dataArray").Ids());
+            Assert.Equal(new[] { site.House1, site.House2 }.Order(), houses.Order());
+        }
+
+        [Fact]
+        public async Task DeviceErrorsAnswerAsDeviceResults()
+        {
+            using var device = this.host.CreateClient();
+            var failed = await device.GetAsync("api/indoor/announcement/getall?roomStructId=none").ReadAsync();
+            Assert.Equal(12, failed.GetProperty("code").GetInt32());
+            Assert.False(string.IsNullOrEmpty(failed.GetProperty("msg").GetString()));
+
+            Assert.Equal(HttpStatusCode.NotFound, (await device.PostAsync("api/none", Form(("a", "1")))).StatusCode);
+        }
+    }
+}
