@@ -89,7 +89,8 @@ namespace HostApp
                     result.Message = message;
                     return new ObjectResult(result);
                 })
-                .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new System.Text.Json.Serialization.JsonLocalDateTimeConverter("yyyy-MM-dd HH:mm:ss")));
+                .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new System.Text.Json.Serialization.JsonLocalDateTimeConverter("yyyy-MM-dd HH:mm:ss")))
+                .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new FormToJsonValueConverter()));
 
             // 本地mqtt服务
             var mqttPort = this.Configuration.GetValue<int>("ListenOptions:Tcp:Mqtt");

@@ -15,6 +15,7 @@ namespace HostApp.Tests
         public static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
 
         private readonly Process process;
+        private readonly bool ownsFolder;
 
         public string Folder { get; }
         public int HttpPort { get; } = FreePort(SocketType.Stream);
@@ -47,6 +48,7 @@ namespace HostApp.Tests
         /// </summary>
         private HostFixture(string? folder)
         {
+            this.ownsFolder = folder == null;
             if (folder == null)
             {
                 var configuration = typeof(HostFixture).Assembly.Location.Contains("Release") ? "Release" : "Debug";
@@ -117,6 +119,10 @@ namespace HostApp.Tests
             }
             catch (InvalidOperationException)
             {
+            }
+            if (this.ownsFolder)
+            {
+                Directory.Delete(this.Folder, true);
             }
         }
 
