@@ -48,6 +48,7 @@ namespace Servers
             var options = new MqttServerOptionsBuilder()
                 .WithDefaultEndpoint()
                 .WithDefaultEndpointBoundIPAddress(IPAddress.Loopback)
+                .WithDefaultEndpointBoundIPV6Address(IPAddress.IPv6Loopback)
                 .WithDefaultEndpointPort(port)
                 .Build();
             this.server = new MqttServerFactory().CreateMqttServer(options);

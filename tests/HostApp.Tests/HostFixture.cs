@@ -40,12 +40,17 @@ namespace HostApp.Tests
         /// <summary>
         /// Starts the host again in the folder of an earlier one.
         /// </summary>
-        public static HostFixture StartIn(string folder) => new(folder);
+        public static HostFixture StartIn(string folder, string? arguments = null) => new(folder, arguments);
+
+        /// <summary>
+        /// Starts a host in a fresh copy of the build output with more arguments (a later value of a key wins).
+        /// </summary>
+        public static HostFixture StartWith(string arguments) => new(null, arguments);
 
         /// <summary>
         /// Starts the host in <paramref name="folder"/>, or in a fresh copy of the build output when it is null.
         /// </summary>
-        private HostFixture(string? folder)
+        private HostFixture(string? folder, string? extraArguments = null)
         {
             if (folder == null)
             {
@@ -61,9 +66,13 @@ namespace HostApp.Tests
             }
             this.Folder = folder;
 
+            // outside servers at a closed port, so the host talks to no stand-in that may run on the default ports
+            var closed = FreePort(SocketType.Stream);
             var arguments = $"--ListenOptions:Tcp:Http={this.HttpPort} --ListenOptions:Tcp:Mqtt={this.MqttPort} --ListenOptions:Udp:Broadcast={this.UdpPort} " +
                 $"--ListenOptions:Udp:RM_Reply={FreePort(SocketType.Dgram)} --ThirdCloudOptions:CommunityValidateUri={this.BaseAddress}thirdCloudApi/Communities/{{id}} " +
-                Environment.GetEnvironmentVariable("HOSTAPP_TEST_ARGS");
+                $"--IBaidubceFaceApi:HttpHost=http://127.0.0.1:{closed}/ --IBaidubceFaceApi:Endpoint=http://127.0.0.1:{closed}/oauth/2.0/token --IIotApi:HttpHost=http://127.0.0.1:{closed}/ " +
+                $"--CloudMqttOptions:Port={closed} --HttpMouse:ServerUri=ws://127.0.0.1:{closed}/ --HttpMouse:ClientUri={this.BaseAddress} --AutoUpgraderOptions:Address=http://127.0.0.1:{closed}/ " +
+                Environment.GetEnvironmentVariable("HOSTAPP_TEST_ARGS") + " " + extraArguments;
             this.process = Process.Start(new ProcessStartInfo(Path.Combine(this.Folder, "HostApp"), arguments)
             {
                 WorkingDirectory = this.Folder,

@@ -132,7 +132,7 @@ namespace Application.CloudMqtts
                         stopReconnectFlag = true;
                         return;
                     }
-                    this.logger.LogInformation("mqtt重连ok.");
+                    this.logger.LogInformation(reconnectResult.ResultCode == MqttClientConnectResultCode.Success ? "mqtt重连ok." : "mqtt重连失败: " + reconnectResult.ResultCode);
                 }
                 catch (Exception ex)
                 {
