@@ -15,7 +15,6 @@ namespace HostApp.Tests
         public static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
 
         private readonly Process process;
-        private readonly bool ownsFolder;
 
         public string Folder { get; }
         public int HttpPort { get; } = FreePort(SocketType.Stream);
@@ -53,7 +52,6 @@ namespace HostApp.Tests
         /// </summary>
         private HostFixture(string? folder, string? extraArguments = null)
         {
-            this.ownsFolder = folder == null;
             if (folder == null)
             {
                 var configuration = typeof(HostFixture).Assembly.Location.Contains("Release") ? "Release" : "Debug";
@@ -65,6 +63,9 @@ namespace HostApp.Tests
                     if (Directory.Exists(Path.Combine(folder, state)))
                         Directory.Delete(Path.Combine(folder, state), true);
                 }
+                // a later host may start again in this copy, so it goes when the test run ends
+                var copy = folder;
+                AppDomain.CurrentDomain.ProcessExit += (_, _) => Directory.Delete(copy, true);
             }
             this.Folder = folder;
 
@@ -128,10 +129,6 @@ namespace HostApp.Tests
             }
             catch (InvalidOperationException)
             {
-            }
-            if (this.ownsFolder)
-            {
-                Directory.Delete(this.Folder, true);
             }
         }
 
