@@ -67,7 +67,7 @@ namespace HostApp
             services.AddHttpApi<IThirdCloudApi>();
             services.AddHttpMouseClient();
 
-            services.AddControllers()
+            services.AddControllers(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true)
                 .AddApplicationPart(typeof(MachineApi.IApiResult).Assembly)
                 .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new System.Text.Json.Serialization.JsonLocalDateTimeConverter("yyyy-MM-dd HH:mm:ss")));
 

@@ -12,6 +12,7 @@ namespace Core.Web
     /// </summary>
     [ApiController]
     [ApiResultExceptionFilter]
+    [ApiResultModelStateFilter]
     public abstract class ApiController
     {
         /// <summary>
@@ -79,6 +80,29 @@ namespace Core.Web
             var code = exception is ArgumentException ? Code.ParameterError : Code.ServiceError;
             context.Result = new ObjectResult(new ApiResult<object> { Code = code, Message = exception.Message });
             context.ExceptionHandled = true;
+        }
+    }
+
+    /// <summary>
+    /// 模型验证失败时以<see cref="ApiResult"/>回复参数错误，先于[ApiController]的400回复
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
+    public class ApiResultModelStateFilterAttribute : Attribute, IActionFilter, IOrderedFilter
+    {
+        public int Order => -3000;
+
+        public void OnActionExecuting(ActionExecutingContext context)
+        {
+            if (context.ModelState.IsValid == false)
+            {
+                var error = context.ModelState.Values.SelectMany(item => item.Errors).First();
+                var message = string.IsNullOrEmpty(error.ErrorMessage) ? error.Exception?.Message : error.ErrorMessage;
+                context.Result = new ObjectResult(new ApiResult<object> { Code = Code.ParameterError, Message = message });
+            }
+        }
+
+        public void OnActionExecuted(ActionExecutedContext context)
+        {
         }
     }
 
