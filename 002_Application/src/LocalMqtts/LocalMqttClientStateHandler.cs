@@ -130,7 +130,8 @@ namespace Application.LocalMqtts
                 var callingType = db.CallingMachine.Where(item => item.Id == clientId).Select(cm => MachineType.CM);
                 var indoorType = db.IndoorMachine.Where(item => item.Id == clientId).Select(im => MachineType.IM);
                 var roomType = db.RoomEntranceMachine.Where(item => item.Id == clientId).Select(rm => MachineType.RM);
-                return await entranceType.Union(callingType).Union(indoorType).Union(roomType).FirstOrDefaultAsync();
+                var alarmType = db.MultiChannelAlarm.Where(item => item.Id == clientId).Select(ma => MachineType.MA);
+                return await entranceType.Union(callingType).Union(indoorType).Union(roomType).Union(alarmType).FirstOrDefaultAsync();
 #nullable enable
             });
         }

@@ -54,6 +54,7 @@ namespace Application.LocalMqtts
                 .Union(db.CallingMachine.Select(item => item.Id))             // 呼叫主机
                 .Union(db.IndoorMachine.Select(item => item.Id))              // 室内机
                 .Union(db.RoomEntranceMachine.Select(item => item.Id))        // 房间门口机
+                .Union(db.MultiChannelAlarm.Select(item => item.Id))          // 多路报警器
                 .ToArrayAsync();
 
             foreach (var clientId in clientIds)
