@@ -21,10 +21,9 @@ namespace HostApp.Controllers.AdminApi.v1
         public ApiResult<Page<DbFileInfo>> Get(int pageIndex, int pageSize, string orderBy = "CreateTime desc")
         {
             var predicate = GetQueryPredicate<DbFileInfo>(true);
-            var data = backupService.GetBackupFiles().ToArray();
+            var data = backupService.GetBackupFiles().AsQueryable().Where(predicate).ToArray();
             var page = data
                 .AsQueryable()
-                .Where(predicate)
                 .OrderBy(orderBy)
                 .Skip(pageIndex * pageSize)
                 .Take(pageSize)
@@ -50,7 +49,7 @@ namespace HostApp.Controllers.AdminApi.v1
         [HttpDelete("{filepath}")]
         public ApiResult<bool> Delete(string filepath)
         {
-            File.Delete(filepath);
+            backupService.GetBackupFiles().FirstOrDefault(item => item.Name == Path.GetFileName(filepath))?.Delete();
             return true;
         }
 
