@@ -15,6 +15,8 @@ namespace HostApp.Tests
         public static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
 
         private readonly Process process;
+        private readonly TcpListener faceServer = new(IPAddress.Loopback, 0);
+        private readonly MQTTnet.Server.MqttServer cloudBroker;
 
         public string Folder { get; }
         public int HttpPort { get; } = FreePort(SocketType.Stream);
@@ -61,8 +63,17 @@ namespace HostApp.Tests
             }
             this.Folder = folder;
 
+            // outside servers: the face API is reachable but fails every call, the IoT API is down, the cloud MQTT broker is up
+            var cloudPort = FreePort(SocketType.Stream);
+            this.cloudBroker = new MQTTnet.Server.MqttServerFactory().CreateMqttServer(new MQTTnet.Server.MqttServerOptionsBuilder().WithDefaultEndpoint().WithDefaultEndpointPort(cloudPort).Build());
+            this.cloudBroker.StartAsync().Wait();
+            this.faceServer.Start();
+            _ = AnswerUnavailableAsync(this.faceServer);
+            var faceUri = $"http://127.0.0.1:{((IPEndPoint)this.faceServer.LocalEndpoint).Port}/";
             var arguments = $"--ListenOptions:Tcp:Http={this.HttpPort} --ListenOptions:Tcp:Mqtt={this.MqttPort} --ListenOptions:Udp:Broadcast={this.UdpPort} " +
                 $"--ListenOptions:Udp:RM_Reply={FreePort(SocketType.Dgram)} --ThirdCloudOptions:CommunityValidateUri={this.BaseAddress}thirdCloudApi/Communities/{{id}} " +
+                $"--IBaidubceFaceApi:HttpHost={faceUri} --IBaidubceFaceApi:Endpoint={faceUri}oauth/2.0/token --IIotApi:HttpHost=http://127.0.0.1:{FreePort(SocketType.Stream)}/ " +
+                $"--CloudMqttOptions:Port={cloudPort} " +
                 Environment.GetEnvironmentVariable("HOSTAPP_TEST_ARGS");
             this.process = Process.Start(new ProcessStartInfo(Path.Combine(this.Folder, "HostApp"), arguments)
             {
@@ -110,6 +121,8 @@ namespace HostApp.Tests
 
         public void Dispose()
         {
+            this.faceServer.Stop();
+            this.cloudBroker.Dispose();
             try
             {
                 this.process.Kill(true);
@@ -117,6 +130,25 @@ namespace HostApp.Tests
             }
             catch (InvalidOperationException)
             {
+            }
+        }
+
+        /// <summary>
+        /// Answers every request with 503, as an outside server that is up but failing.
+        /// </summary>
+        private static async Task AnswerUnavailableAsync(TcpListener listener)
+        {
+            while (true)
+            {
+                using var socket = await listener.AcceptSocketAsync();
+                try
+                {
+                    await socket.ReceiveAsync(new byte[64 * 1024], SocketFlags.None);
+                    await socket.SendAsync("HTTP/1.1 503 Service Unavailable\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"u8.ToArray(), SocketFlags.None);
+                }
+                catch (SocketException)
+                {
+                }
             }
         }
 

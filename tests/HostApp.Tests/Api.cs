@@ -1,0 +1,121 @@
+using System.Collections.Concurrent;
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json;
+using MQTTnet;
+using Xunit;
+
+namespace HostApp.Tests
+{
+    /// <summary>
+    /// Calls of the admin API as the web page makes them, read as ApiResult {code, message, data}.
+    /// </summary>
+    public static class Api
+    {
+        public static async Task<JsonElement> CallAsync(this HttpClient client, HttpMethod method, string uri, object? body = null)
+        {
+            using var request = new HttpRequestMessage(method, uri) { Content = body as HttpContent ?? (body == null ? null : JsonContent.Create(body)) };
+            using var response = await client.SendAsync(request);
+            return await response.Content.ReadFromJsonAsync<JsonElement>();
+        }
+
+        /// <summary>
+        /// The data of a call that must succeed.
+        /// </summary>
+        public static async Task<JsonElement> OkAsync(this HttpClient client, HttpMethod method, string uri, object? body = null)
+        {
+            var result = await client.CallAsync(method, uri, body);
+            Assert.True(result.GetProperty("code").GetInt32() == 0, result.ToString());
+            return result.GetProperty("data");
+        }
+
+        public static Task<JsonElement> GetOkAsync(this HttpClient client, string uri) => client.OkAsync(HttpMethod.Get, uri);
+
+        /// <summary>
+        /// The message of a call that must fail with the given code.
+        /// </summary>
+        public static async Task<string?> FailAsync(this HttpClient client, HttpMethod method, string uri, object? body = null, int code = 10)
+        {
+            var result = await client.CallAsync(method, uri, body);
+            Assert.Equal(code, result.GetProperty("code").GetInt32());
+            return result.GetProperty("message").GetString();
+        }
+
+        public static string Str(this JsonElement element, string name) => element.GetProperty(name).GetString()!;
+
+        public static JsonElement[] Items(this JsonElement page) => page.GetProperty("dataArray").EnumerateArray().ToArray();
+
+        /// <summary>
+        /// A name no other test has used.
+        /// </summary>
+        public static string Unique() => Random.Shared.Next(100000, 999999).ToString();
+
+        private static int building = Random.Shared.Next(100, 500);
+
+        /// <summary>
+        /// A new building under the root: b栋 - 1单元 - rooms 101室 and 102室; full name to id.
+        /// </summary>
+        public static async Task<Dictionary<string, string>> CreateBuildingAsync(this HttpClient admin)
+        {
+            var number = Interlocked.Increment(ref building);
+            var ranges = new[] { new { name = "栋", start = number, end = number }, new { name = "单元", start = 1, end = 1 }, new { name = "层", start = 1, end = 1 }, new { name = "室", start = 1, end = 2 } };
+            await admin.OkAsync(HttpMethod.Post, "adminapi/roomstructs/Batch", ranges);
+            var nodes = new Dictionary<string, string>();
+            void Walk(JsonElement node)
+            {
+                if (node.Str("fullName").StartsWith($"{number}栋"))
+                    nodes[node.Str("fullName")[$"{number}".Length..]] = node.Str("id");
+                foreach (var child in node.GetProperty("children").EnumerateArray())
+                    Walk(child);
+            }
+            foreach (var root in (await admin.GetOkAsync("adminapi/roomstructs/Trees?isIncludeRoom=true")).EnumerateArray())
+                Walk(root);
+            Assert.Equal(4, nodes.Count);
+            return nodes;
+        }
+    }
+
+    /// <summary>
+    /// A device on the host's MQTT broker: client id = its id, subscribed to local and local/&lt;id&gt;.
+    /// </summary>
+    public sealed class Device : IAsyncDisposable
+    {
+        private readonly IMqttClient client = new MqttClientFactory().CreateMqttClient();
+        private readonly BlockingCollection<(string Topic, JsonElement Message)> messages = new();
+
+        public static async Task<Device> ConnectAsync(HostFixture host, string id, string? localAddress = null)
+        {
+            var device = new Device();
+            device.client.ApplicationMessageReceivedAsync += e =>
+            {
+                device.messages.Add((e.ApplicationMessage.Topic, JsonDocument.Parse(Encoding.UTF8.GetString(e.ApplicationMessage.Payload)).RootElement));
+                return Task.CompletedTask;
+            };
+            var options = new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", host.MqttPort).WithClientId(id).Build();
+            if (localAddress != null)
+                ((MqttClientTcpOptions)options.ChannelOptions).LocalEndpoint = new System.Net.IPEndPoint(System.Net.IPAddress.Parse(localAddress), 0);
+            await device.client.ConnectAsync(options);
+            await device.client.SubscribeAsync(new MqttClientSubscribeOptionsBuilder().WithTopicFilter("local").WithTopicFilter("local/" + id).Build());
+            return device;
+        }
+
+        /// <summary>
+        /// The next push of the given message type (earlier ones of other types are skipped); its topic and data.
+        /// </summary>
+        public (string Topic, JsonElement Data) Next(Application.LocalMqtts.LocalMessageType type)
+        {
+            while (this.messages.TryTake(out var item, TimeSpan.FromSeconds(10)))
+            {
+                if (item.Message.GetProperty("type").GetInt32() == (int)type)
+                    return (item.Topic, item.Message.GetProperty("data"));
+            }
+            throw new TimeoutException($"no {type} push");
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            await this.client.DisconnectAsync();
+            this.client.Dispose();
+        }
+    }
+}
