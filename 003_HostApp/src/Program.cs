@@ -11,11 +11,11 @@ namespace HostApp
     {
         public static void Main(string[] args)
         {
-            // 数据库还原后以reatart参数重启，关闭旧的同名进程
+            // 数据库还原后以reatart参数重启，关闭同一程序文件的旧进程
             if (args.Contains("reatart"))
             {
                 var current = Process.GetCurrentProcess();
-                foreach (var process in Process.GetProcessesByName(current.ProcessName).Where(item => item.Id != current.Id))
+                foreach (var process in Process.GetProcessesByName(current.ProcessName).Where(item => item.Id != current.Id && item.MainModule?.FileName == current.MainModule?.FileName))
                 {
                     process.Kill();
                     process.WaitForExit();

@@ -101,7 +101,7 @@ namespace Application.DbBackups
             this.logger.LogInformation("restore " + backupFile + " ok.");
 
             var file = Process.GetCurrentProcess().MainModule.FileName;
-            _ = Process.Start(file, "reatart");
+            _ = Process.Start(file, Environment.GetCommandLineArgs().Skip(1).Append("reatart"));
             return true;
         }
     }

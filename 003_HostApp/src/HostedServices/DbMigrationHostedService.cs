@@ -37,6 +37,7 @@ namespace HostApp.HostedServices
             var db = scope.GetService<SqlDbContext>();
             scope.GetService<DbBackupService>().AutoBackup(7);
             await this.MigrateDatabaseAsync(db);
+            await db.Database.ExecuteSqlRawAsync("PRAGMA journal_mode=DELETE"); // 备份与还原直接复制db文件，不用WAL日志
             await this.InitDataBaseAsync(db);
         }
 
