@@ -224,28 +224,21 @@ namespace HostApp.Tests
     }
 
     /// <summary>
-    /// B7: the default test host's face API is a closed port, so face checks are off and the API is not called.
+    /// B7: with the face API down, face checks are off and the API is not called.
     /// </summary>
-    [Collection("host")]
     public class FaceApiDownTests
     {
-        private readonly HostFixture host;
-
-        public FaceApiDownTests(HostFixture host)
-        {
-            this.host = host;
-        }
-
         [Fact]
         public async Task B7_FaceChecksAreSkippedWhileTheFaceApiIsDown()
         {
-            using var admin = await this.host.CreateAdminClientAsync();
+            using var host = HostFixture.StartWith("--IBaidubceFaceApi:HttpHost=http://127.0.0.1:1/ --IBaidubceFaceApi:Endpoint=http://127.0.0.1:1/oauth/2.0/token");
+            using var admin = await host.CreateAdminClientAsync();
             Assert.True((await (await admin.PostAsJsonAsync("adminapi/faces", new { base64 = Photos.Small })).Content.ReadFromJsonAsync<JsonElement>()).GetProperty("data").GetBoolean());
 
             var house = await (await admin.PostAsJsonAsync("adminapi/houses", new { name = "B7", houseType = 4, citizenshipImageBase64 = Photos.IdCard })).Content.ReadFromJsonAsync<JsonElement>();
             var face = await (await admin.PostAsJsonAsync($"adminapi/houses/{house.GetProperty("data").GetProperty("id").GetString()}/faces", new { data = Photos.Face })).Content.ReadFromJsonAsync<JsonElement>();
             Assert.Equal(0, face.GetProperty("code").GetInt32());
-            Assert.DoesNotContain("oauth/2.0/token", this.host.Output);
+            Assert.DoesNotContain("oauth/2.0/token", host.Output);
         }
     }
 }
