@@ -87,7 +87,7 @@ namespace HostApp.Tests
             var records = await client.GetAsync("mqttApi/ConflictRecords").DataAsync();
             var record = records.EnumerateArray().Single(item => item.GetProperty("clientId").GetString() == clientId);
             Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, record.GetProperty("ipAdddresses").EnumerateArray().Select(item => item.GetString()).Order());
-            Assert.StartsWith("127.0.0.2:", (await client.GetAsync($"mqttApi/{clientId}/ClientStatus").DataAsync()).GetProperty("endpoint").GetString());
+            Assert.True(await EventuallyAsync(async () => (await client.GetAsync($"mqttApi/{clientId}/ClientStatus").DataAsync()) is { ValueKind: JsonValueKind.Object } status && status.GetProperty("endpoint").GetString()!.StartsWith("127.0.0.2:")));
         }
 
         private Task<bool> IsOnlineEventuallyAsync(HttpClient admin, string route, bool online)

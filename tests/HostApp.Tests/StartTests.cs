@@ -53,6 +53,10 @@ namespace HostApp.Tests
             var trees = await again.GetFromJsonAsync<JsonElement>("adminapi/roomstructs/Trees");
             Assert.Single(trees.GetProperty("data").EnumerateArray());
             Assert.Contains("没有迁移的任务", second.Output);
+
+            // B2 logs the environment, B9 backs the database up before migrating
+            Assert.Contains($"CurrentDirectory: {this.host.Folder}", second.Output);
+            Assert.Contains(Directory.GetFiles(Path.Combine(this.host.Folder, "db", "backups")), file => second.Output.Contains("backup db/backups/" + Path.GetFileName(file)));
         }
     }
 }
