@@ -1,0 +1,32 @@
+using Xunit;
+
+namespace HostApp.Tests
+{
+    /// <summary>
+    /// B11: the host starts the RTSP media server when rtsp/mediaServer.exe is beside it
+    /// </summary>
+    public class RtspTests
+    {
+        [Fact]
+        public async Task B11_MediaServerStartsWithTheWebRoot()
+        {
+            string folder;
+            using (var first = HostFixture.StartWith(""))
+            {
+                folder = first.Folder;
+            }
+            var mediaServer = Path.Combine(folder, "rtsp", "mediaServer.exe");
+            Directory.CreateDirectory(Path.GetDirectoryName(mediaServer)!);
+            await File.WriteAllTextAsync(mediaServer, "#!/bin/sh\necho \"$1\" > started.txt\n");
+            File.SetUnixFileMode(mediaServer, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+
+            using var host = HostFixture.StartIn(folder);
+            var started = Path.Combine(folder, "rtsp", "started.txt");
+            for (var i = 0; i < 50 && !File.Exists(started); i++)
+            {
+                await Task.Delay(100);
+            }
+            Assert.Equal(Path.Combine(folder, "wwwroot"), (await File.ReadAllTextAsync(started)).Trim());
+        }
+    }
+}
