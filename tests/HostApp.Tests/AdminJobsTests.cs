@@ -186,7 +186,7 @@ namespace HostApp.Tests
             var em2 = (await AddEntranceMachineAsync(admin, nodes["栋"])).Str("id");
             var house = (await AddHouseAsync(admin)).Str("id");
             var other = (await AddHouseAsync(admin)).Str("id");
-            await using var device = await Device.ConnectAsync(this.host, em1);
+            await using var device = await DeviceMqtt.ConnectAsync(this.host, em1, "local", "local/" + em1);
 
             Assert.Equal(2, (await admin.OkAsync(Post, $"adminapi/houses/{house}/entranceMachines", new[] { em1, em2 })).GetInt32());
             Assert.Equal(house, device.Next(LocalMessageType.House_AddOrUpdate).Data.Str("id"));
@@ -256,7 +256,7 @@ namespace HostApp.Tests
             Assert.Equal("10.99.0.9", (await admin.GetOkAsync($"adminapi/entrancemachines/{id}")).Str("localIp"));
             Assert.Equal(Resx.deviceOffline, await admin.FailAsync(Post, $"adminapi/entrancemachines/{id}/reboots", code: 1));
 
-            await using (var device = await Device.ConnectAsync(this.host, id))
+            await using (var device = await DeviceMqtt.ConnectAsync(this.host, id, "local", "local/" + id))
             {
                 await WaitOnlineAsync(admin, $"adminapi/entrancemachines/{id}");
                 await admin.OkAsync(Post, $"adminapi/entrancemachines/{id}/reboots");
@@ -338,7 +338,7 @@ namespace HostApp.Tests
             Assert.Equal("局域网对讲ip不能为空", await admin.FailAsync(Put, $"adminapi/multichannelalarms/{id}", new { name = "一层", num = "0101" }));
             Assert.Equal(Resx.deviceOffline, await admin.FailAsync(Post, $"adminapi/multichannelalarms/{id}/reboots", code: 20));
 
-            await using (var device = await Device.ConnectAsync(this.host, id))
+            await using (var device = await DeviceMqtt.ConnectAsync(this.host, id, "local", "local/" + id))
             {
                 for (var i = 0; i < 50 && (await admin.CallAsync(Post, $"adminapi/multichannelalarms/{id}/reboots")).GetProperty("code").GetInt32() != 0; i++)
                     await Task.Delay(100);
@@ -385,7 +385,7 @@ namespace HostApp.Tests
             var nodes = await admin.CreateBuildingAsync();
             var em = (await AddEntranceMachineAsync(admin, nodes["栋"])).Str("id");
             var type = "T" + Unique();
-            await using var device = await Device.ConnectAsync(this.host, em);
+            await using var device = await DeviceMqtt.ConnectAsync(this.host, em, "local", "local/" + em);
             using var machine = this.host.CreateClient();
             var login = await machine.PostAsJsonAsync("api/entrance/system/login", new { account = (await admin.GetOkAsync($"adminapi/entrancemachines/{em}")).Str("loginAccount"), password = "p" });
             Assert.Equal(0, (await login.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
@@ -434,7 +434,7 @@ namespace HostApp.Tests
         {
             using var admin = await this.host.CreateAdminClientAsync();
             var em = (await AddEntranceMachineAsync(admin, "RS0")).Str("id");
-            await using var device = await Device.ConnectAsync(this.host, em);
+            await using var device = await DeviceMqtt.ConnectAsync(this.host, em, "local", "local/" + em);
             var package = "pkg" + Unique();
             var bytes = RandomNumberGenerator.GetBytes(3000);
             var upload = new MultipartFormDataContent { { new ByteArrayContent(bytes), "file", $"{package}_12_1.2.0_5.apk" } };
@@ -559,7 +559,7 @@ namespace HostApp.Tests
         {
             using var client = this.host.CreateClient();
             var id = "u2" + Unique();
-            await using (var device = await Device.ConnectAsync(this.host, id))
+            await using (var device = await DeviceMqtt.ConnectAsync(this.host, id, "local", "local/" + id))
             {
                 Assert.Equal(id, (await client.GetOkAsync($"mqttApi/{id}/ClientStatus")).Str("id"));
                 Assert.Equal(id, (await client.GetOkAsync($"mqttApi/{id}/SessionStatus")).Str("id"));
@@ -568,7 +568,7 @@ namespace HostApp.Tests
                 Assert.Contains((await client.GetOkAsync("mqttApi/ClientStatus")).EnumerateArray(), item => item.Str("id") == id);
                 Assert.Contains((await client.GetOkAsync("mqttApi/Subscriptions")).EnumerateArray(), item => item.Str("clientId") == id);
             }
-            await (await Device.ConnectAsync(this.host, id, "127.0.0.2")).DisposeAsync();
+            await (await DeviceMqtt.ConnectAsync(this.host, id, IPAddress.Parse("127.0.0.2"), "local", "local/" + id)).DisposeAsync();
             var conflict = (await client.GetOkAsync("mqttApi/ConflictRecords")).EnumerateArray().Single(item => item.Str("clientId") == id);
             Assert.Equal(2, conflict.GetProperty("ipAdddresses").GetArrayLength());
         }

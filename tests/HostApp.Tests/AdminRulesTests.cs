@@ -32,7 +32,8 @@ namespace HostApp.Tests
         {
             using var admin = await this.host.CreateAdminClientAsync();
             var nodes = await admin.CreateBuildingAsync();
-            await using var device = await Device.ConnectAsync(this.host, "rs" + Unique());
+            var deviceId = "rs" + Unique();
+            await using var device = await DeviceMqtt.ConnectAsync(this.host, deviceId, "local", "local/" + deviceId);
             var building = Unique() + "栋";
 
             await admin.OkAsync(Put, $"adminapi/roomstructs/{nodes["栋"]}", new { name = building });

@@ -1,8 +1,5 @@
-using System.Collections.Concurrent;
 using System.Net.Http.Json;
-using System.Text;
 using System.Text.Json;
-using MQTTnet;
 using Xunit;
 
 namespace HostApp.Tests
@@ -72,50 +69,6 @@ namespace HostApp.Tests
                 Walk(root);
             Assert.Equal(4, nodes.Count);
             return nodes;
-        }
-    }
-
-    /// <summary>
-    /// A device on the host's MQTT broker: client id = its id, subscribed to local and local/&lt;id&gt;.
-    /// </summary>
-    public sealed class Device : IAsyncDisposable
-    {
-        private readonly IMqttClient client = new MqttClientFactory().CreateMqttClient();
-        private readonly BlockingCollection<(string Topic, JsonElement Message)> messages = new();
-
-        public static async Task<Device> ConnectAsync(HostFixture host, string id, string? localAddress = null)
-        {
-            var device = new Device();
-            device.client.ApplicationMessageReceivedAsync += e =>
-            {
-                device.messages.Add((e.ApplicationMessage.Topic, JsonDocument.Parse(Encoding.UTF8.GetString(e.ApplicationMessage.Payload)).RootElement));
-                return Task.CompletedTask;
-            };
-            var options = new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", host.MqttPort).WithClientId(id).Build();
-            if (localAddress != null)
-                ((MqttClientTcpOptions)options.ChannelOptions).LocalEndpoint = new System.Net.IPEndPoint(System.Net.IPAddress.Parse(localAddress), 0);
-            await device.client.ConnectAsync(options);
-            await device.client.SubscribeAsync(new MqttClientSubscribeOptionsBuilder().WithTopicFilter("local").WithTopicFilter("local/" + id).Build());
-            return device;
-        }
-
-        /// <summary>
-        /// The next push of the given message type (earlier ones of other types are skipped); its topic and data.
-        /// </summary>
-        public (string Topic, JsonElement Data) Next(Application.LocalMqtts.LocalMessageType type)
-        {
-            while (this.messages.TryTake(out var item, TimeSpan.FromSeconds(10)))
-            {
-                if (item.Message.GetProperty("type").GetInt32() == (int)type)
-                    return (item.Topic, item.Message.GetProperty("data"));
-            }
-            throw new TimeoutException($"no {type} push");
-        }
-
-        public async ValueTask DisposeAsync()
-        {
-            await this.client.DisconnectAsync();
-            this.client.Dispose();
         }
     }
 }

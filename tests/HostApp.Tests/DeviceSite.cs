@@ -91,6 +91,7 @@ namespace HostApp.Tests
     {
         private readonly IMqttClient client = new MqttClientFactory().CreateMqttClient();
         private readonly List<(string Topic, JsonElement Payload)> messages = new();
+        private int next;
 
         public static async Task<DeviceMqtt> ConnectAsync(HostFixture host, string clientId, params string[] topics)
         {
@@ -117,6 +118,30 @@ namespace HostApp.Tests
                 await mqtt.client.SubscribeAsync(topic);
             }
             return mqtt;
+        }
+
+        /// <summary>
+        /// The next LocalMqttMessage of the given type after those taken before (others are skipped): its topic and data.
+        /// </summary>
+        public (string Topic, JsonElement Data) Next(LocalMessageType type)
+        {
+            for (var i = 0; i < 100; i++)
+            {
+                lock (this.messages)
+                {
+                    for (; this.next < this.messages.Count; this.next++)
+                    {
+                        var (topic, payload) = this.messages[this.next];
+                        if (payload.TryGetProperty("type", out var messageType) && messageType.GetInt32() == (int)type)
+                        {
+                            this.next++;
+                            return (topic, payload.GetProperty("data"));
+                        }
+                    }
+                }
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException($"no {type} push");
         }
 
         /// <summary>
