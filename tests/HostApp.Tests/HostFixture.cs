@@ -15,6 +15,7 @@ namespace HostApp.Tests
         public static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
 
         private readonly Process process;
+        private readonly bool ownsFolder;
         private readonly TcpListener faceServer = new(IPAddress.Loopback, 0);
         private readonly MQTTnet.Server.MqttServer cloudBroker;
 
@@ -54,6 +55,7 @@ namespace HostApp.Tests
         /// </summary>
         private HostFixture(string? folder, string? extraArguments = null)
         {
+            this.ownsFolder = folder == null;
             if (folder == null)
             {
                 var configuration = typeof(HostFixture).Assembly.Location.Contains("Release") ? "Release" : "Debug";
@@ -65,9 +67,6 @@ namespace HostApp.Tests
                     if (Directory.Exists(Path.Combine(folder, state)))
                         Directory.Delete(Path.Combine(folder, state), true);
                 }
-                // a later host may start again in this copy, so it goes when the test run ends
-                var copy = folder;
-                AppDomain.CurrentDomain.ProcessExit += (_, _) => Directory.Delete(copy, true);
             }
             this.Folder = folder;
 
@@ -128,10 +127,11 @@ namespace HostApp.Tests
             return client;
         }
 
-        public void Dispose()
+        /// <summary>
+        /// Stops the host; its folder stays until this fixture is disposed, so a later host may start in it.
+        /// </summary>
+        public void Stop()
         {
-            this.faceServer.Stop();
-            this.cloudBroker.Dispose();
             try
             {
                 this.process.Kill(true);
@@ -139,6 +139,17 @@ namespace HostApp.Tests
             }
             catch (InvalidOperationException)
             {
+            }
+        }
+
+        public void Dispose()
+        {
+            this.faceServer.Stop();
+            this.cloudBroker.Dispose();
+            this.Stop();
+            if (this.ownsFolder)
+            {
+                Directory.Delete(this.Folder, true);
             }
         }
 

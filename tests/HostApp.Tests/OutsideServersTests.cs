@@ -168,15 +168,14 @@ namespace HostApp.Tests
         [Fact]
         public async Task B6_ABoundHostConnectsToTheCloudAndTheTunnelAtStart()
         {
-            string folder;
-            using (var first = HostFixture.StartWith(this.outside.HostArguments("b6")))
+            using var first = HostFixture.StartWith(this.outside.HostArguments("b6"));
+            using (var admin = await first.CreateAdminClientAsync())
             {
-                folder = first.Folder;
-                using var admin = await first.CreateAdminClientAsync();
                 Assert.Equal(0, (await (await admin.PutAsync("adminapi/sysconfigs/ThirdCloudCommunities/b6co", null)).Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
             }
+            first.Stop();
 
-            using var second = HostFixture.StartIn(folder, this.outside.HostArguments("b6"));
+            using var second = HostFixture.StartIn(first.Folder, this.outside.HostArguments("b6"));
             using var tunnel = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{this.outside.TunnelPort}/b6/") };
             Assert.True(await Photos.EventuallyAsync(async () => (await this.outside.Api.PostAsync("cloud/b6co/Version", null)).IsSuccessStatusCode));
             Assert.True(await Photos.EventuallyAsync(async () => (await tunnel.GetAsync("adminapi/systems/version")).IsSuccessStatusCode));

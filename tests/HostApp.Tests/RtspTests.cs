@@ -10,11 +10,9 @@ namespace HostApp.Tests
         [Fact]
         public async Task B11_MediaServerStartsWithTheWebRoot()
         {
-            string folder;
-            using (var first = HostFixture.StartWith(""))
-            {
-                folder = first.Folder;
-            }
+            using var first = HostFixture.StartWith("");
+            first.Stop();
+            var folder = first.Folder;
             var mediaServer = Path.Combine(folder, "rtsp", "mediaServer.exe");
             Directory.CreateDirectory(Path.GetDirectoryName(mediaServer)!);
             await File.WriteAllTextAsync(mediaServer, "#!/bin/sh\necho \"$1\" > started.txt\n");
