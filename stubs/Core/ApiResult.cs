@@ -17,10 +17,6 @@ namespace Core
         /// </summary>
         Fail = 1,
         /// <summary>
-        /// 未登录
-        /// </summary>
-        NoLogined = 2,
-        /// <summary>
         /// 参数错误
         /// </summary>
         ParameterError = 10,
