@@ -43,6 +43,20 @@ namespace HostApp.Tests
         public static JsonElement[] Items(this JsonElement page) => page.GetProperty("dataArray").EnumerateArray().ToArray();
 
         /// <summary>
+        /// Polls every 100 ms until the condition holds, for up to <paramref name="seconds"/>.
+        /// </summary>
+        public static async Task<bool> EventuallyAsync(Func<Task<bool>> condition, int seconds = 5)
+        {
+            for (var i = 0; i < seconds * 10; i++)
+            {
+                if (await condition())
+                    return true;
+                await Task.Delay(100);
+            }
+            return false;
+        }
+
+        /// <summary>
         /// A name no other test has used.
         /// </summary>
         public static string Unique() => Random.Shared.Next(100000, 999999).ToString();

@@ -71,7 +71,7 @@ namespace HostApp.Tests
             var id = (await site.Admin.GetAsync("adminapi/multichannelalarms?pageIndex=0&pageSize=1000").DataAsync()).GetProperty("dataArray").EnumerateArray()
                 .Single(item => item.GetProperty("roomStructId").GetString() == site.BuildingId).GetProperty("id").GetString()!;
             await using var mqtt = await DeviceMqtt.ConnectAsync(this.host, id, $"local/{id}");
-            Assert.True(await EventuallyAsync(async () => (await site.Admin.PostAsync($"adminapi/multichannelalarms/{id}/reboots", null).ReadAsync()).GetProperty("code").GetInt32() == 0));
+            Assert.True(await Api.EventuallyAsync(async () => (await site.Admin.PostAsync($"adminapi/multichannelalarms/{id}/reboots", null).ReadAsync()).GetProperty("code").GetInt32() == 0));
             await mqtt.WaitAsync($"local/{id}", payload => payload.GetProperty("type").GetInt32() == (int)LocalMessageType.Reboot);
         }
 
@@ -87,23 +87,12 @@ namespace HostApp.Tests
             var records = await client.GetAsync("mqttApi/ConflictRecords").DataAsync();
             var record = records.EnumerateArray().Single(item => item.GetProperty("clientId").GetString() == clientId);
             Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, record.GetProperty("ipAdddresses").EnumerateArray().Select(item => item.GetString()).Order());
-            Assert.True(await EventuallyAsync(async () => (await client.GetAsync($"mqttApi/{clientId}/ClientStatus").DataAsync()) is { ValueKind: JsonValueKind.Object } status && status.GetProperty("endpoint").GetString()!.StartsWith("127.0.0.2:")));
+            Assert.True(await Api.EventuallyAsync(async () => (await client.GetAsync($"mqttApi/{clientId}/ClientStatus").DataAsync()) is { ValueKind: JsonValueKind.Object } status && status.GetProperty("endpoint").GetString()!.StartsWith("127.0.0.2:")));
         }
 
         private Task<bool> IsOnlineEventuallyAsync(HttpClient admin, string route, bool online)
         {
-            return EventuallyAsync(async () => (await admin.GetAsync(route).DataAsync()).GetProperty("isOnline").GetBoolean() == online);
-        }
-
-        private static async Task<bool> EventuallyAsync(Func<Task<bool>> condition)
-        {
-            for (var i = 0; i < 50; i++)
-            {
-                if (await condition())
-                    return true;
-                await Task.Delay(100);
-            }
-            return false;
+            return Api.EventuallyAsync(async () => (await admin.GetAsync(route).DataAsync()).GetProperty("isOnline").GetBoolean() == online);
         }
 
         private static async Task<byte[]> ReceiveAsync(UdpClient udp)

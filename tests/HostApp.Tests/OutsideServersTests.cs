@@ -20,19 +20,6 @@ namespace HostApp.Tests
         public const string IdCard = "iVBORw0KGgoAAAANSUhEUgAAAIIAAACgCAIAAABPBSOXAAAA80lEQVR42u3RQQ0AAAjEsNOJEiQiCxk8aDIFa6pH58UCDMKAQRgwCAMGYcAgDBiEAYMwYBAGDMKAQRgwCAMGYcAgDBiEAYMwYBAGYcAgDBiEAYMwYBAGDMKAQRgwCAMGYcAgDBiEAYMwYBAGDMKAQRgwCAMGFzAIAwZhwCAMGIQBgzBgEAYMwoBBGDAIAwZhwCAMGIQBgzBgEAYMwoBBGIQBgzBgEAYMwoBBGDAIAwZhwCAMGIQBgzBgEAYMwoBBGDAIAwZhwCAMGIRBGDAIAwZhwCAMGIQBgzBgEAYMwoBBGDAIAwZhwCAMGIQBgzBgEIavLfm8KB+uUL32AAAAAElFTkSuQmCC";
         public const string Small = "iVBORw0KGgoAAAANSUhEUgAAADwAAAA8CAIAAAC1nk4lAAAARElEQVR42u3OAQkAAAwDoEVf9LU4HDSB6UORlpaWlpaWlpaWlpaWlpaWlpaWlpaWlpaWlpaWlpaWlpaWlpaWlpaWlr4wczcZPMwStqEAAAAASUVORK5CYII=";
 
-        /// <summary>
-        /// Polls until the condition holds, for up to 45 s (a refused tunnel retries after 30 s).
-        /// </summary>
-        public static async Task<bool> EventuallyAsync(Func<Task<bool>> condition)
-        {
-            for (var i = 0; i < 225; i++)
-            {
-                if (await condition())
-                    return true;
-                await Task.Delay(200);
-            }
-            return false;
-        }
     }
 
     /// <summary>
@@ -69,7 +56,7 @@ namespace HostApp.Tests
             config = (await admin.GetFromJsonAsync<JsonElement>("adminapi/sysconfigs")).GetProperty("data");
             Assert.False(config.GetProperty("useRemoteIntercom").GetBoolean());
             Assert.Equal(HttpStatusCode.NotFound, (await this.outside.Api.PostAsync($"cloud/{OutsideServersFixture.CommunityId}/Version", null)).StatusCode);
-            Assert.True(await Photos.EventuallyAsync(async () => (await tunnel.GetAsync("adminapi/systems/version")).StatusCode == HttpStatusCode.NotFound));
+            Assert.True(await Api.EventuallyAsync(async () => (await tunnel.GetAsync("adminapi/systems/version")).StatusCode == HttpStatusCode.NotFound, 45));
 
             await this.outside.BindAsync(admin);
             Assert.Equal(0, (await this.outside.CloudAsync("Version")).GetProperty("code").GetInt32());
@@ -160,7 +147,7 @@ namespace HostApp.Tests
             await this.outside.BindAsync(admin);
             using var tunnel = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{this.outside.TunnelPort}/t1/") };
 
-            Assert.True(await Photos.EventuallyAsync(async () => (await tunnel.GetAsync("adminapi/systems/version")).IsSuccessStatusCode));
+            Assert.True(await Api.EventuallyAsync(async () => (await tunnel.GetAsync("adminapi/systems/version")).IsSuccessStatusCode, 45));
             var signIn = await (await tunnel.PostAsJsonAsync("adminapi/systems", new { account = "admin", password = "123456" })).Content.ReadFromJsonAsync<JsonElement>();
             Assert.Equal("admin", signIn.GetProperty("data").GetProperty("account").GetString());
         }
@@ -177,8 +164,8 @@ namespace HostApp.Tests
 
             using var second = HostFixture.StartIn(first.Folder, this.outside.HostArguments("b6"));
             using var tunnel = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{this.outside.TunnelPort}/b6/") };
-            Assert.True(await Photos.EventuallyAsync(async () => (await this.outside.Api.PostAsync("cloud/b6co/Version", null)).IsSuccessStatusCode));
-            Assert.True(await Photos.EventuallyAsync(async () => (await tunnel.GetAsync("adminapi/systems/version")).IsSuccessStatusCode));
+            Assert.True(await Api.EventuallyAsync(async () => (await this.outside.Api.PostAsync("cloud/b6co/Version", null)).IsSuccessStatusCode, 45));
+            Assert.True(await Api.EventuallyAsync(async () => (await tunnel.GetAsync("adminapi/systems/version")).IsSuccessStatusCode, 45));
         }
 
         [Fact]
