@@ -90,7 +90,8 @@ namespace HostApp
                     return new ObjectResult(result);
                 })
                 .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new System.Text.Json.Serialization.JsonLocalDateTimeConverter("yyyy-MM-dd HH:mm:ss")))
-                .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new FormToJsonValueConverter()));
+                .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new FormToJsonValueConverter()))
+                .AddStringTrim<StringTrimFlagAttribute>();
 
             // 本地mqtt服务
             var mqttPort = this.Configuration.GetValue<int>("ListenOptions:Tcp:Mqtt");
@@ -137,7 +138,8 @@ namespace HostApp
 
             var contentTypeProvider = new FileExtensionContentTypeProvider();
             contentTypeProvider.Mappings[".apk"] = "application/vnd.android.package-archive";
-            app.UseStaticFiles(new StaticFileOptions { ContentTypeProvider = contentTypeProvider });
+            // 设备上传的文件保留其扩展名，未知类型也可下载
+            app.UseStaticFiles(new StaticFileOptions { ContentTypeProvider = contentTypeProvider, ServeUnknownFileTypes = true });
 
             app.UseRouting();
             app.UseAuthentication();

@@ -166,20 +166,28 @@ namespace System.Data.Common
     public static class DbConnectionExtensions
     {
         /// <summary>
-        /// 执行查询并返回第一行第一列
+        /// 执行查询并返回第一行第一列，连接未打开时先打开
         /// </summary>
         public static async Task<object?> ExecuteScalarAsync(this DbConnection connection, string sql)
         {
+            if (connection.State == ConnectionState.Closed)
+            {
+                await connection.OpenAsync();
+            }
             using var cmd = connection.CreateCommand();
             cmd.CommandText = sql;
             return await cmd.ExecuteScalarAsync();
         }
 
         /// <summary>
-        /// 执行查询并按列名（含ColumnAttribute）映射为对象
+        /// 执行查询并按列名（含ColumnAttribute）映射为对象，连接未打开时先打开
         /// </summary>
         public static async Task<T[]> SqlQueryAsync<T>(this DbConnection connection, string sql) where T : class, new()
         {
+            if (connection.State == ConnectionState.Closed)
+            {
+                await connection.OpenAsync();
+            }
             using var cmd = connection.CreateCommand();
             cmd.CommandText = sql;
             using var reader = await cmd.ExecuteReaderAsync();

@@ -97,6 +97,7 @@ namespace Core
         async Task IHostedService.StopAsync(CancellationToken cancellationToken)
         {
             this.stoppingSource.Cancel();
+            this.Dispose(); // 释放资源以结束不观察取消的执行循环
             if (this.executeTask != null)
             {
                 await Task.WhenAny(this.executeTask, Task.Delay(Timeout.Infinite, cancellationToken));

@@ -135,7 +135,8 @@ namespace HostApp.Tests
             using var admin = await this.host.CreateAdminClientAsync();
             var house = (await AddHouseAsync(admin)).Str("id");
             var number = "A6" + Unique();
-            var card = await admin.OkAsync(Post, $"adminapi/houses/{house}/Cards", new { data = number });
+            var card = await admin.OkAsync(Post, $"adminapi/houses/{house}/Cards", new { data = $" {number} " });
+            Assert.Equal(number, card.Str("data"));
             await admin.OkAsync(Post, $"adminapi/houses/{house}/Cards", new { data = number + "b" });
             Assert.Equal(2, (await admin.GetOkAsync($"adminapi/houses/{house}/Cards")).GetArrayLength());
 
@@ -533,6 +534,8 @@ namespace HostApp.Tests
             var nodes = await admin.CreateBuildingAsync();
             var ip = (await AddEntranceMachineAsync(admin, nodes["栋1单元"])).Str("localIp");
             using var device = this.host.CreateClient();
+            var noIp = await (await device.PostAsJsonAsync("api/addressrecords", new { macAddress = "AA:00:00:00:00:03" })).Content.ReadFromJsonAsync<JsonElement>();
+            Assert.Equal(10, noIp.GetProperty("code").GetInt32());
             await device.PostAsJsonAsync("api/addressrecords", new { ipAddress = ip, macAddress = "AA:00:00:00:00:01" });
             var second = await (await device.PostAsJsonAsync("api/addressrecords", new { ipAddress = ip, macAddress = "AA:00:00:00:00:02" })).Content.ReadFromJsonAsync<JsonElement>();
             Assert.False(second.GetProperty("data").GetBoolean());

@@ -182,7 +182,7 @@ namespace HostApp.Tests
         {
             var site = await DeviceSite.CreateAsync(this.host);
             using var entrance = await site.LoginEntranceAsync(site.Entrance1);
-            var upload = new MultipartFormDataContent { { new StringContent("2026-12-17"), "logDate" }, { new ByteArrayContent("line1\n"u8.ToArray()), "logFile", "log20261217.txt" } };
+            var upload = new MultipartFormDataContent { { new StringContent("2026-12-17"), "logDate" }, { new ByteArrayContent("line1\n"u8.ToArray()), "logFile", "dev.log" } };
             Assert.True((await entrance.PostAsync("api/entrance/logs/debuglogs", upload).DataAsync()).GetBoolean());
 
             var logs = (await site.Admin.GetAsync("adminapi/logs/debugs?pageIndex=0&pageSize=1000").DataAsync()).GetProperty("dataArray");
@@ -304,7 +304,7 @@ namespace HostApp.Tests
         {
             var site = await DeviceSite.CreateAsync(this.host);
             using var indoor = this.host.CreateClient();
-            var backup = new MultipartFormDataContent { { new ByteArrayContent("settings"u8.ToArray()), "file", "backup.zip" } };
+            var backup = new MultipartFormDataContent { { new ByteArrayContent("settings"u8.ToArray()), "file", "settings.cfg" } };
             Assert.True((await indoor.PostAsync($"api/indoor/backup?roomStructId={site.Room1Id}", backup).DataAsync()).GetBoolean());
             var stored = await indoor.GetAsync($"api/indoor/backup?roomStructId={site.Room1Id}").DataAsync();
             Assert.Equal("settings", await indoor.GetStringAsync(stored.GetProperty("fileUri").GetString()!.TrimStart('/')));

@@ -142,6 +142,15 @@ namespace HostApp.Tests
             }
         }
 
+        /// <summary>
+        /// Asks the host to stop, as SIGTERM or Ctrl+C does, and tells whether it ended within <paramref name="timeout"/>.
+        /// </summary>
+        public bool Terminate(TimeSpan timeout)
+        {
+            Process.Start("kill", $"-TERM {this.process.Id}")!.WaitForExit();
+            return this.process.WaitForExit(timeout);
+        }
+
         public void Dispose()
         {
             this.faceServer.Stop();

@@ -172,9 +172,8 @@ namespace HostApp.Tests
         public async Task B8_DownloadsTheNewerPackageOfTheUpdateServer()
         {
             using var admin = await this.host.CreateAdminClientAsync();
-            var config = JsonNode.Parse(await admin.GetStringAsync("adminapi/sysconfigs"))!["data"]!;
-            config["autoUpgrade"] = true;
-            Assert.Equal(0, (await (await admin.PutAsJsonAsync("adminapi/sysconfigs", config)).Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
+            // a fresh install has auto-upgrade on, the model's default
+            Assert.True(JsonNode.Parse(await admin.GetStringAsync("adminapi/sysconfigs"))!["data"]!["autoUpgrade"]!.GetValue<bool>());
 
             // the hosted service first waits 10 minutes, so its upgrade service runs here, on the host's database
             var services = new ServiceCollection().AddLogging();

@@ -57,6 +57,9 @@ namespace HostApp.Tests
             // B2 logs the environment, B9 backs the database up before migrating
             Assert.Contains($"CurrentDirectory: {this.host.Folder}", second.Output);
             Assert.Contains(Directory.GetFiles(Path.Combine(this.host.Folder, "db", "backups")), file => second.Output.Contains("backup db/backups/" + Path.GetFileName(file)));
+
+            // a stopped host ends its background services and exits well before the 30-s shutdown timeout
+            Assert.True(second.Terminate(TimeSpan.FromSeconds(10)));
         }
     }
 }

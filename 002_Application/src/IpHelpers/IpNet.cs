@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace Application.IpHelpers
 {
     /// <summary>
@@ -5,5 +7,5 @@ namespace Application.IpHelpers
     /// </summary>
     /// <param name="IPAddress"></param>
     /// <param name="MacAddress"></param>
-    public record IpNet(string IPAddress, string MacAddress);
+    public record IpNet([Required] string IPAddress, [Required] string MacAddress);
 }

@@ -68,6 +68,7 @@ namespace HostApp.HostedServices
                     Address = "Sample City, Sample Province",
                     Tel = "000-0000000",
                     LogsRetainDays = 30,
+                    AutoUpgrade = true, // 与模型的默认值一致
                     CreateTime = DateTime.Now,
                     LastModifyTime = DateTime.Now,
                 };
