@@ -113,12 +113,7 @@ namespace CloudModel
         /// <summary>
         /// 请求，需要响应；响应也带此模式
         /// </summary>
-        Request = 0,
-
-        /// <summary>
-        /// 通知，不需要响应
-        /// </summary>
-        Notify = 1
+        Request = 0
     }
 
     /// <summary>

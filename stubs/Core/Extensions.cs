@@ -3,7 +3,6 @@ using System.Buffers;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel.DataAnnotations;
 using System.Linq.Dynamic.Core;
-using System.Linq.Expressions;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
@@ -65,16 +64,6 @@ namespace System
         /// 是否派生于或实现<typeparamref name="T"/>
         /// </summary>
         public static bool IsInheritFrom<T>(this Type type) => typeof(T).IsAssignableFrom(type);
-
-        /// <summary>
-        /// 创建字段的读取委托
-        /// </summary>
-        public static Func<T, TField> CreateGetFunc<T, TField>(this FieldInfo field)
-        {
-            var instance = Expression.Parameter(typeof(T));
-            var body = Expression.Convert(Expression.Field(Expression.Convert(instance, field.DeclaringType!), field), typeof(TField));
-            return Expression.Lambda<Func<T, TField>>(body, instance).Compile();
-        }
     }
 
     /// <summary>

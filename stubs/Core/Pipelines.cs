@@ -15,18 +15,12 @@ namespace System.Pipelines
         private readonly List<Func<InvokeDelegate<TContext>, InvokeDelegate<TContext>>> middlewares = new();
 
         /// <summary>
-        /// 应用服务
-        /// </summary>
-        public IServiceProvider AppServices { get; }
-
-        /// <summary>
         /// 管道创建者
         /// </summary>
         /// <param name="appServices">应用服务</param>
         /// <param name="fallbackHandler">没有处理者处理时的回退处理者</param>
         public PipelineBuilder(IServiceProvider appServices, InvokeDelegate<TContext> fallbackHandler)
         {
-            this.AppServices = appServices;
             this.fallbackHandler = fallbackHandler;
         }
 

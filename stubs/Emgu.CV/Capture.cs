@@ -70,7 +70,7 @@ namespace Emgu.CV
             var frame = new SKBitmap(this.width > 0 ? this.width : source.Width, this.height > 0 ? this.height : source.Height);
             using (var canvas = new SKCanvas(frame))
             {
-                canvas.Scale(this.FlipType == FLIP.HORIZONTAL ? -1 : 1, this.FlipType == FLIP.VERTICAL ? -1 : 1, frame.Width / 2f, frame.Height / 2f);
+                canvas.Scale(1, this.FlipType == FLIP.VERTICAL ? -1 : 1, frame.Width / 2f, frame.Height / 2f);
                 canvas.DrawImage(source, new SKRect(0, 0, frame.Width, frame.Height), new SKSamplingOptions(SKFilterMode.Linear));
             }
             return new Image<Bgr, byte>(frame);
@@ -133,9 +133,7 @@ namespace Emgu.CV.CvEnum
     /// </summary>
     public enum FLIP
     {
-        NONE,
-        HORIZONTAL,
-        VERTICAL
+        VERTICAL = 2
     }
 
     /// <summary>

@@ -2,7 +2,6 @@
 // HttpClient that keeps cookies, applying [HttpGet]/[HttpPost] {name} templates, [Header], [JsonContent]
 // and [TraceFilter]; a non-2xx reply throws HttpRequestException, a JSON reply is read into the result type.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
@@ -75,7 +74,6 @@ namespace WebApiClient
         {
             var action = method.GetCustomAttribute<HttpMethodAttribute>();
             var path = action.Path;
-            var query = new List<string>();
             HttpContent content = null;
             var parameters = method.GetParameters();
             for (var i = 0; i < parameters.Length; i++)
@@ -88,18 +86,7 @@ namespace WebApiClient
                 }
                 var value = Uri.EscapeDataString(Convert.ToString(args[i], CultureInfo.InvariantCulture) ?? string.Empty);
                 var placeholder = "{" + parameters[i].Name + "}";
-                if (path.Contains(placeholder, StringComparison.OrdinalIgnoreCase))
-                {
-                    path = path.Replace(placeholder, value, StringComparison.OrdinalIgnoreCase);
-                }
-                else
-                {
-                    query.Add(parameters[i].Name + "=" + value);
-                }
-            }
-            if (query.Count > 0)
-            {
-                path += (path.Contains('?') ? "&" : "?") + string.Join("&", query);
+                path = path.Replace(placeholder, value, StringComparison.OrdinalIgnoreCase);
             }
 
             using var request = new HttpRequestMessage(action.Method, new Uri(this.httpClient.BaseAddress, path)) { Content = content };

@@ -19,11 +19,6 @@ namespace WebApiClient
         /// 获取awaiter
         /// </summary>
         TaskAwaiter<TResult> GetAwaiter();
-
-        /// <summary>
-        /// 配置awaiter
-        /// </summary>
-        ConfiguredTaskAwaitable<TResult> ConfigureAwait(bool continueOnCapturedContext);
     }
 
     /// <summary>
@@ -46,11 +41,6 @@ namespace WebApiClient
         public TaskAwaiter<TResult> GetAwaiter()
         {
             return this.InvokeAsync().GetAwaiter();
-        }
-
-        public ConfiguredTaskAwaitable<TResult> ConfigureAwait(bool continueOnCapturedContext)
-        {
-            return this.InvokeAsync().ConfigureAwait(continueOnCapturedContext);
         }
     }
 }

@@ -33,11 +33,6 @@ namespace WebApiClientCore
         /// </summary>
         public HttpApiOptions HttpApiOptions { get; }
 
-        /// <summary>
-        /// 接口参数里的取消令牌的合并
-        /// </summary>
-        public CancellationToken CancellationToken { get; internal set; }
-
         internal HttpContext(HttpClient httpClient, IServiceProvider serviceProvider, HttpApiOptions httpApiOptions)
         {
             this.HttpClient = httpClient;
@@ -63,11 +58,11 @@ namespace WebApiClientCore
         public MethodInfo Member { get; }
 
         /// <summary>
-        /// 返回的数据类型，Task或ITask的T；无结果时为null
+        /// 返回的数据类型，ITask的T
         /// </summary>
-        public Type? ReturnDataType { get; }
+        public Type ReturnDataType { get; }
 
-        internal ApiActionDescriptor(Type interfaceType, MethodInfo member, Type? returnDataType)
+        internal ApiActionDescriptor(Type interfaceType, MethodInfo member, Type returnDataType)
         {
             this.InterfaceType = interfaceType;
             this.Member = member;

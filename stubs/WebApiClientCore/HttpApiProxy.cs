@@ -1,7 +1,7 @@
 // Stand-in for WebApiClientCore: the run-time implementation of an HTTP-API interface (DispatchProxy)
 // and the request pipeline: action attributes (by OrderIndex), parameters, return attribute, filters,
-// send, return attribute on the response, filters on the response. Every failure other than a
-// cancellation asked for by the caller reaches the caller as HttpRequestException(message, inner).
+// send, return attribute on the response, filters on the response. Every failure reaches the caller
+// as HttpRequestException(message, inner).
 using System.Collections.Concurrent;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -48,9 +48,6 @@ namespace WebApiClientCore
         {
             var httpContext = new HttpContext(this.httpClient, this.serviceProvider, this.options);
             var context = new ApiRequestContext(httpContext, action.Descriptor, args);
-            var tokens = args.OfType<CancellationToken>().ToArray();
-            using var tokenSource = tokens.Length == 0 ? new CancellationTokenSource() : CancellationTokenSource.CreateLinkedTokenSource(tokens);
-            httpContext.CancellationToken = tokenSource.Token;
             try
             {
                 foreach (var item in action.Actions)
@@ -60,11 +57,6 @@ namespace WebApiClientCore
 
                 foreach (var parameter in action.Parameters)
                 {
-                    if (parameter.ParameterType == typeof(CancellationToken))
-                    {
-                        continue;
-                    }
-
                     var parameterContext = new ApiParameterContext(context, parameter);
                     var attributes = parameter.GetCustomAttributes<ApiParameterAttribute>(true).ToArray();
                     if (parameterContext.ParameterValue is IApiParameter apiParameter)
@@ -88,7 +80,7 @@ namespace WebApiClientCore
                     await filter.OnRequestAsync(context);
                 }
 
-                httpContext.ResponseMessage = await this.httpClient.SendAsync(httpContext.RequestMessage, httpContext.CancellationToken);
+                httpContext.ResponseMessage = await this.httpClient.SendAsync(httpContext.RequestMessage);
                 var responseContext = new ApiResponseContext(context);
                 try
                 {
@@ -111,10 +103,6 @@ namespace WebApiClientCore
                 return responseContext.Result;
             }
             catch (HttpRequestException)
-            {
-                throw;
-            }
-            catch (OperationCanceledException) when (tokens.Any(item => item.IsCancellationRequested))
             {
                 throw;
             }
@@ -151,26 +139,15 @@ namespace WebApiClientCore
 
                 var returnType = method.ReturnType;
                 var definition = returnType.IsGenericType ? returnType.GetGenericTypeDefinition() : null;
-                if (returnType == typeof(Task))
+                if (definition != typeof(ITask<>))
                 {
-                    this.CreateReturn = invoker => invoker();
-                    this.Descriptor = new ApiActionDescriptor(interfaceType, method, null);
-                    return;
-                }
-                if (definition != typeof(Task<>) && definition != typeof(ITask<>))
-                {
-                    throw new NotSupportedException($"{interfaceType.Name}.{method.Name}的返回类型必须是Task、Task<T>或ITask<T>");
+                    throw new NotSupportedException($"{interfaceType.Name}.{method.Name}的返回类型必须是ITask<T>");
                 }
 
                 var dataType = returnType.GetGenericArguments()[0];
-                var factory = typeof(ApiAction).GetMethod(definition == typeof(Task<>) ? nameof(CreateTask) : nameof(CreateITask), BindingFlags.NonPublic | BindingFlags.Static)!.MakeGenericMethod(dataType);
+                var factory = typeof(ApiAction).GetMethod(nameof(CreateITask), BindingFlags.NonPublic | BindingFlags.Static)!.MakeGenericMethod(dataType);
                 this.CreateReturn = factory.CreateDelegate<Func<Func<Task<object?>>, object>>();
                 this.Descriptor = new ApiActionDescriptor(interfaceType, method, dataType);
-            }
-
-            private static object CreateTask<T>(Func<Task<object?>> invoker)
-            {
-                return CastAsync<T>(invoker());
             }
 
             private static object CreateITask<T>(Func<Task<object?>> invoker)

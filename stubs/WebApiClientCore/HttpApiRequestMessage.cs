@@ -7,11 +7,6 @@ namespace WebApiClientCore
     public class HttpApiRequestMessage : HttpRequestMessage
     {
         /// <summary>
-        /// FormContent参数累积的表单字段
-        /// </summary>
-        internal List<KeyValuePair<string, string>> FormFields { get; } = new();
-
-        /// <summary>
         /// 在请求地址后追加一个查询参数
         /// </summary>
         /// <param name="key">参数名</param>

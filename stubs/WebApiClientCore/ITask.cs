@@ -13,12 +13,6 @@ namespace WebApiClientCore
         /// 发出请求并获取等待器
         /// </summary>
         TaskAwaiter<TResult> GetAwaiter();
-
-        /// <summary>
-        /// 发出请求并配置等待器
-        /// </summary>
-        /// <param name="continueOnCapturedContext">是否在捕获的上下文中继续</param>
-        ConfiguredTaskAwaitable<TResult> ConfigureAwait(bool continueOnCapturedContext);
     }
 
     /// <summary>
@@ -36,11 +30,6 @@ namespace WebApiClientCore
         public TaskAwaiter<TResult> GetAwaiter()
         {
             return this.task.Value.GetAwaiter();
-        }
-
-        public ConfiguredTaskAwaitable<TResult> ConfigureAwait(bool continueOnCapturedContext)
-        {
-            return this.task.Value.ConfigureAwait(continueOnCapturedContext);
         }
     }
 

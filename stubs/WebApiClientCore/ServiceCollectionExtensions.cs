@@ -11,14 +11,14 @@ namespace Microsoft.Extensions.DependencyInjection
     public static class HttpApiServiceCollectionExtensions
     {
         /// <summary>
-        /// 注册接口THttpApi（瞬时），其选项先由configureOptions设置，再由与接口同名的配置节（如"IIotApi": { "HttpHost": ... }）覆盖
+        /// 注册接口THttpApi（瞬时），其选项从与接口同名的配置节（如"IIotApi": { "HttpHost": ... }）绑定
         /// </summary>
         /// <returns>接口所用的命名HttpClient的创建者</returns>
-        public static IHttpClientBuilder AddHttpApi<THttpApi>(this IServiceCollection services, Action<HttpApiOptions>? configureOptions = null)
+        public static IHttpClientBuilder AddHttpApi<THttpApi>(this IServiceCollection services)
             where THttpApi : class
         {
             var name = typeof(THttpApi).Name;
-            services.AddOptions<HttpApiOptions>(name).Configure(options => configureOptions?.Invoke(options)).BindConfiguration(name);
+            services.AddOptions<HttpApiOptions>(name).BindConfiguration(name);
 
             services.AddTransient(serviceProvider =>
             {
@@ -31,7 +31,7 @@ namespace Microsoft.Extensions.DependencyInjection
 
         /// <summary>
         /// 注册接口THttpApi的客户端凭证token提供者（OAuthTokenAttribute使用），
-        /// 选项从与接口同名的配置节（Endpoint、Credentials:Client_id/Client_secret/Scope）绑定
+        /// 选项从与接口同名的配置节（Endpoint、Credentials:Client_id/Client_secret）绑定
         /// </summary>
         public static OptionsBuilder<ClientCredentialsOptions> AddClientCredentialsTokenProvider<THttpApi>(this IServiceCollection services)
             where THttpApi : class

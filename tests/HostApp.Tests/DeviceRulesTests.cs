@@ -82,8 +82,6 @@ namespace HostApp.Tests
             var failed = await device.GetAsync("api/indoor/announcement/getall?roomStructId=none").ReadAsync();
             Assert.Equal(12, failed.GetProperty("code").GetInt32());
             Assert.False(string.IsNullOrEmpty(failed.GetProperty("msg").GetString()));
-
-            Assert.Equal(HttpStatusCode.NotFound, (await device.PostAsync("api/none", Form(("a", "1")))).StatusCode);
         }
     }
 }

@@ -1,5 +1,4 @@
 using CloudModel.Datas;
-using CloudModel.Enums;
 using Core;
 using Domain;
 using Domain.Enums;

@@ -33,10 +33,7 @@ namespace MachineApi
         string Msg { get; set; }
         object Data { get; set; }
     }
-}
 
-namespace MachineApi
-{
     /// <summary>
     /// 设备接口结果
     /// </summary>

@@ -9,10 +9,7 @@ namespace WebApiClient.Attributes
     [Flags]
     public enum OutputTarget
     {
-        LoggerFactory = 1,
-        Debug = 2,
-        Console = 4,
-        Debugger = 8
+        Console = 4
     }
 
     /// <summary>
@@ -31,10 +28,6 @@ namespace WebApiClient.Attributes
             if (this.OutputTarget.HasFlag(OutputTarget.Console))
             {
                 Console.WriteLine(message);
-            }
-            if (this.OutputTarget.HasFlag(OutputTarget.Debug))
-            {
-                System.Diagnostics.Debug.WriteLine(message);
             }
         }
     }

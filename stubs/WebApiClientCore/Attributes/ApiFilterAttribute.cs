@@ -40,7 +40,7 @@ namespace WebApiClientCore.Attributes
         public override async Task OnRequestAsync(ApiRequestContext context)
         {
             var provider = GetTokenProvider(context);
-            var tokenResult = await provider.GetTokenAsync(context.HttpContext.CancellationToken);
+            var tokenResult = await provider.GetTokenAsync();
             this.UseTokenResult(context, tokenResult);
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for WebApiClientCore: parameter attributes (path/query, JSON body, form body).
+// Stand-in for WebApiClientCore: parameter attributes (path/query, JSON body).
 using System.Collections;
 using System.Globalization;
 using WebApiClientCore.HttpContents;
@@ -91,26 +91,6 @@ namespace WebApiClientCore.Attributes
         {
             var options = context.HttpContext.HttpApiOptions.JsonSerializeOptions;
             context.HttpContext.RequestMessage.Content = new JsonContent(context.ParameterValue, options);
-            return Task.CompletedTask;
-        }
-    }
-
-    /// <summary>
-    /// 参数值作为x-www-form-urlencoded表单字段，多个表单参数合并为一个表单
-    /// </summary>
-    public class FormContentAttribute : ApiParameterAttribute
-    {
-        /// <summary>
-        /// 把参数值写入请求表单
-        /// </summary>
-        public override Task OnRequestAsync(ApiParameterContext context)
-        {
-            var request = context.HttpContext.RequestMessage;
-            foreach (var item in GetKeyValues(context.ParameterName, context.ParameterValue))
-            {
-                request.FormFields.Add(KeyValuePair.Create(item.Key, item.Value ?? string.Empty));
-            }
-            request.Content = new FormUrlEncodedContent(request.FormFields);
             return Task.CompletedTask;
         }
     }

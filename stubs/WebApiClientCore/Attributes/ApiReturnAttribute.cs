@@ -73,13 +73,8 @@ namespace WebApiClientCore.Attributes
         public override async Task SetResultAsync(ApiResponseContext context)
         {
             var dataType = context.ActionDescriptor.ReturnDataType;
-            if (dataType == null)
-            {
-                return;
-            }
-
             var content = context.HttpContext.ResponseMessage!.Content;
-            var json = await content.ReadAsByteArrayAsync(context.HttpContext.CancellationToken);
+            var json = await content.ReadAsByteArrayAsync();
             var options = context.HttpContext.HttpApiOptions.JsonDeserializeOptions;
             context.Result = json.Length == 0 ? null : JsonSerializer.Deserialize(json, dataType, options);
         }

@@ -1,6 +1,4 @@
 // Stand-in for WebApiClientCore: the exceptions of a request (wrapped in HttpRequestException for the caller).
-using System.Net;
-
 namespace WebApiClientCore.Exceptions
 {
     /// <summary>
@@ -27,11 +25,6 @@ namespace WebApiClientCore.Exceptions
         /// 响应消息
         /// </summary>
         public HttpResponseMessage ResponseMessage { get; }
-
-        /// <summary>
-        /// 响应状态码
-        /// </summary>
-        public HttpStatusCode StatusCode => this.ResponseMessage.StatusCode;
 
         /// <summary>
         /// 响应状态码不表示成功的异常

@@ -1,5 +1,5 @@
 // Stand-in for WebApiClientCore.Extensions.OAuths: the client-credentials options and token provider.
-// The token is asked for with POST Endpoint, form grant_type=client_credentials&client_id=..&client_secret=..[&scope=..],
+// The token is asked for with POST Endpoint, form grant_type=client_credentials&client_id=..&client_secret=..,
 // and kept until nine tenths of expires_in have passed or an API call answers 401.
 using System.Text.Json;
 using Microsoft.Extensions.Options;
@@ -21,11 +21,6 @@ namespace WebApiClientCore.Extensions.OAuths.TokenProviders
         /// 客户端密钥
         /// </summary>
         public string? Client_secret { get; set; }
-
-        /// <summary>
-        /// 资源范围
-        /// </summary>
-        public string? Scope { get; set; }
     }
 
     /// <summary>
@@ -67,14 +62,14 @@ namespace WebApiClientCore.Extensions.OAuths.TokenProviders
         /// <summary>
         /// 获取缓存的或新申请的token
         /// </summary>
-        public async Task<TokenResult> GetTokenAsync(CancellationToken cancellationToken)
+        public async Task<TokenResult> GetTokenAsync()
         {
-            await this.semaphore.WaitAsync(cancellationToken);
+            await this.semaphore.WaitAsync();
             try
             {
                 if (this.token == null || DateTime.UtcNow >= this.refreshTime)
                 {
-                    this.token = await this.RequestTokenAsync(cancellationToken);
+                    this.token = await this.RequestTokenAsync();
                     this.refreshTime = this.token.Expires_in > 0 ? DateTime.UtcNow.AddSeconds(this.token.Expires_in * 0.9) : DateTime.MaxValue;
                 }
                 return this.token;
@@ -93,7 +88,7 @@ namespace WebApiClientCore.Extensions.OAuths.TokenProviders
             this.token = null;
         }
 
-        private async Task<TokenResult> RequestTokenAsync(CancellationToken cancellationToken)
+        private async Task<TokenResult> RequestTokenAsync()
         {
             var options = this.options.Get(this.name);
             var endpoint = options.Endpoint ?? throw new InvalidOperationException($"未配置{this.name}:Endpoint");
@@ -103,14 +98,10 @@ namespace WebApiClientCore.Extensions.OAuths.TokenProviders
                 KeyValuePair.Create("client_id", options.Credentials.Client_id ?? string.Empty),
                 KeyValuePair.Create("client_secret", options.Credentials.Client_secret ?? string.Empty)
             };
-            if (string.IsNullOrEmpty(options.Credentials.Scope) == false)
-            {
-                form.Add(KeyValuePair.Create("scope", options.Credentials.Scope));
-            }
 
             using var client = this.httpClientFactory.CreateClient();
-            using var response = await client.PostAsync(endpoint, new FormUrlEncodedContent(form), cancellationToken);
-            var json = await response.Content.ReadAsByteArrayAsync(cancellationToken);
+            using var response = await client.PostAsync(endpoint, new FormUrlEncodedContent(form));
+            var json = await response.Content.ReadAsByteArrayAsync();
             var token = json.Length == 0 ? null : JsonSerializer.Deserialize<TokenResult>(json, jsonOptions);
             if (response.IsSuccessStatusCode == false || string.IsNullOrEmpty(token?.Access_token))
             {
