@@ -1,27 +1,19 @@
-using Application;
-using Application.LocalMqtts;
-using Application.LocalNetworks;
-using Core;
 using Domain;
 using Domain.Models;
+using HostApp;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using MQTTnet.Server;
-using System.Net;
-using System.Net.Sockets;
 
 namespace Application.Tests;
 
 /// <summary>
-/// The application's services as the host registers them, on a fresh SQLite file whose schema comes from EnsureCreated.
+/// The application's services as the host's Startup registers them, on a fresh SQLite file whose schema comes from EnsureCreated.
 /// </summary>
 public sealed class AppServices : IDisposable
 {
     private readonly string dbFile = Path.Combine(Path.GetTempPath(), $"app-tests-{Guid.NewGuid():N}.db");
 
     public ServiceProvider Services { get; }
-
-    public int MqttPort { get; } = GetFreePort();
 
     public AppServices()
     {
@@ -33,21 +25,7 @@ public sealed class AppServices : IDisposable
 
         var services = new ServiceCollection();
         services.AddLogging();
-        services.AddMemoryCache();
-        services.AddDependencies(configuration, typeof(ListenOptions).Assembly);
-        services.AddSqlDbContext(configuration);
-        services.AddSingleton(sp =>
-        {
-            // joined as the host joins it; started only by the tests that connect to it
-            var mqttServer = new MqttServerFactory().CreateMqttServer(new MqttServerOptionsBuilder().WithDefaultEndpoint().WithDefaultEndpointPort(this.MqttPort).Build());
-            var stateHandler = sp.GetRequiredService<LocalMqttClientStateHandler>();
-            mqttServer.ValidatingConnectionAsync += sp.GetRequiredService<MqttClientIdIConflictProvider>().ValidateConnectionAsync;
-            mqttServer.ClientConnectedAsync += stateHandler.HandleClientConnectedAsync;
-            mqttServer.ClientDisconnectedAsync += stateHandler.HandleClientDisconnectedAsync;
-            sp.GetRequiredService<MqttSubscriptionProvider>().Attach(mqttServer);
-            return mqttServer;
-        });
-        services.AddScoped(sp => sp.GetRequiredService<IpFactory>().CreateIpManager());
+        new Startup(configuration).ConfigureServices(services);
         this.Services = services.BuildServiceProvider();
 
         using var scope = this.Services.CreateScope();
@@ -64,15 +42,6 @@ public sealed class AppServices : IDisposable
     {
         using var scope = this.Services.CreateScope();
         return await action(scope.ServiceProvider);
-    }
-
-    private static int GetFreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
     }
 
     public void Dispose()

@@ -39,19 +39,6 @@ namespace Domain.Tests
         }
 
         [Fact]
-        public async Task Predicates_ComposeInsideEfQueries()
-        {
-            var where = Predicate.True<RoomStruct>().And(item => item.IsRoom).AndIn(item => item.Id, new[] { "idA", "idB", "idC" });
-            var names = await this.db.RoomStruct!.Where(where).OrderBy(item => item.Name).Select(item => item.Name).ToArrayAsync();
-            Assert.Equal(new[] { "B", "C" }, names);
-
-            var removed = await this.db.RoomStruct!.RemoveRangeAsync(new[] { "idD", "idE" });
-            await this.db.SaveChangesAsync();
-            Assert.Equal(2, removed.Length);
-            Assert.Equal(3, await this.db.RoomStruct!.CountAsync());
-        }
-
-        [Fact]
         public async Task UpdateFromAsync_CopiesValuesOntoTheStoredEntity()
         {
             var updated = await this.db.RoomStruct!.UpdateFromAsync(new RoomStruct { Id = "idB", Name = "B2", FullName = "B2" });

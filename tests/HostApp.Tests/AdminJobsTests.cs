@@ -33,15 +33,6 @@ namespace HostApp.Tests
             return admin.OkAsync(Post, "adminapi/entrancemachines", new { roomStructId, name = "门口机", loginAccount = "em" + Unique(), loginPassword = "p" });
         }
 
-        /// <summary>
-        /// Waits until the broker's connect of a device has set it online.
-        /// </summary>
-        private static async Task WaitOnlineAsync(HttpClient admin, string uri)
-        {
-            for (var i = 0; i < 50 && (await admin.GetOkAsync(uri)).GetProperty("isOnline").GetBoolean() == false; i++)
-                await Task.Delay(100);
-        }
-
         [Fact]
         public async Task A2_SettingsAreReadAndTheLanPlanIsChecked()
         {
@@ -51,7 +42,8 @@ namespace HostApp.Tests
 
             Assert.True((await admin.OkAsync(Put, "adminapi/sysconfigs", edit)).GetBoolean());
             Assert.Equal("10.77.0.10", (await admin.GetOkAsync("adminapi/sysconfigs")).Str("startIP"));
-            Assert.Equal("测试小区", (await admin.GetOkAsync("adminapi/roomstructs/Trees"))[0].Str("name"));
+            var root = (await admin.GetOkAsync("adminapi/roomstructs/Trees"))[0];
+            Assert.Equal(("测试小区", "测试小区"), (root.Str("name"), root.Str("fullName")));
             Assert.Equal(string.Format(Resx.invalid_ip, "10.78.0.10"), await admin.FailAsync(Put, "adminapi/sysconfigs", edit with { startIP = "10.78.0.10" }));
             Assert.Equal("社区名称不能为空", await admin.FailAsync(Put, "adminapi/sysconfigs", edit with { name = "" }));
         }
@@ -185,20 +177,23 @@ namespace HostApp.Tests
             var nodes = await admin.CreateBuildingAsync();
             var em1 = (await AddEntranceMachineAsync(admin, nodes["栋1单元"])).Str("id");
             var em2 = (await AddEntranceMachineAsync(admin, nodes["栋"])).Str("id");
-            var house = (await AddHouseAsync(admin)).Str("id");
+            var resident = await AddHouseAsync(admin);
+            var house = resident.Str("id");
             var other = (await AddHouseAsync(admin)).Str("id");
             await using var device = await DeviceMqtt.ConnectAsync(this.host, em1, "local", "local/" + em1);
 
             Assert.Equal(2, (await admin.OkAsync(Post, $"adminapi/houses/{house}/entranceMachines", new[] { em1, em2 })).GetInt32());
-            Assert.Equal(house, device.Next(LocalMessageType.House_AddOrUpdate).Data.Str("id"));
+            Assert.Equal(house, (await device.NextAsync(LocalMessageType.House_AddOrUpdate)).Data.Str("id"));
             await admin.OkAsync(Post, $"adminapi/houses/{other}/entranceMachines", new[] { em1 });
             Assert.Equal(2, (await admin.GetOkAsync($"adminapi/houses/{house}/entranceMachines")).GetArrayLength());
             var page = await admin.GetOkAsync($"adminapi/entrancemachines/{em1}/houses?pageIndex=1&pageSize=1");
             Assert.Equal(2, page.GetProperty("totalCount").GetInt32());
-            Assert.Single(page.Items());
+            var view = Assert.Single(page.Items());
+            Assert.Equal((house, resident.Str("name"), "门口机"), (view.Str("houseId"), view.Str("houseName"), view.Str("emName")));
+            Assert.EndsWith("栋1单元", view.Str("fullName"));
 
             Assert.True((await admin.OkAsync(Delete, $"adminapi/houses/{house}/entranceMachines/{em1}")).GetBoolean());
-            Assert.Equal(house, device.Next(LocalMessageType.House_Delete).Data.Str("id"));
+            Assert.Equal(house, (await device.NextAsync(LocalMessageType.House_Delete)).Data.Str("id"));
             Assert.Equal(em2, Assert.Single((await admin.GetOkAsync($"adminapi/houses/{house}/entranceMachines")).EnumerateArray()).Str("entranceMachineId"));
             Assert.Equal(Resx.foreign_ke__does_not_exist, await admin.FailAsync(Post, $"adminapi/houses/{house}/entranceMachines", new[] { "nope" }));
         }
@@ -259,11 +254,11 @@ namespace HostApp.Tests
 
             await using (var device = await DeviceMqtt.ConnectAsync(this.host, id, "local", "local/" + id))
             {
-                await WaitOnlineAsync(admin, $"adminapi/entrancemachines/{id}");
+                Assert.True(await EventuallyAsync(async () => (await admin.GetOkAsync($"adminapi/entrancemachines/{id}")).GetProperty("isOnline").GetBoolean()));
                 await admin.OkAsync(Post, $"adminapi/entrancemachines/{id}/reboots");
-                Assert.Equal($"local/{id}", device.Next(LocalMessageType.Reboot).Topic);
+                Assert.Equal($"local/{id}", (await device.NextAsync(LocalMessageType.Reboot)).Topic);
                 await admin.OkAsync(Post, $"adminapi/entrancemachines/{id}/debuglogs/2026-12-01");
-                Assert.Equal("2026-12-01 00:00:00", device.Next(LocalMessageType.EntDebugLog).Data.GetString());
+                Assert.Equal("2026-12-01 00:00:00", (await device.NextAsync(LocalMessageType.EntDebugLog)).Data.GetString());
             }
             Assert.True((await admin.OkAsync(Delete, $"adminapi/entrancemachines/{em.Str("id")}")).GetBoolean());
         }
@@ -341,9 +336,8 @@ namespace HostApp.Tests
 
             await using (var device = await DeviceMqtt.ConnectAsync(this.host, id, "local", "local/" + id))
             {
-                for (var i = 0; i < 50 && (await admin.CallAsync(Post, $"adminapi/multichannelalarms/{id}/reboots")).GetProperty("code").GetInt32() != 0; i++)
-                    await Task.Delay(100);
-                Assert.Equal($"local/{id}", device.Next(LocalMessageType.Reboot).Topic);
+                Assert.True(await EventuallyAsync(async () => (await admin.CallAsync(Post, $"adminapi/multichannelalarms/{id}/reboots")).GetProperty("code").GetInt32() == 0));
+                Assert.Equal($"local/{id}", (await device.NextAsync(LocalMessageType.Reboot)).Topic);
             }
             Assert.True((await admin.OkAsync(Delete, $"adminapi/multichannelalarms/{id}")).GetBoolean());
             Assert.Equal(1, (await admin.GetOkAsync($"adminapi/multichannelalarms?pageIndex=0&pageSize=10&roomStructId={unit}")).GetProperty("totalCount").GetInt32());
@@ -365,12 +359,15 @@ namespace HostApp.Tests
 
             var id = first.Str("id");
             Assert.Equal(1, await (await admin.PostAsJsonAsync($"adminapi/announcements/{id}/entranceMachines", new[] { em })).Content.ReadFromJsonAsync<int>());
+            Assert.Equal(0, await (await admin.PostAsJsonAsync($"adminapi/announcements/{id}/entranceMachines", new[] { em, em })).Content.ReadFromJsonAsync<int>());
             Assert.Equal(2, await (await admin.PostAsJsonAsync($"adminapi/announcements/{id}/indoorMachines", new[] { nodes["栋1单元"], nodes["栋"] })).Content.ReadFromJsonAsync<int>());
             Assert.Equal(3, (await admin.GetFromJsonAsync<string[]>($"adminapi/announcements/{id}/SelectedNodeIds"))!.Length);
             var publish = Assert.Single((await admin.GetOkAsync($"adminapi/announcementpublishes/EntranceMachines?pageIndex=0&pageSize=10&announcementId={id}")).Items());
-            Assert.Equal(em, publish.Str("entranceMachineId"));
+            Assert.Equal((em, "门口机", title), (publish.Str("entranceMachineId"), publish.Str("emName"), publish.Str("title")));
+            Assert.EndsWith("栋1单元", publish.Str("fullName"));
             var indoor = await admin.GetOkAsync($"adminapi/announcementpublishes/IndoorMachines?pageIndex=0&pageSize=1&announcementId={id}");
             Assert.Equal(2, indoor.GetProperty("totalCount").GetInt32());
+            Assert.Equal(title, Assert.Single(indoor.Items()).Str("title"));
 
             Assert.True((await admin.OkAsync(Delete, "adminapi/announcementpublishes/EntranceMachines", new[] { publish.Str("aP_Id") })).GetBoolean());
             Assert.True((await admin.OkAsync(Delete, "adminapi/announcementpublishes/IndoorMachines", new[] { Assert.Single(indoor.Items()).Str("aP_Id") })).GetBoolean());
@@ -388,8 +385,7 @@ namespace HostApp.Tests
             var type = "T" + Unique();
             await using var device = await DeviceMqtt.ConnectAsync(this.host, em, "local", "local/" + em);
             using var machine = this.host.CreateClient();
-            var login = await machine.PostAsJsonAsync("api/entrance/system/login", new { account = (await admin.GetOkAsync($"adminapi/entrancemachines/{em}")).Str("loginAccount"), password = "p" });
-            Assert.Equal(0, (await login.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
+            await machine.OkAsync(Post, "api/entrance/system/login", new { account = (await admin.GetOkAsync($"adminapi/entrancemachines/{em}")).Str("loginAccount"), password = "p" });
             await machine.PostAsync("api/entrance/self/edit", new FormUrlEncodedContent(new Dictionary<string, string> { ["type"] = type, ["num"] = Unique() }));
 
             var position = await admin.OkAsync(Post, "adminapi/medias/position", new { name = "顶部", height = 300, width = 600 });
@@ -397,7 +393,7 @@ namespace HostApp.Tests
             Assert.Equal("The field Height must be between 1 and 1920.", await admin.FailAsync(Post, "adminapi/medias/position", new { name = "x", height = 3000, width = 600 }));
             var positionId = position.Str("id");
             Assert.Equal(1, (await admin.OkAsync(Post, $"adminapi/medias/positioneqtype/{positionId}?name={type}")).GetInt32());
-            Assert.Equal(positionId, device.Next(LocalMessageType.MP_AddOrUpdate).Data.Str("id"));
+            Assert.Equal(positionId, (await device.NextAsync(LocalMessageType.MP_AddOrUpdate)).Data.Str("id"));
             Assert.Contains(type, (await admin.GetOkAsync("adminapi/medias/positioneqtypes")).EnumerateArray().Select(item => item.GetString()));
             Assert.True((await admin.OkAsync(Put, $"adminapi/medias/position/{positionId}", new { name = "顶部横幅", height = 300, width = 600 })).GetBoolean());
             Assert.True((await admin.GetOkAsync("adminapi/medias/position?pageIndex=0&pageSize=1")).GetProperty("totalCount").GetInt32() >= 2);
@@ -420,9 +416,9 @@ namespace HostApp.Tests
                 Assert.NotNull(zip.GetEntry("resource/1.jpg"));
             }
             await admin.OkAsync(Put, $"adminapi/medias/{content.Str("id")}");
-            Assert.Equal(content.Str("id"), device.Next(LocalMessageType.MC_AddOrUpdate).Data.Str("id"));
+            Assert.Equal(content.Str("id"), (await device.NextAsync(LocalMessageType.MC_AddOrUpdate)).Data.Str("id"));
             Assert.True((await admin.OkAsync(Delete, $"adminapi/medias/content/{content.Str("id")}")).GetBoolean());
-            Assert.Equal(content.Str("id"), device.Next(LocalMessageType.MC_Delete).Data.Str("id"));
+            Assert.Equal(content.Str("id"), (await device.NextAsync(LocalMessageType.MC_Delete)).Data.Str("id"));
 
             var eqType = Assert.Single((await admin.GetOkAsync($"adminapi/medias/positioneqtype/{positionId}")).EnumerateArray()).Str("id");
             Assert.Equal(1, (await admin.OkAsync(Delete, $"adminapi/medias/positioneqtype/{eqType}")).GetInt32());
@@ -450,13 +446,14 @@ namespace HostApp.Tests
             var first = await admin.OkAsync(Post, "adminapi/upgradepackages", input);
             var second = await admin.OkAsync(Post, "adminapi/upgradepackages", new { packageName = package, versionCode = 13, versionName = "1.3.0", fileMd5 = "m", fileUrl = "/u.apk" });
             Assert.Equal(Resx.versioncde_too_small, await admin.FailAsync(Post, "adminapi/upgradepackages", new { packageName = package, versionCode = 13, versionName = "1.3.1", fileMd5 = "m", fileUrl = "/u.apk" }));
+            await admin.OkAsync(Post, "adminapi/upgradepackages", new { packageName = "q" + package, versionCode = 1, versionName = "0.1", fileMd5 = "m", fileUrl = "/q.apk" });
             var page = await admin.GetOkAsync($"adminapi/upgradepackages?pageIndex=0&pageSize=1&packageName={package}");
             Assert.Equal(2, page.GetProperty("totalCount").GetInt32());
 
             Assert.True((await admin.OkAsync(Post, "adminapi/upgradepackages/EM")).GetInt32() >= 1);
-            device.Next(LocalMessageType.CheckUpgrade);
+            await device.NextAsync(LocalMessageType.CheckUpgrade);
             Assert.True((await admin.OkAsync(Post, $"adminapi/upgradepackages/{second.Str("id")}/targets/{em}")).GetBoolean());
-            Assert.Equal(second.Str("id"), device.Next(LocalMessageType.Upgrade_Test).Data.Str("id"));
+            Assert.Equal(second.Str("id"), (await device.NextAsync(LocalMessageType.Upgrade_Test)).Data.Str("id"));
             Assert.True((await admin.OkAsync(Delete, $"adminapi/upgradepackages/{first.Str("id")}")).GetBoolean());
             Assert.Equal(1, (await admin.GetOkAsync($"adminapi/upgradepackages?pageIndex=0&pageSize=10&packageName={package}")).GetProperty("totalCount").GetInt32());
         }
@@ -534,11 +531,12 @@ namespace HostApp.Tests
             var nodes = await admin.CreateBuildingAsync();
             var ip = (await AddEntranceMachineAsync(admin, nodes["栋1单元"])).Str("localIp");
             using var device = this.host.CreateClient();
-            var noIp = await (await device.PostAsJsonAsync("api/addressrecords", new { macAddress = "AA:00:00:00:00:03" })).Content.ReadFromJsonAsync<JsonElement>();
+            var noIp = await device.CallAsync(Post, "api/addressrecords", new { macAddress = "AA:00:00:00:00:03" });
             Assert.Equal(10, noIp.GetProperty("code").GetInt32());
-            await device.PostAsJsonAsync("api/addressrecords", new { ipAddress = ip, macAddress = "AA:00:00:00:00:01" });
-            var second = await (await device.PostAsJsonAsync("api/addressrecords", new { ipAddress = ip, macAddress = "AA:00:00:00:00:02" })).Content.ReadFromJsonAsync<JsonElement>();
+            Assert.True((await device.OkAsync(Post, "api/addressrecords", new { ipAddress = ip, macAddress = "AA:00:00:00:00:01" })).GetBoolean());
+            var second = await device.CallAsync(Post, "api/addressrecords", new { ipAddress = ip, macAddress = "AA:00:00:00:00:02" });
             Assert.False(second.GetProperty("data").GetBoolean());
+            Assert.Contains(ip, second.Str("msg"));
 
             var records = (await admin.GetOkAsync("adminapi/ipnets")).EnumerateArray().Where(item => item.Str("ipAddress") == ip).ToArray();
             Assert.Equal(2, records.Length);
@@ -571,9 +569,10 @@ namespace HostApp.Tests
                 Assert.Contains((await client.GetOkAsync("mqttApi/ClientStatus")).EnumerateArray(), item => item.Str("id") == id);
                 Assert.Contains((await client.GetOkAsync("mqttApi/Subscriptions")).EnumerateArray(), item => item.Str("clientId") == id);
             }
-            await (await DeviceMqtt.ConnectAsync(this.host, id, IPAddress.Parse("127.0.0.2"), "local", "local/" + id)).DisposeAsync();
+            await using var second = await DeviceMqtt.ConnectAsync(this.host, id, IPAddress.Parse("127.0.0.2"), "local", "local/" + id);
             var conflict = (await client.GetOkAsync("mqttApi/ConflictRecords")).EnumerateArray().Single(item => item.Str("clientId") == id);
-            Assert.Equal(2, conflict.GetProperty("ipAdddresses").GetArrayLength());
+            Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, conflict.GetProperty("ipAdddresses").EnumerateArray().Select(item => item.GetString()).Order());
+            Assert.True(await EventuallyAsync(async () => (await client.GetOkAsync($"mqttApi/{id}/ClientStatus")) is { ValueKind: JsonValueKind.Object } status && status.Str("endpoint").StartsWith("127.0.0.2:")));
         }
     }
 }

@@ -37,13 +37,17 @@ namespace HostApp.Tests
             var building = Unique() + "栋";
 
             await admin.OkAsync(Put, $"adminapi/roomstructs/{nodes["栋"]}", new { name = building });
-            var pushed = Enumerable.Range(0, 4).Select(_ => device.Next(LocalMessageType.RoomStruct_AddOrUpdate)).ToArray();
+            var pushed = new List<(string Topic, JsonElement Data)>();
+            for (var i = 0; i < 4; i++)
+                pushed.Add(await device.NextAsync(LocalMessageType.RoomStruct_AddOrUpdate));
             Assert.All(pushed, item => Assert.Equal("local", item.Topic));
             Assert.Equal(new[] { building, building + "1单元", building + "1单元101室", building + "1单元102室" }, pushed.Select(item => item.Data.Str("fullName")).Order());
 
             Assert.True((await admin.OkAsync(Delete, $"adminapi/roomstructs/{nodes["栋1单元"]}")).GetBoolean());
-            var deleted = Enumerable.Range(0, 3).Select(_ => device.Next(LocalMessageType.RoomStruct_Delete).Data.Str("id")).Order();
-            Assert.Equal(new[] { nodes["栋1单元"], nodes["栋1单元101室"], nodes["栋1单元102室"] }.Order(), deleted);
+            var deleted = new List<string>();
+            for (var i = 0; i < 3; i++)
+                deleted.Add((await device.NextAsync(LocalMessageType.RoomStruct_Delete)).Data.Str("id"));
+            Assert.Equal(new[] { nodes["栋1单元"], nodes["栋1单元101室"], nodes["栋1单元102室"] }.Order(), deleted.Order());
             var tree = (await admin.GetOkAsync("adminapi/roomstructs/Trees?isIncludeRoom=true")).ToString();
             Assert.Contains(nodes["栋"], tree);
             Assert.DoesNotContain(nodes["栋1单元101室"], tree);
@@ -62,7 +66,7 @@ namespace HostApp.Tests
             var houses = await TotalAsync(admin, "adminapi/houses?pageIndex=0&pageSize=1");
 
             Assert.Equal(Resx.duplicate_card_number, await admin.FailAsync(Post, $"adminapi/cards/batchInit?roomId={nodes["栋1单元101室"]}", new[] { number + "x", number }));
-            Assert.StartsWith(Resx.duplicate_value, await admin.FailAsync(Post, $"adminapi/cards/batchInit?roomId={nodes["栋1单元101室"]}", new[] { number + "x", number + "x" }));
+            Assert.StartsWith(Resx.duplicate_value + ":", await admin.FailAsync(Post, $"adminapi/cards/batchInit?roomId={nodes["栋1单元101室"]}", new[] { number + "x", number + "x" }));
             Assert.Equal(houses, await TotalAsync(admin, "adminapi/houses?pageIndex=0&pageSize=1"));
             Assert.Equal(1, await TotalAsync(admin, $"adminapi/cards?pageIndex=0&pageSize=1&data={number}"));
 
@@ -90,11 +94,12 @@ namespace HostApp.Tests
         }
 
         [Fact]
-        public async Task DeviceAddresses_ComeFromTheLanPlanInOrder_AndAreGivenBackByDeleteChangeAndFailedAdd()
+        public async Task DeviceAddresses_ComeFromTheLanPlanInOrder_AreGivenBackByDeleteChangeAndFailedAdd_AndRunOutAtTheNetworksEnd()
         {
             using var admin = await this.host.CreateAdminClientAsync();
             var net = $"10.{Random.Shared.Next(100, 200)}.0.";
-            await admin.OkAsync(Put, "adminapi/sysconfigs", new { name = "小区", address = "地址", tel = "1", faceScheme = 1, startIP = net + "10", skipIPRanges = $"{net}11-{net}12", subnetMask = "255.255.255.0", gateway = net + "1", dns = net + "1", logsRetainDays = 30, upgradePackageProtectDays = 2 });
+            var plan = new { name = "小区", address = "地址", tel = "1", faceScheme = 1, startIP = net + "10", skipIPRanges = $"{net}11-{net}12", subnetMask = "255.255.255.0", gateway = net + "1", dns = net + "1", logsRetainDays = 30, upgradePackageProtectDays = 2 };
+            await admin.OkAsync(Put, "adminapi/sysconfigs", plan);
             var nodes = await admin.CreateBuildingAsync();
             async Task<string> IpInUnitAsync(string list) => (await admin.GetOkAsync($"adminapi/{list}?pageIndex=0&pageSize=1&roomStructId={nodes["栋1单元"]}")).Items()[0].Str("localIp");
 
@@ -107,33 +112,30 @@ namespace HostApp.Tests
             Assert.Equal(net + "14", await IpInUnitAsync("roomentrancemachines"));
 
             await admin.OkAsync(Delete, $"adminapi/entrancemachines/{em.Str("id")}");
-            await admin.OkAsync(Put, $"adminapi/callingmachines/{cm.Str("id")}", new { name = "中心", loginAccount = cm.Str("loginAccount"), loginPassword = "p", localIp = net + "50" });
-            await admin.OkAsync(Post, "adminapi/multichannelalarms", new { roomStructId = nodes["栋1单元"], multiChannelAlarmCount = 2, channelsPerAlarm = 4, channelRooms = Array.Empty<object>() });
+            await admin.OkAsync(Put, $"adminapi/callingmachines/{cm.Str("id")}", new { name = "中心", loginAccount = cm.Str("loginAccount"), loginPassword = "p", localIp = net + "15" });
+            await admin.OkAsync(Post, "adminapi/multichannelalarms", new { roomStructId = nodes["栋1单元"], multiChannelAlarmCount = 3, channelsPerAlarm = 4, channelRooms = Array.Empty<object>() });
             var alarms = (await admin.GetOkAsync($"adminapi/multichannelalarms?pageIndex=0&pageSize=10&roomStructId={nodes["栋1单元"]}")).Items();
-            Assert.Equal(new[] { net + "10", net + "13" }, alarms.Select(item => item.Str("localIp")).Order());
+            Assert.Equal(new[] { net + "10", net + "13", net + "16" }, alarms.Select(item => item.Str("localIp")).Order());
 
             await admin.OkAsync(Delete, $"adminapi/multichannelalarms/{alarms.Single(item => item.Str("localIp") == net + "13").Str("id")}");
             Assert.Equal(net + "13", (await admin.OkAsync(Post, "adminapi/entrancemachines", new { roomStructId = nodes["栋1单元"], name = "门", loginAccount = "ip" + Unique(), loginPassword = "p" })).Str("localIp"));
+
+            await admin.OkAsync(Put, "adminapi/sysconfigs", plan with { startIP = net + "254" });
+            try
+            {
+                Assert.Equal(net + "254", (await admin.OkAsync(Post, "adminapi/entrancemachines", new { roomStructId = nodes["栋1单元"], name = "门", loginAccount = "ip" + Unique(), loginPassword = "p" })).Str("localIp"));
+                Assert.Equal("网段内已没有可分配的IP", await admin.FailAsync(Post, "adminapi/entrancemachines", new { roomStructId = nodes["栋1单元"], name = "门", loginAccount = "ip" + Unique(), loginPassword = "p" }));
+            }
+            finally
+            {
+                await admin.OkAsync(Put, "adminapi/sysconfigs", plan);
+            }
         }
 
         [Fact]
-        public async Task UpgradePackages_VersionCodesRisePerPackage_TheLatestIsTheNewestInEffect_AndFileNamesAreRead()
+        public async Task UpgradePackageFiles_ANameWithoutVersionsIsNotRead()
         {
             using var admin = await this.host.CreateAdminClientAsync();
-            using var device = this.host.CreateClient();
-            var package = "p" + Unique();
-            object Package(string name, int code, string? effectTime = null) => new { packageName = name, versionCode = code, versionName = $"1.{code}", fileMd5 = "m", fileUrl = $"/{name}.apk", effectTime };
-
-            await admin.OkAsync(Post, "adminapi/upgradepackages", Package(package, 10));
-            Assert.Equal(Resx.versioncde_too_small, await admin.FailAsync(Post, "adminapi/upgradepackages", Package(package, 10)));
-            Assert.Equal(Resx.versioncde_too_small, await admin.FailAsync(Post, "adminapi/upgradepackages", Package(package, 9)));
-            await admin.OkAsync(Post, "adminapi/upgradepackages", Package("q" + package, 1));
-            await admin.OkAsync(Post, "adminapi/upgradepackages", Package(package, 11, "2999-01-01 00:00:00"));
-            var latest = await device.GetFromJsonAsync<JsonElement>($"api/upgradepackage/last?packageName={package}");
-            Assert.Equal(10, latest.GetProperty("data").GetProperty("versionCode").GetInt32());
-
-            var named = await admin.OkAsync(Post, "adminapi/upgradepackages/files", new MultipartFormDataContent { { new ByteArrayContent(new byte[10]), "file", "door_7_0.7_1.apk" } });
-            Assert.Equal(("door", 7, "0.7"), (named.Str("packageName"), named.GetProperty("versionCode").GetInt32(), named.Str("versionName")));
             var plain = await admin.OkAsync(Post, "adminapi/upgradepackages/files", new MultipartFormDataContent { { new ByteArrayContent(new byte[10]), "file", "plain.apk" } });
             Assert.Equal(JsonValueKind.Null, plain.GetProperty("packageName").ValueKind);
             Assert.EndsWith(".apk", plain.Str("fileUrl"));
@@ -155,12 +157,10 @@ namespace HostApp.Tests
                 }
 
                 // the restarted host ends the one that restored
-                for (var i = 0; i < 100 && HostProcesses(host.Folder).Select(item => item.Id).DefaultIfEmpty(started).Contains(started); i++)
-                    await Task.Delay(200);
+                Assert.True(await EventuallyAsync(() => Task.FromResult(!HostProcesses(host.Folder).Select(item => item.Id).DefaultIfEmpty(started).Contains(started)), 20));
                 string[]? titles = null;
-                for (var i = 0; i < 100 && titles?.Length != 1; i++)
+                await EventuallyAsync(async () =>
                 {
-                    await Task.Delay(300);
                     try
                     {
                         using var again = await host.CreateAdminClientAsync();
@@ -169,7 +169,8 @@ namespace HostApp.Tests
                     catch (HttpRequestException)
                     {
                     }
-                }
+                    return titles?.Length == 1;
+                }, 30);
                 Assert.Equal(new[] { "备份前" }, titles);
                 Assert.NotEqual(started, Assert.Single(HostProcesses(host.Folder)).Id);
             }

@@ -5,15 +5,23 @@ using Xunit;
 namespace HostApp.Tests
 {
     /// <summary>
-    /// Calls of the admin API as the web page makes them, read as ApiResult {code, message, data}.
+    /// Calls of the admin API as the web page makes them, read as ApiResult {code, message, data}, and of the device API ({code, msg, data}).
     /// </summary>
     public static class Api
     {
         public static async Task<JsonElement> CallAsync(this HttpClient client, HttpMethod method, string uri, object? body = null)
         {
             using var request = new HttpRequestMessage(method, uri) { Content = body as HttpContent ?? (body == null ? null : JsonContent.Create(body)) };
-            using var response = await client.SendAsync(request);
-            return await response.Content.ReadFromJsonAsync<JsonElement>();
+            return await client.SendAsync(request).ReadAsync();
+        }
+
+        /// <summary>
+        /// The result a response carries (admin and device results alike).
+        /// </summary>
+        public static async Task<JsonElement> ReadAsync(this Task<HttpResponseMessage> response)
+        {
+            using var message = await response;
+            return await message.Content.ReadFromJsonAsync<JsonElement>();
         }
 
         /// <summary>
@@ -42,6 +50,16 @@ namespace HostApp.Tests
 
         public static JsonElement[] Items(this JsonElement page) => page.GetProperty("dataArray").EnumerateArray().ToArray();
 
+        public static string[] Ids(this JsonElement array, string name = "id") => array.EnumerateArray().Select(item => item.Str(name)).ToArray();
+
+        /// <summary>
+        /// A form post as the devices send it.
+        /// </summary>
+        public static FormUrlEncodedContent Form(params (string Key, string Value)[] values)
+        {
+            return new FormUrlEncodedContent(values.Select(item => new KeyValuePair<string, string>(item.Key, item.Value)));
+        }
+
         /// <summary>
         /// Polls every 100 ms until the condition holds, for up to <paramref name="seconds"/>.
         /// </summary>
@@ -64,14 +82,14 @@ namespace HostApp.Tests
         private static int building = Random.Shared.Next(100, 500);
 
         /// <summary>
-        /// A new building under the root: b栋 - 1单元 - rooms 101室 and 102室; full name to id.
+        /// A new building under the root: b栋 - 1单元 - rooms 101室 and 102室; full name without the number b to id.
         /// </summary>
-        public static async Task<Dictionary<string, string>> CreateBuildingAsync(this HttpClient admin)
+        public static async Task<Building> CreateBuildingAsync(this HttpClient admin)
         {
             var number = Interlocked.Increment(ref building);
             var ranges = new[] { new { name = "栋", start = number, end = number }, new { name = "单元", start = 1, end = 1 }, new { name = "层", start = 1, end = 1 }, new { name = "室", start = 1, end = 2 } };
             await admin.OkAsync(HttpMethod.Post, "adminapi/roomstructs/Batch", ranges);
-            var nodes = new Dictionary<string, string>();
+            var nodes = new Building { Number = number };
             void Walk(JsonElement node)
             {
                 if (node.Str("fullName").StartsWith($"{number}栋"))
@@ -84,5 +102,13 @@ namespace HostApp.Tests
             Assert.Equal(4, nodes.Count);
             return nodes;
         }
+    }
+
+    public sealed class Building : Dictionary<string, string>
+    {
+        /// <summary>
+        /// The b of b栋, unique among the buildings the tests make.
+        /// </summary>
+        public int Number { get; init; }
     }
 }

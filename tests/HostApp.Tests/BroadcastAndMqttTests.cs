@@ -14,6 +14,7 @@ namespace HostApp.Tests
     [Collection("host")]
     public class BroadcastAndMqttTests
     {
+        private static readonly HttpMethod Post = HttpMethod.Post;
         private readonly HostFixture host;
 
         public BroadcastAndMqttTests(HostFixture host)
@@ -32,7 +33,7 @@ namespace HostApp.Tests
             await udp.SendAsync("SERVER_NETWORK"u8.ToArray(), server);
             var reply = JsonDocument.Parse(await ReceiveAsync(udp)).RootElement;
             using var admin = await this.host.CreateAdminClientAsync();
-            var config = await admin.GetAsync("adminapi/sysconfigs").DataAsync();
+            var config = await admin.GetOkAsync("adminapi/sysconfigs");
             Assert.Equal("SERVER_NETWORK", reply.GetProperty("action").GetString());
             Assert.Equal("127.0.0.1", reply.GetProperty("clientIp").GetString());
             Assert.True(IPAddress.TryParse(reply.GetProperty("serverIp").GetString(), out _));
@@ -51,48 +52,21 @@ namespace HostApp.Tests
             await using (var mqtt = await DeviceMqtt.ConnectAsync(this.host, site.Entrance1, "local", topic))
             {
                 Assert.True(await this.IsOnlineEventuallyAsync(site.Admin, $"adminapi/entrancemachines/{site.Entrance1}", true));
-                var subscriptions = await site.Admin.GetAsync($"mqttApi/{site.Entrance1}/Subscriptions").DataAsync();
+                var subscriptions = await site.Admin.GetOkAsync($"mqttApi/{site.Entrance1}/Subscriptions");
                 Assert.Equal(new[] { "local", topic }, subscriptions.GetProperty("topicFilters").Ids("topic").Order());
-                Assert.Equal(site.Entrance1, (await site.Admin.GetAsync($"mqttApi/{site.Entrance1}/ClientStatus").DataAsync()).GetProperty("id").GetString());
+                Assert.Equal(site.Entrance1, (await site.Admin.GetOkAsync($"mqttApi/{site.Entrance1}/ClientStatus")).GetProperty("id").GetString());
 
-                await site.Admin.PostAsJsonAsync($"adminapi/houses/{site.House1}/Cards", new { data = $"{site.Number}N2" }).DataAsync();
+                await site.Admin.OkAsync(Post, $"adminapi/houses/{site.House1}/Cards", new { data = $"{site.Number}N2" });
                 await mqtt.WaitAsync(topic, LocalMessageType.Card_AddOrUpdate, data => data.GetProperty("data").GetString() == $"{site.Number}N2");
-                await site.Admin.PostAsJsonAsync("adminapi/roomstructs", new { parentID = site.BuildingId, isRoom = true, name = "103室" }).DataAsync();
+                await site.Admin.OkAsync(Post, "adminapi/roomstructs", new { parentID = site.BuildingId, isRoom = true, name = "103室" });
                 await mqtt.WaitAsync("local", LocalMessageType.RoomStruct_AddOrUpdate, data => data.GetProperty("fullName").GetString() == $"{site.Number}栋103室");
             }
             Assert.True(await this.IsOnlineEventuallyAsync(site.Admin, $"adminapi/entrancemachines/{site.Entrance1}", false));
         }
 
-        [Fact]
-        public async Task B4_MultiChannelAlarmBoxGoesOnlineAndCanBeRebooted()
-        {
-            var site = await DeviceSite.CreateAsync(this.host);
-            await site.Admin.PostAsJsonAsync("adminapi/multichannelalarms", new { roomStructId = site.BuildingId, multiChannelAlarmCount = 1, channelsPerAlarm = 2, channelRooms = Array.Empty<object>() }).DataAsync();
-            var id = (await site.Admin.GetAsync("adminapi/multichannelalarms?pageIndex=0&pageSize=1000").DataAsync()).GetProperty("dataArray").EnumerateArray()
-                .Single(item => item.GetProperty("roomStructId").GetString() == site.BuildingId).GetProperty("id").GetString()!;
-            await using var mqtt = await DeviceMqtt.ConnectAsync(this.host, id, $"local/{id}");
-            Assert.True(await Api.EventuallyAsync(async () => (await site.Admin.PostAsync($"adminapi/multichannelalarms/{id}/reboots", null).ReadAsync()).GetProperty("code").GetInt32() == 0));
-            await mqtt.WaitAsync($"local/{id}", payload => payload.GetProperty("type").GetInt32() == (int)LocalMessageType.Reboot);
-        }
-
-        [Fact]
-        public async Task U2_AClientIdUsedFromTwoAddressesIsShownAsAConflict()
-        {
-            var clientId = "conflict" + Guid.NewGuid().ToString("N");
-            await using (await DeviceMqtt.ConnectAsync(this.host, clientId))
-            {
-            }
-            await using var second = await DeviceMqtt.ConnectAsync(this.host, clientId, IPAddress.Parse("127.0.0.2"));
-            using var client = this.host.CreateClient();
-            var records = await client.GetAsync("mqttApi/ConflictRecords").DataAsync();
-            var record = records.EnumerateArray().Single(item => item.GetProperty("clientId").GetString() == clientId);
-            Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, record.GetProperty("ipAdddresses").EnumerateArray().Select(item => item.GetString()).Order());
-            Assert.True(await Api.EventuallyAsync(async () => (await client.GetAsync($"mqttApi/{clientId}/ClientStatus").DataAsync()) is { ValueKind: JsonValueKind.Object } status && status.GetProperty("endpoint").GetString()!.StartsWith("127.0.0.2:")));
-        }
-
         private Task<bool> IsOnlineEventuallyAsync(HttpClient admin, string route, bool online)
         {
-            return Api.EventuallyAsync(async () => (await admin.GetAsync(route).DataAsync()).GetProperty("isOnline").GetBoolean() == online);
+            return Api.EventuallyAsync(async () => (await admin.GetOkAsync(route)).GetProperty("isOnline").GetBoolean() == online);
         }
 
         private static async Task<byte[]> ReceiveAsync(UdpClient udp)

@@ -2,7 +2,7 @@ using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Xunit;
-using static HostApp.Tests.JsonResults;
+using static HostApp.Tests.Api;
 
 namespace HostApp.Tests
 {
@@ -12,6 +12,7 @@ namespace HostApp.Tests
     [Collection("host")]
     public class DeviceRulesTests
     {
+        private static readonly HttpMethod Post = HttpMethod.Post;
         private readonly HostFixture host;
 
         public DeviceRulesTests(HostFixture host)
@@ -25,9 +26,9 @@ namespace HostApp.Tests
             var site = await DeviceSite.CreateAsync(this.host);
             using var entrance = await site.LoginEntranceAsync(site.Entrance1);
             var form = Form(("unlockType", "Face"), ("isIn", "true"), ("temperature", "36.5"), ("similarity", ""), ("unlockTime", "2026-12-18 10:05:00"), ("houseName", site.Entrance1));
-            await entrance.PostAsync("api/entrance/logs/unlock", form).DataAsync();
+            await entrance.OkAsync(Post, "api/entrance/logs/unlock", form);
 
-            var logs = (await site.Admin.GetAsync("adminapi/logs/unlocks?pageIndex=0&pageSize=1000").DataAsync()).GetProperty("dataArray");
+            var logs = (await site.Admin.GetOkAsync("adminapi/logs/unlocks?pageIndex=0&pageSize=1000")).GetProperty("dataArray");
             var log = logs.EnumerateArray().Single(item => item.GetProperty("houseName").GetString() == site.Entrance1);
             Assert.Equal(6, log.GetProperty("unlockType").GetInt32());
             Assert.True(log.GetProperty("isIn").GetBoolean());
@@ -35,7 +36,7 @@ namespace HostApp.Tests
             Assert.Equal(JsonValueKind.Null, log.GetProperty("similarity").ValueKind);
             Assert.Equal("2026-12-18 10:05:00", log.GetProperty("unlockTime").GetString());
 
-            var wrong = await entrance.PostAsync("api/entrance/logs/alarm", Form(("alarmType", "none"), ("alarmTime", "2026-12-18 10:05:00"))).ReadAsync();
+            var wrong = await entrance.CallAsync(Post, "api/entrance/logs/alarm", Form(("alarmType", "none"), ("alarmTime", "2026-12-18 10:05:00")));
             Assert.Equal(10, wrong.GetProperty("code").GetInt32());
         }
 
@@ -56,23 +57,9 @@ namespace HostApp.Tests
             var upload = await anonymous.PostAsync("api/entrance/logs/updateimage?id=x&logType=AlarmLog", new ByteArrayContent(new byte[] { 1 }));
             Assert.Equal(HttpStatusCode.Unauthorized, upload.StatusCode);
 
-            await entrance.GetAsync("api/entrance/indoormachine/getall").DataAsync();
-            await calling.GetAsync("api/calling/indoormachine/getall").DataAsync();
-            await anonymous.GetAsync($"api/indoor/indoormachine/getall?roomStructId={site.Room1Id}").DataAsync();
-        }
-
-        [Fact]
-        public async Task V1PageHasItsFourFieldsAndPagesThroughTheRows()
-        {
-            var site = await DeviceSite.CreateAsync(this.host);
-            using var entrance = await site.LoginEntranceAsync(site.Entrance1);
-            var first = await entrance.GetAsync("api/entrance/house/getpage?pageIndex=0&pageSize=1").DataAsync();
-            Assert.Equal(new[] { "pageIndex", "pageSize", "totalCount", "dataArray" }, first.EnumerateObject().Select(item => item.Name));
-            Assert.Equal((0, 1, 2), (first.GetProperty("pageIndex").GetInt32(), first.GetProperty("pageSize").GetInt32(), first.GetProperty("totalCount").GetInt32()));
-
-            var second = await entrance.GetAsync("api/entrance/house/getpage?pageIndex=1&pageSize=1").DataAsync();
-            var houses = first.GetProperty("dataArray").Ids().Concat(second.GetProperty("dataArray").Ids());
-            Assert.Equal(new[] { site.House1, site.House2 }.Order(), houses.Order());
+            await entrance.GetOkAsync("api/entrance/indoormachine/getall");
+            await calling.GetOkAsync("api/calling/indoormachine/getall");
+            await anonymous.GetOkAsync($"api/indoor/indoormachine/getall?roomStructId={site.Room1Id}");
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Http.Json;
 using System.Text.Json;
 using Application.LocalMqtts;
 using MQTTnet;
@@ -12,14 +11,14 @@ namespace HostApp.Tests
     /// </summary>
     public sealed class DeviceSite
     {
-        private static int count = 10;
         private static int houseCount;
 
         public const string Password = "pwd";
         public HostFixture Host { get; private init; } = default!;
         public HttpClient Admin { get; private init; } = default!;
-        public int Number { get; private init; }
+        public int Number { get; private set; }
         public string BuildingId { get; private set; } = "";
+        public string UnitId { get; private set; } = "";
         public string Room1Id { get; private set; } = "";
         public string Room2Id { get; private set; } = "";
         public string Entrance1 => $"em{this.Number}a";
@@ -34,23 +33,23 @@ namespace HostApp.Tests
 
         public static async Task<DeviceSite> CreateAsync(HostFixture host)
         {
-            var site = new DeviceSite { Host = host, Admin = await host.CreateAdminClientAsync(), Number = Interlocked.Increment(ref count) };
+            var site = new DeviceSite { Host = host, Admin = await host.CreateAdminClientAsync() };
             var admin = site.Admin;
-            site.BuildingId = (await admin.PostAsJsonAsync("adminapi/roomstructs", new { parentID = "RS0", isRoom = false, name = $"{site.Number}栋" }).DataAsync()).GetProperty("id").GetString()!;
-            site.Room1Id = (await admin.PostAsJsonAsync("adminapi/roomstructs", new { parentID = site.BuildingId, isRoom = true, name = "101室" }).DataAsync()).GetProperty("id").GetString()!;
-            site.Room2Id = (await admin.PostAsJsonAsync("adminapi/roomstructs", new { parentID = site.BuildingId, isRoom = true, name = "102室" }).DataAsync()).GetProperty("id").GetString()!;
+            var building = await admin.CreateBuildingAsync();
+            site.Number = building.Number;
+            (site.BuildingId, site.UnitId, site.Room1Id, site.Room2Id) = (building["栋"], building["栋1单元"], building["栋1单元101室"], building["栋1单元102室"]);
 
             foreach (var id in new[] { site.Entrance1, site.Entrance2 })
             {
-                await admin.PostAsJsonAsync($"adminapi/entrancemachines?id={id}", new { name = id, loginAccount = id, loginPassword = Password, roomStructId = site.BuildingId }).DataAsync();
+                await admin.OkAsync(HttpMethod.Post, $"adminapi/entrancemachines?id={id}", new { name = id, loginAccount = id, loginPassword = Password, roomStructId = site.BuildingId });
             }
-            site.CallingId = (await admin.PostAsJsonAsync("adminapi/callingmachines", new { name = site.CallingAccount, loginAccount = site.CallingAccount, loginPassword = Password, roomStructId = site.BuildingId }).DataAsync()).GetProperty("id").GetString()!;
+            site.CallingId = (await admin.OkAsync(HttpMethod.Post, "adminapi/callingmachines", new { name = site.CallingAccount, loginAccount = site.CallingAccount, loginPassword = Password, roomStructId = site.BuildingId })).Str("id");
 
-            await admin.PostAsJsonAsync("adminapi/indoormachines", new { roomStructId = site.Room1Id, isMaster = true }).DataAsync();
-            await admin.PostAsJsonAsync("adminapi/indoormachines", new { roomStructId = site.Room1Id, isMaster = false }).DataAsync();
-            await admin.PostAsJsonAsync("adminapi/indoormachines", new { roomStructId = site.Room2Id, isMaster = true }).DataAsync();
-            var indoors = (await admin.GetAsync("adminapi/indoormachines?pageIndex=0&pageSize=1000").DataAsync()).GetProperty("dataArray").EnumerateArray().ToArray();
-            string Indoor(string roomId, bool master) => indoors.Single(item => item.GetProperty("roomStructId").GetString() == roomId && item.GetProperty("isMaster").GetBoolean() == master).GetProperty("iM_ID").GetString()!;
+            await admin.OkAsync(HttpMethod.Post, "adminapi/indoormachines", new { roomStructId = site.Room1Id, isMaster = true });
+            await admin.OkAsync(HttpMethod.Post, "adminapi/indoormachines", new { roomStructId = site.Room1Id, isMaster = false });
+            await admin.OkAsync(HttpMethod.Post, "adminapi/indoormachines", new { roomStructId = site.Room2Id, isMaster = true });
+            var indoors = (await admin.GetOkAsync("adminapi/indoormachines?pageIndex=0&pageSize=1000")).Items();
+            string Indoor(string roomId, bool master) => indoors.Single(item => item.Str("roomStructId") == roomId && item.GetProperty("isMaster").GetBoolean() == master).Str("iM_ID");
             site.Indoor1Master = Indoor(site.Room1Id, true);
             site.Indoor1Slave = Indoor(site.Room1Id, false);
             site.Indoor2Master = Indoor(site.Room2Id, true);
@@ -66,9 +65,8 @@ namespace HostApp.Tests
         public async Task<string> AddHouseAsync(string name, string roomId)
         {
             var telephone = $"139{Interlocked.Increment(ref houseCount):D8}";
-            var house = await this.Admin.PostAsJsonAsync("adminapi/houses", new { houseType = 0, name, telephone, citizenshipNumber = telephone }).DataAsync();
-            var id = house.GetProperty("id").GetString()!;
-            await this.Admin.PostAsJsonAsync($"adminapi/houses/{id}/HouseRooms", new[] { roomId }).DataAsync();
+            var id = (await this.Admin.OkAsync(HttpMethod.Post, "adminapi/houses", new { houseType = 0, name, telephone, citizenshipNumber = telephone })).Str("id");
+            await this.Admin.OkAsync(HttpMethod.Post, $"adminapi/houses/{id}/HouseRooms", new[] { roomId });
             return id;
         }
 
@@ -79,7 +77,7 @@ namespace HostApp.Tests
         private async Task<HttpClient> LoginAsync(string route, string account)
         {
             var client = this.Host.CreateClient();
-            await client.PostAsJsonAsync(route, new { account, password = Password }).DataAsync();
+            await client.OkAsync(HttpMethod.Post, route, new { account, password = Password });
             return client;
         }
     }
@@ -123,9 +121,10 @@ namespace HostApp.Tests
         /// <summary>
         /// The next LocalMqttMessage of the given type after those taken before (others are skipped): its topic and data.
         /// </summary>
-        public (string Topic, JsonElement Data) Next(LocalMessageType type)
+        public async Task<(string Topic, JsonElement Data)> NextAsync(LocalMessageType type)
         {
-            for (var i = 0; i < 100; i++)
+            (string Topic, JsonElement Data) found = default;
+            var received = await Api.EventuallyAsync(() =>
             {
                 lock (this.messages)
                 {
@@ -135,13 +134,15 @@ namespace HostApp.Tests
                         if (payload.TryGetProperty("type", out var messageType) && messageType.GetInt32() == (int)type)
                         {
                             this.next++;
-                            return (topic, payload.GetProperty("data"));
+                            found = (topic, payload.GetProperty("data"));
+                            return Task.FromResult(true);
                         }
                     }
                 }
-                Thread.Sleep(100);
-            }
-            throw new TimeoutException($"no {type} push");
+                return Task.FromResult(false);
+            }, 10);
+            Assert.True(received, $"no {type} push");
+            return found;
         }
 
         /// <summary>
@@ -154,52 +155,25 @@ namespace HostApp.Tests
 
         public async Task<JsonElement> WaitAsync(string topic, Func<JsonElement, bool> match)
         {
-            for (var i = 0; i < 100; i++)
+            JsonElement found = default;
+            var received = await Api.EventuallyAsync(() =>
             {
                 lock (this.messages)
                 {
-                    var found = this.messages.Where(item => item.Topic == topic && match(item.Payload)).Select(item => item.Payload).ToArray();
-                    if (found.Length > 0)
-                        return found[0];
+                    var matching = this.messages.Where(item => item.Topic == topic && match(item.Payload)).Select(item => item.Payload).ToArray();
+                    found = matching.FirstOrDefault();
+                    return Task.FromResult(matching.Length > 0);
                 }
-                await Task.Delay(100);
-            }
-            lock (this.messages) Assert.Fail($"no such message on {topic}; got: {string.Join("; ", this.messages.Select(item => item.Topic + " " + item.Payload))}");
-            return default;
+            }, 10);
+            if (!received)
+                lock (this.messages) Assert.Fail($"no such message on {topic}; got: {string.Join("; ", this.messages.Select(item => item.Topic + " " + item.Payload))}");
+            return found;
         }
 
         public async ValueTask DisposeAsync()
         {
             await this.client.DisconnectAsync();
             this.client.Dispose();
-        }
-    }
-
-    public static class JsonResults
-    {
-        public static async Task<JsonElement> ReadAsync(this Task<HttpResponseMessage> response)
-        {
-            return await (await response).Content.ReadFromJsonAsync<JsonElement>();
-        }
-
-        /// <summary>
-        /// The data of a result with code 0 (admin and device results alike).
-        /// </summary>
-        public static async Task<JsonElement> DataAsync(this Task<HttpResponseMessage> response)
-        {
-            var result = await response.ReadAsync();
-            Assert.True(result.TryGetProperty("code", out var code) && code.GetInt32() == 0, result.ToString());
-            return result.GetProperty("data");
-        }
-
-        public static string[] Ids(this JsonElement array, string name = "id")
-        {
-            return array.EnumerateArray().Select(item => item.GetProperty(name).GetString()!).ToArray();
-        }
-
-        public static FormUrlEncodedContent Form(params (string Key, string Value)[] values)
-        {
-            return new FormUrlEncodedContent(values.Select(item => new KeyValuePair<string, string>(item.Key, item.Value)));
         }
     }
 }

@@ -27,8 +27,7 @@ namespace HostApp.Tests
         {
             using var admin = await this.host.CreateAdminClientAsync();
             var telephone = "139" + Random.Shared.Next(10000000, 99999999);
-            var house = await (await admin.PostAsJsonAsync("adminapi/houses", new { name = "F1", telephone })).Content.ReadFromJsonAsync<JsonElement>();
-            var houseId = house.GetProperty("data").GetProperty("id").GetString();
+            var houseId = (await admin.OkAsync(HttpMethod.Post, "adminapi/houses", new { name = "F1", telephone })).Str("id");
             var photo = Path.GetTempFileName();
             await File.WriteAllBytesAsync(photo, Convert.FromBase64String(Png));
             var url = this.host.BaseAddress.ToString();
@@ -37,8 +36,7 @@ namespace HostApp.Tests
             Assert.Equal(1, await FaceUploadApp.Program.Main(new[] { url, "admin", "wrong", telephone, photo }));
             Assert.Equal(0, await FaceUploadApp.Program.Main(new[] { url, "admin", "123456", telephone, photo }));
 
-            var faces = await admin.GetFromJsonAsync<JsonElement>($"adminapi/houses/{houseId}/faces");
-            Assert.Equal(Png, faces.GetProperty("data")[0].GetProperty("data").GetString());
+            Assert.Equal(Png, (await admin.GetOkAsync($"adminapi/houses/{houseId}/faces"))[0].Str("data"));
         }
     }
 }

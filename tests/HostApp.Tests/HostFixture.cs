@@ -95,19 +95,19 @@ namespace HostApp.Tests
             this.process.BeginErrorReadLine();
 
             using var client = new HttpClient { BaseAddress = this.BaseAddress };
-            for (var i = 0; i < 300; i++)
+            var answered = Api.EventuallyAsync(async () =>
             {
                 try
                 {
-                    if (client.GetAsync("adminapi/systems/version").Result.IsSuccessStatusCode)
-                        return;
+                    return (await client.GetAsync("adminapi/systems/version")).IsSuccessStatusCode;
                 }
                 catch (Exception) when (!this.process.HasExited)
                 {
+                    return false;
                 }
-                Thread.Sleep(200);
-            }
-            throw new InvalidOperationException("the host did not answer HTTP: " + this.Output);
+            }, 60).GetAwaiter().GetResult();
+            if (!answered)
+                throw new InvalidOperationException("the host did not answer HTTP: " + this.Output);
         }
 
         /// <summary>
@@ -121,9 +121,7 @@ namespace HostApp.Tests
         public async Task<HttpClient> CreateAdminClientAsync()
         {
             var client = this.CreateClient();
-            var response = await client.PostAsJsonAsync("adminapi/systems", new { account = "admin", password = "123456" });
-            var result = await response.Content.ReadFromJsonAsync<JsonElement>();
-            Assert.Equal(0, result.GetProperty("code").GetInt32());
+            await client.OkAsync(HttpMethod.Post, "adminapi/systems", new { account = "admin", password = "123456" });
             return client;
         }
 

@@ -44,8 +44,7 @@ namespace HostApp.Tests
             this.servers.BeginErrorReadLine();
 
             this.Api = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{this.ApiPort}/") };
-            for (var i = 0; i < 300 && !this.ServersAnswer(); i++)
-                Thread.Sleep(200);
+            HostApp.Tests.Api.EventuallyAsync(() => Task.FromResult(this.ServersAnswer()), 60).GetAwaiter().GetResult();
             this.Host = HostFixture.StartWith(this.HostArguments("t1"));
         }
 
@@ -68,8 +67,7 @@ namespace HostApp.Tests
             {
                 if (this.Bound)
                     return;
-                var result = await (await admin.PutAsync($"adminapi/sysconfigs/ThirdCloudCommunities/{CommunityId}", null)).Content.ReadFromJsonAsync<JsonElement>();
-                Assert.Equal(0, result.GetProperty("code").GetInt32());
+                await admin.OkAsync(HttpMethod.Put, $"adminapi/sysconfigs/ThirdCloudCommunities/{CommunityId}");
                 for (var i = 0; i < 3 && (await this.Api.PostAsync($"cloud/{CommunityId}/Version", null)).StatusCode != HttpStatusCode.OK; i++)
                 {
                 }

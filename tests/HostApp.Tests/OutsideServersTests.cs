@@ -42,18 +42,17 @@ namespace HostApp.Tests
         {
             using var admin = await this.host.CreateAdminClientAsync();
             using var tunnel = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{this.outside.TunnelPort}/t1/") };
-            var community = await admin.GetFromJsonAsync<JsonElement>($"adminapi/sysconfigs/ThirdCloudCommunities/{OutsideServersFixture.CommunityId}");
-            Assert.Equal(OutsideServersFixture.IotAuthorization, community.GetProperty("data").GetProperty("iotAuthorization").GetString());
+            var community = await admin.GetOkAsync($"adminapi/sysconfigs/ThirdCloudCommunities/{OutsideServersFixture.CommunityId}");
+            Assert.Equal(OutsideServersFixture.IotAuthorization, community.Str("iotAuthorization"));
 
             await this.outside.BindAsync(admin);
-            var config = (await admin.GetFromJsonAsync<JsonElement>("adminapi/sysconfigs")).GetProperty("data");
+            var config = await admin.GetOkAsync("adminapi/sysconfigs");
             Assert.True(config.GetProperty("useRemoteIntercom").GetBoolean());
-            Assert.Equal(OutsideServersFixture.CommunityId, config.GetProperty("remoteCommunityId").GetString());
+            Assert.Equal(OutsideServersFixture.CommunityId, config.Str("remoteCommunityId"));
 
             this.outside.Bound = false;
-            var unbound = await (await admin.DeleteAsync("adminapi/sysconfigs/ThirdCloudCommunities")).Content.ReadFromJsonAsync<JsonElement>();
-            Assert.True(unbound.GetProperty("data").GetBoolean());
-            config = (await admin.GetFromJsonAsync<JsonElement>("adminapi/sysconfigs")).GetProperty("data");
+            Assert.True((await admin.OkAsync(HttpMethod.Delete, "adminapi/sysconfigs/ThirdCloudCommunities")).GetBoolean());
+            config = await admin.GetOkAsync("adminapi/sysconfigs");
             Assert.False(config.GetProperty("useRemoteIntercom").GetBoolean());
             Assert.Equal(HttpStatusCode.NotFound, (await this.outside.Api.PostAsync($"cloud/{OutsideServersFixture.CommunityId}/Version", null)).StatusCode);
             Assert.True(await Api.EventuallyAsync(async () => (await tunnel.GetAsync("adminapi/systems/version")).StatusCode == HttpStatusCode.NotFound, 45));
@@ -66,24 +65,21 @@ namespace HostApp.Tests
         public async Task A7_EnrolsAVisitorFaceOnlyWhenItMatchesTheIdCardPhoto()
         {
             using var admin = await this.host.CreateAdminClientAsync();
-            var house = await (await admin.PostAsJsonAsync("adminapi/houses", new { name = "A7", houseType = 4, citizenshipImageBase64 = Photos.IdCard })).Content.ReadFromJsonAsync<JsonElement>();
-            var houseId = house.GetProperty("data").GetProperty("id").GetString();
+            var houseId = (await admin.OkAsync(HttpMethod.Post, "adminapi/houses", new { name = "A7", houseType = 4, citizenshipImageBase64 = Photos.IdCard })).Str("id");
 
-            var other = await (await admin.PostAsJsonAsync($"adminapi/houses/{houseId}/faces", new { data = Photos.Face })).Content.ReadFromJsonAsync<JsonElement>();
-            Assert.Equal(Resx.face_not_match, other.GetProperty("message").GetString());
-            var same = await (await admin.PostAsJsonAsync($"adminapi/houses/{houseId}/faces", new { data = Photos.IdCard })).Content.ReadFromJsonAsync<JsonElement>();
-            Assert.Equal(0, same.GetProperty("code").GetInt32());
+            Assert.Equal(Resx.face_not_match, (await admin.CallAsync(HttpMethod.Post, $"adminapi/houses/{houseId}/faces", new { data = Photos.Face })).Str("message"));
+            await admin.OkAsync(HttpMethod.Post, $"adminapi/houses/{houseId}/faces", new { data = Photos.IdCard });
         }
 
         [Fact]
         public async Task A8_ChecksThatThePhotoHoldsOneFaceLargeEnough()
         {
             using var admin = await this.host.CreateAdminClientAsync();
-            async Task<JsonElement> CheckAsync(string base64) => await (await admin.PostAsJsonAsync("adminapi/faces", new { base64 })).Content.ReadFromJsonAsync<JsonElement>();
+            Task<JsonElement> CheckAsync(string base64) => admin.CallAsync(HttpMethod.Post, "adminapi/faces", new { base64 });
 
             Assert.True((await CheckAsync(Photos.Face)).GetProperty("data").GetBoolean());
-            Assert.Equal(Resx.face_is_too_small, (await CheckAsync(Photos.Small)).GetProperty("message").GetString());
-            Assert.Equal(Resx.no_face, (await CheckAsync("bm90IGFuIGltYWdl")).GetProperty("message").GetString());
+            Assert.Equal(Resx.face_is_too_small, (await CheckAsync(Photos.Small)).Str("message"));
+            Assert.Equal(Resx.no_face, (await CheckAsync("bm90IGFuIGltYWdl")).Str("message"));
         }
 
         [Fact]
@@ -92,12 +88,11 @@ namespace HostApp.Tests
             using var admin = await this.host.CreateAdminClientAsync();
             await this.outside.BindAsync(admin);
             var account = "a12" + Random.Shared.Next(100000, 999999);
-            var machine = await (await admin.PostAsJsonAsync("adminapi/entrancemachines", new { name = account, loginAccount = account, loginPassword = "123456", roomStructId = "RS0", useIntercom = true })).Content.ReadFromJsonAsync<JsonElement>();
-            var data = machine.GetProperty("data");
+            var data = await admin.OkAsync(HttpMethod.Post, "adminapi/entrancemachines", new { name = account, loginAccount = account, loginPassword = "123456", roomStructId = "RS0", useIntercom = true });
 
-            var created = await this.GetIotAccountAsync(data.GetProperty("intercomUserId").GetString()!);
+            var created = await this.GetIotAccountAsync(data.Str("intercomUserId"));
             Assert.False(created.GetProperty("isNewCreate").GetBoolean());
-            Assert.Equal(data.GetProperty("intercomLoginToken").GetString(), created.GetProperty("loginToken").GetString());
+            Assert.Equal(data.Str("intercomLoginToken"), created.Str("loginToken"));
         }
 
         [Fact]
@@ -105,15 +100,11 @@ namespace HostApp.Tests
         {
             using var admin = await this.host.CreateAdminClientAsync();
             await this.outside.BindAsync(admin);
-            var building = await (await admin.PostAsJsonAsync("adminapi/roomstructs", new { parentID = "RS0", name = Random.Shared.Next(100, 999) + "栋" })).Content.ReadFromJsonAsync<JsonElement>();
-            var room = await (await admin.PostAsJsonAsync("adminapi/roomstructs", new { parentID = building.GetProperty("data").GetProperty("id").GetString(), name = "101室", isRoom = true })).Content.ReadFromJsonAsync<JsonElement>();
-            var roomId = room.GetProperty("data").GetProperty("id").GetString();
-            var added = await (await admin.PostAsJsonAsync("adminapi/roomentrancemachines", new { name = "A15", roomStructId = roomId, useIntercom = true })).Content.ReadFromJsonAsync<JsonElement>();
-            Assert.Equal(1, added.GetProperty("data").GetInt32());
+            var roomId = (await admin.CreateBuildingAsync())["栋1单元101室"];
+            Assert.Equal(1, (await admin.OkAsync(HttpMethod.Post, "adminapi/roomentrancemachines", new { name = "A15", roomStructId = roomId, useIntercom = true })).GetInt32());
 
-            var page = await admin.GetFromJsonAsync<JsonElement>("adminapi/roomentrancemachines?pageIndex=0&pageSize=1000");
-            var machine = page.GetProperty("data").GetProperty("dataArray").EnumerateArray().Single(item => item.GetProperty("roomStructId").GetString() == roomId);
-            Assert.False((await this.GetIotAccountAsync(machine.GetProperty("intercomUserId").GetString()!)).GetProperty("isNewCreate").GetBoolean());
+            var machine = Assert.Single((await admin.GetOkAsync($"adminapi/roomentrancemachines?pageIndex=0&pageSize=10&roomStructId={roomId}")).Items());
+            Assert.False((await this.GetIotAccountAsync(machine.Str("intercomUserId"))).GetProperty("isNewCreate").GetBoolean());
         }
 
         [Fact]
@@ -122,21 +113,20 @@ namespace HostApp.Tests
             using var admin = await this.host.CreateAdminClientAsync();
             await this.outside.BindAsync(admin);
             var tel = "137" + Random.Shared.Next(10000000, 99999999);
-            var house = await (await admin.PostAsJsonAsync("adminapi/houses", new { name = "N3", telephone = tel })).Content.ReadFromJsonAsync<JsonElement>();
-            var houseId = house.GetProperty("data").GetProperty("id").GetString();
+            var houseId = (await admin.OkAsync(HttpMethod.Post, "adminapi/houses", new { name = "N3", telephone = tel })).Str("id");
 
-            var version = await admin.GetFromJsonAsync<JsonElement>("adminapi/systems/version");
-            Assert.Equal(version.GetProperty("data").GetString(), (await this.outside.CloudAsync("Version")).GetProperty("data").GetString());
+            var version = await admin.GetOkAsync("adminapi/systems/version");
+            Assert.Equal(version.GetString(), (await this.outside.CloudAsync("Version")).Str("data"));
             var today = DateTime.Now.ToString("yyyy-MM-dd");
             Assert.Contains(today, (await this.outside.CloudAsync("Logs", today + " 00:00:00")).GetProperty("data").GetString());
 
             Assert.Equal(0, (await this.outside.CloudAsync("UpdateHouse", new { tel, cloudId = "cloud-n3", cloudAccount = "account-n3", otherIntercoms = new[] { "x" } })).GetProperty("code").GetInt32());
-            Assert.Equal("cloud-n3", (await admin.GetFromJsonAsync<JsonElement>($"adminapi/houses/{houseId}")).GetProperty("data").GetProperty("cloudId").GetString());
+            Assert.Equal("cloud-n3", (await admin.GetOkAsync($"adminapi/houses/{houseId}")).Str("cloudId"));
             Assert.Equal(0, (await this.outside.CloudAsync("UpdateFace", new { tel, faceBase64 = Photos.Face })).GetProperty("code").GetInt32());
-            Assert.Equal(Photos.Face, (await admin.GetFromJsonAsync<JsonElement>($"adminapi/houses/{houseId}/faces")).GetProperty("data")[0].GetProperty("data").GetString());
+            Assert.Equal(Photos.Face, (await admin.GetOkAsync($"adminapi/houses/{houseId}/faces"))[0].Str("data"));
             Assert.Equal(JsonValueKind.Array, (await this.outside.CloudAsync("Machine", new { tel })).GetProperty("data").ValueKind);
             Assert.Equal(0, (await this.outside.CloudAsync("DeleteFace", new { tel })).GetProperty("code").GetInt32());
-            Assert.Empty((await admin.GetFromJsonAsync<JsonElement>($"adminapi/houses/{houseId}/faces")).GetProperty("data").EnumerateArray());
+            Assert.Empty((await admin.GetOkAsync($"adminapi/houses/{houseId}/faces")).EnumerateArray());
             Assert.Equal(1, (await this.outside.CloudAsync("99")).GetProperty("code").GetInt32());
         }
 
@@ -148,8 +138,7 @@ namespace HostApp.Tests
             using var tunnel = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{this.outside.TunnelPort}/t1/") };
 
             Assert.True(await Api.EventuallyAsync(async () => (await tunnel.GetAsync("adminapi/systems/version")).IsSuccessStatusCode, 45));
-            var signIn = await (await tunnel.PostAsJsonAsync("adminapi/systems", new { account = "admin", password = "123456" })).Content.ReadFromJsonAsync<JsonElement>();
-            Assert.Equal("admin", signIn.GetProperty("data").GetProperty("account").GetString());
+            Assert.Equal("admin", (await tunnel.OkAsync(HttpMethod.Post, "adminapi/systems", new { account = "admin", password = "123456" })).Str("account"));
         }
 
         [Fact]
@@ -158,7 +147,7 @@ namespace HostApp.Tests
             using var first = HostFixture.StartWith(this.outside.HostArguments("b6"));
             using (var admin = await first.CreateAdminClientAsync())
             {
-                Assert.Equal(0, (await (await admin.PutAsync("adminapi/sysconfigs/ThirdCloudCommunities/b6co", null)).Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
+                await admin.OkAsync(HttpMethod.Put, "adminapi/sysconfigs/ThirdCloudCommunities/b6co");
             }
             first.Stop();
 
@@ -202,7 +191,7 @@ namespace HostApp.Tests
         {
             using var request = new HttpRequestMessage(HttpMethod.Post, $"api/accounts/{userId}");
             request.Headers.TryAddWithoutValidation("Authorization", OutsideServersFixture.IotAuthorization);
-            var result = await (await this.outside.Api.SendAsync(request)).Content.ReadFromJsonAsync<JsonElement>();
+            var result = await this.outside.Api.SendAsync(request).ReadAsync();
             Assert.Equal(0, result.GetProperty("code").GetInt32());
             return result.GetProperty("data");
         }
@@ -218,11 +207,10 @@ namespace HostApp.Tests
         {
             using var host = HostFixture.StartWith("--IBaidubceFaceApi:HttpHost=http://127.0.0.1:1/ --IBaidubceFaceApi:Endpoint=http://127.0.0.1:1/oauth/2.0/token");
             using var admin = await host.CreateAdminClientAsync();
-            Assert.True((await (await admin.PostAsJsonAsync("adminapi/faces", new { base64 = Photos.Small })).Content.ReadFromJsonAsync<JsonElement>()).GetProperty("data").GetBoolean());
+            Assert.True((await admin.OkAsync(HttpMethod.Post, "adminapi/faces", new { base64 = Photos.Small })).GetBoolean());
 
-            var house = await (await admin.PostAsJsonAsync("adminapi/houses", new { name = "B7", houseType = 4, citizenshipImageBase64 = Photos.IdCard })).Content.ReadFromJsonAsync<JsonElement>();
-            var face = await (await admin.PostAsJsonAsync($"adminapi/houses/{house.GetProperty("data").GetProperty("id").GetString()}/faces", new { data = Photos.Face })).Content.ReadFromJsonAsync<JsonElement>();
-            Assert.Equal(0, face.GetProperty("code").GetInt32());
+            var house = (await admin.OkAsync(HttpMethod.Post, "adminapi/houses", new { name = "B7", houseType = 4, citizenshipImageBase64 = Photos.IdCard })).Str("id");
+            await admin.OkAsync(HttpMethod.Post, $"adminapi/houses/{house}/faces", new { data = Photos.Face });
             Assert.DoesNotContain("oauth/2.0/token", host.Output);
         }
     }

@@ -20,10 +20,7 @@ namespace HostApp.Tests
 
             using var host = HostFixture.StartIn(folder);
             var started = Path.Combine(folder, "rtsp", "started.txt");
-            for (var i = 0; i < 50 && !File.Exists(started); i++)
-            {
-                await Task.Delay(100);
-            }
+            Assert.True(await Api.EventuallyAsync(() => Task.FromResult(File.Exists(started))));
             Assert.Equal(Path.Combine(folder, "wwwroot"), (await File.ReadAllTextAsync(started)).Trim());
         }
     }

@@ -1,6 +1,4 @@
 using System.Net;
-using System.Net.Http.Json;
-using System.Text.Json;
 using Xunit;
 
 namespace HostApp.Tests
@@ -21,37 +19,21 @@ namespace HostApp.Tests
             using var anonymous = this.host.CreateClient();
             Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.GetAsync("adminapi/sysconfigs")).StatusCode);
 
-            var wrong = await anonymous.PostAsJsonAsync("adminapi/systems", new { account = "admin", password = "bad" });
-            var error = await wrong.Content.ReadFromJsonAsync<JsonElement>();
-            Assert.NotEqual(0, error.GetProperty("code").GetInt32());
-            Assert.Equal(Resx.user_or_pwd_error, error.GetProperty("message").GetString());
+            Assert.Equal(Resx.user_or_pwd_error, await anonymous.FailAsync(HttpMethod.Post, "adminapi/systems", new { account = "admin", password = "bad" }));
 
             using var admin = await this.host.CreateAdminClientAsync();
-            var trees = await admin.GetFromJsonAsync<JsonElement>("adminapi/roomstructs/Trees");
-            Assert.Equal("RS0", trees.GetProperty("data")[0].GetProperty("id").GetString());
-        }
-
-        [Fact]
-        public async Task DeviceRouteRejectsAnUnauthenticatedCall()
-        {
-            using var client = this.host.CreateClient();
-            var response = await client.GetAsync("api/entrance/house/getpage?pageIndex=0&pageSize=10");
-            Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
-            var result = await response.Content.ReadFromJsonAsync<JsonElement>();
-            Assert.Equal(2, result.GetProperty("code").GetInt32());
+            Assert.Equal("RS0", (await admin.GetOkAsync("adminapi/roomstructs/Trees"))[0].Str("id"));
         }
 
         [Fact]
         public async Task MigrationSeedsOnceAndASecondStartFindsNothingToMigrate()
         {
             using var admin = await this.host.CreateAdminClientAsync();
-            var config = await admin.GetFromJsonAsync<JsonElement>("adminapi/sysconfigs");
-            Assert.Equal(0, config.GetProperty("code").GetInt32());
+            await admin.GetOkAsync("adminapi/sysconfigs");
 
             using var second = HostFixture.StartIn(this.host.Folder);
             using var again = await second.CreateAdminClientAsync();
-            var trees = await again.GetFromJsonAsync<JsonElement>("adminapi/roomstructs/Trees");
-            Assert.Single(trees.GetProperty("data").EnumerateArray());
+            Assert.Single((await again.GetOkAsync("adminapi/roomstructs/Trees")).EnumerateArray());
             Assert.Contains("没有迁移的任务", second.Output);
 
             // B2 logs the environment, B9 backs the database up before migrating

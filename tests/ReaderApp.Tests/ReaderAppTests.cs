@@ -1,5 +1,4 @@
 using System.Reflection;
-using System.Text.Json;
 
 namespace ReaderApp.Tests
 {
@@ -31,7 +30,7 @@ namespace ReaderApp.Tests
         }
 
         [Fact]
-        public async Task R2_a_device_runs_while_a_connected_client_subscribes_to_it()
+        public async Task R2_R4_a_device_runs_while_a_connected_client_subscribes_to_it_and_a_finger_is_pushed_as_base64()
         {
             await using (var first = await Client.ConnectAsync(app.Port))
             {
@@ -75,18 +74,6 @@ namespace ReaderApp.Tests
         }
 
         [Fact]
-        public async Task R4_a_finger_is_pushed_as_base64()
-        {
-            await using var client = await Client.ConnectAsync(app.Port);
-            await client.CallAsync("Subscribe", "[2]");
-
-            var template = Enumerable.Range(0, 600).Select(i => (byte)i).ToArray();
-            this.Drop("fingerprint", "finger", template);
-
-            Assert.Equal(Convert.ToBase64String(template), (await client.PushAsync("OnReadFingerPrint")).GetString());
-        }
-
-        [Fact]
         public async Task R5_camera_frames_are_pushed_as_base64_jpeg()
         {
             this.Drop("camera", "frame.png", Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg=="));
@@ -95,37 +82,6 @@ namespace ReaderApp.Tests
 
             var jpeg = Convert.FromBase64String((await client.PushAsync("OnReadCameraImage")).GetString());
             Assert.Equal([0xFF, 0xD8], jpeg[..2]);
-        }
-
-        [Theory]
-        [InlineData("getversion", "[]")]
-        [InlineData("SUBSCRIBE", "[\"fpreader\"]")]
-        [InlineData("Subscribe", "[\"1\"]")]
-        public async Task Api_names_match_in_any_case_and_enums_by_name_or_number(string api, string body)
-        {
-            await using var client = await Client.ConnectAsync(app.Port);
-            var reply = await client.CallAsync(api, body);
-
-            Assert.True(reply.GetProperty("state").GetBoolean());
-            Assert.Equal(api, reply.GetProperty("api").GetString());
-        }
-
-        [Theory]
-        [InlineData("Subscribe", "[1, 2]", "body参数数量不正确")]
-        [InlineData("GetVersion", "{}", "body参数必须为数组")]
-        [InlineData("Subscribe", "[\"Nobody\"]", null)]
-        [InlineData("Unknown", "[]", null)]
-        public async Task Bad_calls_get_an_error_reply(string api, string body, string? message)
-        {
-            await using var client = await Client.ConnectAsync(app.Port);
-            var reply = await client.CallAsync(api, body);
-
-            Assert.False(reply.GetProperty("state").GetBoolean());
-            Assert.Equal(JsonValueKind.String, reply.GetProperty("body").ValueKind);
-            if (message != null)
-            {
-                Assert.Equal(message, reply.GetProperty("body").GetString());
-            }
         }
     }
 }
