@@ -155,30 +155,20 @@ namespace System.Data.Common
     public static class DbConnectionExtensions
     {
         /// <summary>
-        /// 执行查询并返回第一行第一列，连接未打开时先打开
+        /// 执行查询并返回第一行第一列
         /// </summary>
         public static async Task<object?> ExecuteScalarAsync(this DbConnection connection, string sql)
         {
-            if (connection.State == ConnectionState.Closed)
-            {
-                await connection.OpenAsync();
-            }
-            using var cmd = connection.CreateCommand();
-            cmd.CommandText = sql;
+            using var cmd = await CreateCommandAsync(connection, sql);
             return await cmd.ExecuteScalarAsync();
         }
 
         /// <summary>
-        /// 执行查询并按列名（含ColumnAttribute）映射为对象，连接未打开时先打开
+        /// 执行查询并按列名（含ColumnAttribute）映射为对象
         /// </summary>
         public static async Task<T[]> SqlQueryAsync<T>(this DbConnection connection, string sql) where T : class, new()
         {
-            if (connection.State == ConnectionState.Closed)
-            {
-                await connection.OpenAsync();
-            }
-            using var cmd = connection.CreateCommand();
-            cmd.CommandText = sql;
+            using var cmd = await CreateCommandAsync(connection, sql);
             using var reader = await cmd.ExecuteReaderAsync();
             var properties = typeof(T).GetProperties().Where(item => item.CanWrite)
                 .ToDictionary(item => item.GetCustomAttribute<ComponentModel.DataAnnotations.Schema.ColumnAttribute>()?.Name ?? item.Name, StringComparer.OrdinalIgnoreCase);
@@ -198,6 +188,20 @@ namespace System.Data.Common
                 list.Add(item);
             }
             return list.ToArray();
+        }
+
+        /// <summary>
+        /// 创建命令，连接未打开时先打开
+        /// </summary>
+        private static async Task<DbCommand> CreateCommandAsync(DbConnection connection, string sql)
+        {
+            if (connection.State == ConnectionState.Closed)
+            {
+                await connection.OpenAsync();
+            }
+            var cmd = connection.CreateCommand();
+            cmd.CommandText = sql;
+            return cmd;
         }
     }
 }
