@@ -65,7 +65,7 @@ namespace Domain.Models
 
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id?.GetHashCode() ?? 0;
         }
         public override bool Equals(object obj)
         {
