@@ -98,7 +98,7 @@ namespace Domain.Models
         public DateTime LastModifyTime { get; set; } = DateTime.Now;
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id?.GetHashCode() ?? 0;
         }
         public override bool Equals(object obj)
         {

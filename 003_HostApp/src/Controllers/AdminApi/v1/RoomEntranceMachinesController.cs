@@ -117,8 +117,8 @@ namespace HostApp.Controllers.AdminApi.v1
         [HttpPut("{id}")]
         public async Task<ApiResult<int>> UpdateAsync(string id, [Required] RoomEntranceMachineEdit input)
         {
-            await service.UpdateAsync(id, input);
-            return 1;
+            var model = await service.UpdateAsync(id, input);
+            return model == null ? 0 : 1;
         }
 
         /// <summary>
