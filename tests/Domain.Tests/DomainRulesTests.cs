@@ -50,8 +50,8 @@ namespace Domain.Tests
         [Fact]
         public void OrderByNumberSegments_ComparesNumbersByValue()
         {
-            var names = new[] { "10栋1单元", "2栋3单元", "2栋1单元", "1栋9单元" };
-            Assert.Equal(new[] { "1栋9单元", "2栋1单元", "2栋3单元", "10栋1单元" }, names.OrderByNumberSegments(item => item).ToArray());
+            var names = new[] { "10栋1单元", "2栋3单元", "2栋1单元", "1栋9单元", "1栋9单元102", "1栋9单元101" };
+            Assert.Equal(new[] { "1栋9单元", "2栋1单元", "2栋3单元", "10栋1单元", "1栋9单元101", "1栋9单元102" }, names.OrderByNumberSegments(item => item).ToArray());
         }
 
         [Fact]

@@ -29,7 +29,7 @@ public static class RoomStructExtensions
     /// </summary>
     class NameComparer : IComparer<string>
     {
-        const string Pattern = @"\d+(?=\D)"; // 数字片段模式
+        const string Pattern = @"\d+"; // 数字片段模式
 
         /// <summary>
         /// 单例
