@@ -113,6 +113,11 @@ namespace Application.CallingMachines
         public async Task<bool> UpdateAsync(string id, CallingMachineEdit input)
         {
             var model = await this.Db.CallingMachine.FindAsync(id);
+            if (model == null)
+            {
+                return false;
+            }
+
             if (input.LocalIp.IsNullOrEmpty())
             {
                 input.LocalIp = this.ipManager.Allocate();
