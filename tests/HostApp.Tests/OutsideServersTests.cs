@@ -119,6 +119,12 @@ namespace HostApp.Tests
             Assert.Equal(version.GetString(), (await this.outside.CloudAsync("Version")).Str("data"));
             var today = DateTime.Now.ToString("yyyy-MM-dd");
             Assert.Contains(today, (await this.outside.CloudAsync("Logs", today + " 00:00:00")).GetProperty("data").GetString());
+            var lines = Enumerable.Range(0, 4000).Select(i => $"2020-01-02 10:00:00 line {i:D4} {new string('x', 50)}").ToArray();
+            File.WriteAllLines(Path.Combine(this.host.Folder, "logs", "log20200102.txt"), lines);
+            var tail = (await this.outside.CloudAsync("Logs", "2020-01-02 00:00:00")).GetProperty("data").GetString()!;
+            Assert.True(tail.Length > 120 * 1024);
+            Assert.StartsWith("2020-01-02", tail);
+            Assert.EndsWith(lines[^1], tail.TrimEnd());
 
             Assert.Equal(0, (await this.outside.CloudAsync("UpdateHouse", new { tel, cloudId = "cloud-n3", cloudAccount = "account-n3", otherIntercoms = new[] { "x" } })).GetProperty("code").GetInt32());
             Assert.Equal("cloud-n3", (await admin.GetOkAsync($"adminapi/houses/{houseId}")).Str("cloudId"));

@@ -24,7 +24,7 @@ namespace Application.CloudMqtts.CloudMessageHandlers
 
             //日志文件可能正在被写入，读取操作可能失败，因此需要先复制
             var newFilePath = Path.ChangeExtension(filePath, ".log");
-            File.Copy(filePath, newFilePath);
+            File.Copy(filePath, newFilePath, true);
             filePath = newFilePath;
 
             var length = 0;
@@ -33,9 +33,10 @@ namespace Application.CloudMqtts.CloudMessageHandlers
             using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             using (var reader = new StreamReader(stream))
             {
-                while (reader.Peek() >= 0)
+                stream.Seek(Math.Max(0, stream.Length - memoryOwner.Memory.Length), SeekOrigin.Begin);
+                while (length < memoryOwner.Memory.Length && reader.Peek() >= 0)
                 {
-                    length = await reader.ReadAsync(memoryOwner.Memory);
+                    length += await reader.ReadAsync(memoryOwner.Memory.Slice(length));
                 }
             }
             File.Delete(filePath);
