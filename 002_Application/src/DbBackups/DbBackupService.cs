@@ -35,7 +35,7 @@ namespace Application.DbBackups
                     Name = Path.GetFileName(file),
                     FilePath = Path.GetFullPath(file),
                     CreateTime = info.CreationTime,
-                    LastModifyTime = info.LastAccessTime
+                    LastModifyTime = info.LastWriteTime
                 };
             }
         }
