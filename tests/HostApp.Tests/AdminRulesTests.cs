@@ -67,6 +67,7 @@ namespace HostApp.Tests
 
             Assert.Equal(Resx.duplicate_card_number, await admin.FailAsync(Post, $"adminapi/cards/batchInit?roomId={nodes["栋1单元101室"]}", new[] { number + "x", number }));
             Assert.StartsWith(Resx.duplicate_value + ":", await admin.FailAsync(Post, $"adminapi/cards/batchInit?roomId={nodes["栋1单元101室"]}", new[] { number + "x", number + "x" }));
+            Assert.Equal(Resx.duplicate_card_number, await admin.FailAsync(Post, $"adminapi/cards/batchInit?roomId={nodes["栋1单元101室"]}", new[] { $" {number} " }));
             Assert.Equal(houses, await TotalAsync(admin, "adminapi/houses?pageIndex=0&pageSize=1"));
             Assert.Equal(1, await TotalAsync(admin, $"adminapi/cards?pageIndex=0&pageSize=1&data={number}"));
 

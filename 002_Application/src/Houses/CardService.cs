@@ -150,7 +150,7 @@ namespace Application.Houses
                 return false;
             }
 
-            var condition = Predicate.CreateOrEqual<Domain.Models.Card, string>(item => item.Data, cardNos);
+            var condition = Predicate.CreateOrEqual<Domain.Models.Card, string>(item => item.Data, cardNos.Where(item => item.IsNullOrEmpty() == false).Select(item => item.Trim()).ToArray());
             if (await Db.Card.AnyAsync(condition))
             {
                 throw new ArgumentException(Resx.duplicate_card_number);
