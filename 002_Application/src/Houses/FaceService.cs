@@ -155,6 +155,10 @@ namespace Application.Houses
         public async Task<bool> UpdateAsync(string id, DateTime? expiredData, string data = null)
         {
             var model = await this.Db.Face.FindAsync(id);
+            if (model == null)
+            {
+                return false;
+            }
             model.ExpiredData = expiredData;
             model.LastModifyTime = DateTime.Now;
             if (data != null)
@@ -243,6 +247,7 @@ namespace Application.Houses
                 model.LastModifyTime = DateTime.Now;
                 model.Data = face.Data;
                 model.FaceId = face.FaceId;
+                model.ExpiredData = face.ExpiredData;
             }
 
             await this.Db.SaveChangesAsync();
