@@ -186,8 +186,9 @@ namespace Application.Houses
             await Db.House.RemoveAsync(id);
             var vm = await GetTargetIdsAsync(id);
             var msg = new LocalMqtts.LocalMqttMessage { Data = new LocalMqtts.DeleteKey(id), Type = LocalMqtts.LocalMessageType.House_Delete };
+            var result = await Db.SaveChangesAsync();
             await mqttService.PushAsync(msg, vm);
-            return await Db.SaveChangesAsync();
+            return result;
         }
         async Task<string[]> GetTargetIdsAsync(string houseId)
         {
