@@ -66,6 +66,7 @@ namespace Application.HttpMouses
                 catch (Exception ex)
                 {
                     this.logger.LogWarning("httpMouse异常：" + ex.Message);
+                    await Task.Delay(TimeSpan.FromSeconds(30), linkedTokenSource.Token).ContinueWith(_ => { }, TaskScheduler.Default);
                 }
             }
         }
