@@ -188,6 +188,10 @@ namespace Application.IndoorMachines
         public async Task ToMasterAsync(string id)
         {
             var model = await Db.IndoorMachine.FindAsync(id);
+            if (model == null)
+            {
+                return;
+            }
             var siblings = await Db.IndoorMachine
                 .Where(item => item.Id != id && item.RoomStructId == model.RoomStructId && item.IsMaster)
                 .ToArrayAsync();
