@@ -72,12 +72,17 @@ namespace Application.IpHelpers
 
 
         private const int ERROR_INSUFFICIENT_BUFFER = 122;
+        private const int ERROR_NO_DATA = 232;
         private const int MIB_IPNET_TYPE_INVALID = 2;
 
         public static unsafe IpNet[] GetIpNetTable()
         {
             int bytesNeeded = 0;
             int result = GetIpNetTable(IntPtr.Zero, ref bytesNeeded, true);
+            if (result == ERROR_NO_DATA)
+            {
+                return Array.Empty<IpNet>();
+            }
             if (result != ERROR_INSUFFICIENT_BUFFER)
             {
                 throw new Win32Exception(result);
@@ -117,7 +122,7 @@ namespace Application.IpHelpers
             }
             finally
             {
-                _ = FreeMibTable(buffer);
+                Marshal.FreeCoTaskMem(buffer);
             }
             return list.ToArray();
         }
