@@ -48,7 +48,7 @@ namespace Application.IpHelpers
         {
             try
             {
-                Process process = Process.GetProcessById(this.OwningPid);
+                using Process process = Process.GetProcessById(this.OwningPid);
                 process?.Kill(true);
                 return true;
             }
