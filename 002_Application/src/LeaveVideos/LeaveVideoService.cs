@@ -178,6 +178,7 @@ namespace Application.LeaveVideos
                         this.logger.LogError(ex, "删除临时视频文件异常");
                     }
                     manualTask.SetResult(null);
+                    process.Dispose();
                 }
             };
 
@@ -188,6 +189,7 @@ namespace Application.LeaveVideos
             catch (Exception ex)
             {
                 logger.LogError(ex, "启动音频提升单量转换进程异常");
+                process.Dispose();
                 manualTask.SetResult(null);
             }
             await manualTask;
