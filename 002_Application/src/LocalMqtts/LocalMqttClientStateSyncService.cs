@@ -38,7 +38,10 @@ namespace Application.LocalMqtts
 
         private void ClientStateHandler_ClientStateChanged(object? sender, string clientId)
         {
-            this.activeClientIds.Add(clientId);
+            lock (this.activeClientIds)
+            {
+                this.activeClientIds.Add(clientId);
+            }
         }
 
         /// <summary>
@@ -59,7 +62,12 @@ namespace Application.LocalMqtts
 
             foreach (var clientId in clientIds)
             {
-                if (activeClientIds.Contains(clientId) == false)
+                bool active;
+                lock (activeClientIds)
+                {
+                    active = activeClientIds.Contains(clientId);
+                }
+                if (active == false)
                 {
                     var online = onlineClientIds.Contains(clientId);
                     await clientStateHandler.UpdateMachineStateAsync(db, clientId, online, logging: false, updateTime: false);
