@@ -133,8 +133,17 @@ public class SkipIPRanges
             {
                 return false;
             }
-            var value = GetValue(ip);
-            return value >= this.startValue && value <= this.endValue;
+            var bytes = Normalize(ip).GetAddressBytes();
+            var startBytes = Normalize(this.Start).GetAddressBytes();
+            var endBytes = Normalize(this.End).GetAddressBytes();
+            return bytes.Length == startBytes.Length && bytes.Length == endBytes.Length
+                && bytes.AsSpan().SequenceCompareTo(startBytes.AsSpan()) >= 0
+                && bytes.AsSpan().SequenceCompareTo(endBytes.AsSpan()) <= 0;
+        }
+
+        private static IPAddress Normalize(IPAddress ip)
+        {
+            return ip.IsIPv4MappedToIPv6 ? ip.MapToIPv4() : ip;
         }
 
         /// <summary>
