@@ -133,6 +133,7 @@ namespace Application.Medias
 
             await File.WriteAllBytesAsync(Path.Combine(zipPath, options.ConfigFile), JsonTextSerializer.SerializeToUtf8Bytes(config, config.GetType())); // 写入配置文件
             ZipFile.CreateFromDirectory(zipPath, zipFile, CompressionLevel.Fastest, false); // 导出
+            Directory.Delete(zipPath, true);
             return new Uri("/" + WwwFileService.MediaDirectory + "/" + fileName, UriKind.Relative).ToString(); // 更新zipurl
         }
 
