@@ -179,7 +179,7 @@ namespace Application.RoomEntranceMachines
         public RoomEntranceMachineSearcher(ILogger<RoomEntranceMachineSearcher> logger, IOptionsMonitor<ListenOptions> listenOptions)
         {
             this.logger = logger;
-            socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.IpTimeToLive, true);
+            socket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.IpTimeToLive, true);
             socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
             var endpoint = new IPEndPoint(IPAddress.Any, listenOptions.CurrentValue.Udp.RM_Reply);
             socket.Bind(endpoint);
@@ -460,6 +460,10 @@ namespace Application.RoomEntranceMachines
         public async Task<RoomEntranceMachine> UpdateAsync(string id, RoomEntranceMachineEdit edit)
         {
             var model = await Db.RoomEntranceMachine.FindAsync(id);
+            if (model == null)
+            {
+                return null!;
+            }
 
             if (edit.LocalIp.IsNullOrEmpty())
             {
