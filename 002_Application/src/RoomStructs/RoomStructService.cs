@@ -326,6 +326,10 @@ namespace Application.RoomStructs
         public async Task<bool> SetUnlockPasswordAsync(string id, string password)
         {
             var roomStruct = await Db.RoomStruct.FindAsync(id);
+            if (roomStruct == null)
+            {
+                return false;
+            }
             roomStruct.UnlockPassword = password.ComputeHashString(true);
             await Db.SaveChangesAsync();
             var message = new LocalMqttMessage<RoomStruct>
