@@ -105,7 +105,7 @@ namespace Application.UserInfos
         /// <exception cref="ArgumentException"></exception>
         public async Task<int> DeleteAsync(string id)
         {
-            if (await Db.UserInfo.CountAsync() <= 1)
+            if (!await Db.UserInfo.Where(item => item.Id != id && item.Enable).AnyAsync())
             {
                 throw new ArgumentException(Resx.not_allow_del_all_admin);
             }
