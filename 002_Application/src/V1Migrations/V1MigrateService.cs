@@ -220,7 +220,7 @@ namespace Application.V1Migrations
                 }
             }
 
-            return all;
+            return all.Where(where).ToArray();
         }
 
         /// <summary>
