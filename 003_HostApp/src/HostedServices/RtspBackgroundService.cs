@@ -106,6 +106,10 @@ namespace HostApp.HostedServices
                 {
                     this.logger.LogError(ex, "尝试杀死media进程失败");
                 }
+                finally
+                {
+                    process.Dispose();
+                }
             }
         }
     }
