@@ -56,6 +56,7 @@ namespace HostApp.Tests
             }
             var upload = await anonymous.PostAsync("api/entrance/logs/updateimage?id=x&logType=AlarmLog", new ByteArrayContent(new byte[] { 1 }));
             Assert.Equal(HttpStatusCode.Unauthorized, upload.StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, (await anonymous.PostAsync("api/entrance/nothing", Form(("num", "1")))).StatusCode);
 
             await entrance.GetOkAsync("api/entrance/indoormachine/getall");
             await calling.GetOkAsync("api/calling/indoormachine/getall");
