@@ -162,13 +162,18 @@ namespace ReaderApp.Applications
                 return;
             }
 
-            var result = this.ReadOne();
-            if (result != null)
+            try
             {
-                this.OnRead?.Invoke(result);
+                var result = this.ReadOne();
+                if (result != null)
+                {
+                    this.OnRead?.Invoke(result);
+                }
             }
-
-            this.Disconnect();
+            finally
+            {
+                this.Disconnect();
+            }
         }
 
         /// <summary>
