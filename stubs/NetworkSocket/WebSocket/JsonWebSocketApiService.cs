@@ -37,9 +37,9 @@ namespace NetworkSocket.WebSocket
                 this.OnExecuting(context);
                 return context.Action.Method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                this.OnException(new ExceptionContext());
+                this.OnException(new ExceptionContext(context, ex));
                 throw;
             }
         }
@@ -60,8 +60,13 @@ namespace NetworkSocket.WebSocket
     /// <summary>
     /// 表示Api异常的上下文
     /// </summary>
-    public class ExceptionContext
+    public class ExceptionContext(ActionContext context, Exception exception) : ActionContext(context.Session, context.AllSessions, context.Action)
     {
+        /// <summary>
+        /// 获取Api执行的异常
+        /// </summary>
+        public Exception Exception => exception;
+
         /// <summary>
         /// 获取或设置异常是否已处理
         /// </summary>

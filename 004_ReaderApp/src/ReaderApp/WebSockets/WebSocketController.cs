@@ -84,7 +84,8 @@ namespace ReaderApp.WebSockets
 
         protected override void OnException(ExceptionContext filterContext)
         {
-            filterContext.ExceptionHandled = true;
+            this.logger.LogError(filterContext.Exception, filterContext.Action.ApiName);
+            base.OnException(filterContext);
         }
 
         /// <summary>
