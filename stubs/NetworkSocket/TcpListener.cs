@@ -8,11 +8,12 @@ namespace NetworkSocket
     /// <summary>
     /// 表示Tcp监听器
     /// </summary>
-    public class TcpListener
+    public class TcpListener : IDisposable
     {
         private readonly List<Plugs.PlugBase> plugs = new();
         private readonly List<IMiddleware> middlewares = new();
         private readonly SessionManager sessionManager = new();
+        private System.Net.Sockets.TcpListener listener;
 
         /// <summary>
         /// 获取或设置Tcp保活周期
@@ -47,9 +48,17 @@ namespace NetworkSocket
         /// </summary>
         public void Start(int port)
         {
-            var listener = new System.Net.Sockets.TcpListener(IPAddress.Any, port);
-            listener.Start();
-            _ = this.AcceptAsync(listener);
+            this.listener = new System.Net.Sockets.TcpListener(IPAddress.Any, port);
+            this.listener.Start();
+            _ = this.AcceptAsync(this.listener);
+        }
+
+        /// <summary>
+        /// 停止监听
+        /// </summary>
+        public void Dispose()
+        {
+            this.listener?.Dispose();
         }
 
         private async Task AcceptAsync(System.Net.Sockets.TcpListener listener)

@@ -30,6 +30,7 @@ namespace ReaderApp.WebSockets
 
         public Task StopAsync(CancellationToken cancellationToken)
         {
+            this.listener.Dispose();
             return Task.CompletedTask;
         }
 
