@@ -58,6 +58,10 @@ namespace HostApp.Tests
             Assert.Equal(site.Entrance1, edited.GetProperty("name").GetString());
             var other = await site.Admin.GetOkAsync($"adminapi/entrancemachines/{site.Entrance2}");
             Assert.Equal(JsonValueKind.Null, other.GetProperty("num").ValueKind);
+
+            await second.OkAsync(Post, "api/entrance/self/edit", Form(("code", "c2")));
+            await first.OkAsync(Post, "api/entrance/self/edit", Form(("kernelVersion", "k2")));
+            Assert.Equal("c2", (await site.Admin.GetOkAsync($"adminapi/entrancemachines/{site.Entrance2}")).Str("code"));
         }
 
         [Fact]

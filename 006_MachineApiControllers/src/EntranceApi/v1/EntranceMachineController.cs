@@ -54,7 +54,7 @@ namespace MachineApi.Controllers.EntranceApi.v1
             Map.AsMap(model, Request.Form.Keys.ToArray()).Ignore(item => item.Id).To(local);
 
             // 如果存在重复的门牌号，则需要进行处理
-            var machine = await db.EntranceMachine.Where(item => item.Id != local.Id && item.Num == model.Num)
+            var machine = await db.EntranceMachine.Where(item => model.Num != null && item.Id != local.Id && item.Num == model.Num)
                 .ToArrayAsync();
             foreach (var item in machine)
             {
