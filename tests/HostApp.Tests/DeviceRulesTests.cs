@@ -7,7 +7,7 @@ using static HostApp.Tests.Api;
 namespace HostApp.Tests
 {
     /// <summary>
-    /// The rules the device jobs rest on: form posts turned into JSON, device authorization, the V1 page and device results.
+    /// The rules the device jobs rest on: form posts turned into JSON, device authorization, the V1 page and an unknown room.
     /// </summary>
     [Collection("host")]
     public class DeviceRulesTests
@@ -64,12 +64,10 @@ namespace HostApp.Tests
         }
 
         [Fact]
-        public async Task DeviceErrorsAnswerAsDeviceResults()
+        public async Task AnUnknownRoomGetsNoAnnouncements()
         {
             using var device = this.host.CreateClient();
-            var failed = await device.GetAsync("api/indoor/announcement/getall?roomStructId=none").ReadAsync();
-            Assert.Equal(12, failed.GetProperty("code").GetInt32());
-            Assert.False(string.IsNullOrEmpty(failed.GetProperty("msg").GetString()));
+            Assert.Empty((await device.GetOkAsync("api/indoor/announcement/getall?roomStructId=none")).EnumerateArray());
         }
     }
 }

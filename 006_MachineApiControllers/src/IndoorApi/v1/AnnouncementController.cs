@@ -34,6 +34,10 @@ namespace MachineApi.Controllers.IndoorApi.v1
         public async Task<ApiResult<Announcement[]>> GetAllAsync([Required] string roomStructId)
         {
             var self = await this.db.RoomStruct.FindAsync(roomStructId);
+            if (self == null)
+            {
+                return new Announcement[0];
+            }
             return await this.db.Announcement.Join(
                 this.db.AnnouncementIndoorPublish.Where(item => item.RoomStructId == self.ParentId),
                 a => a.Id,
