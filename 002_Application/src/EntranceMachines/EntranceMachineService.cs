@@ -160,6 +160,10 @@ namespace Application.EntranceMachines
             }
 
             var model = await Db.EntranceMachine.FindAsync(id);
+            if (model == null)
+            {
+                return false;
+            }
             var needRestart = model.UseIntercom != input.UseIntercom
                 || model.UseIntercomSip != input.UseIntercomSip;
 
