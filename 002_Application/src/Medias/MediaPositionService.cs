@@ -45,8 +45,8 @@ namespace Application.Medias
             await Db.MediaPosition.RemoveAsync(item => item.Id == Id);
             var machineIds = await GetEqIdsById(Id);
             var msg = new LocalMqttMessage(new DeleteKey(Id), LocalMessageType.MP_Delete);
-            await this.mqttService.PushAsync(msg, machineIds);
             var result = await Db.SaveChangesAsync();
+            await this.mqttService.PushAsync(msg, machineIds);
             return result > 0;
         }
 
