@@ -530,6 +530,7 @@ namespace Application.RoomEntranceMachines
         public async Task<int> DeleteAsync(string id)
         {
             var model = await Db.RoomEntranceMachine.RemoveAsync(id);
+            var count = await Db.SaveChangesAsync();
 
             if (model != null)
             {
@@ -544,7 +545,6 @@ namespace Application.RoomEntranceMachines
                 };
                 await this.mqttService.PushAsync(message, targetIds);
             }
-            var count = await Db.SaveChangesAsync();
             this.ipManager.SaveChanges();
             return count;
         }
