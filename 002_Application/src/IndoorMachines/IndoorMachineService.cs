@@ -151,6 +151,7 @@ namespace Application.IndoorMachines
         /// </summary>
         public async Task<int> DeleteAsync(params string[] ids)
         {
+            var messages = new List<(LocalMqttMessage, string[])>();
             foreach (var id in ids)
             {
                 var model = await Db.IndoorMachine.RemoveAsync(id);
@@ -159,10 +160,14 @@ namespace Application.IndoorMachines
                     ipManager.Return(model.LocalIp);
                     var targetLocalIds = await GetTargetIdsAsync(model);
                     var localMessage = new LocalMqttMessage { Data = new DeleteKey(id), Type = LocalMessageType.IM_Delete };
-                    await mqttService.PushAsync(localMessage, targetLocalIds);
+                    messages.Add((localMessage, targetLocalIds));
                 }
             }
             var count = await Db.SaveChangesAsync();
+            foreach (var (localMessage, targetLocalIds) in messages)
+            {
+                await mqttService.PushAsync(localMessage, targetLocalIds);
+            }
             ipManager.SaveChanges();//保存ip分配结果
             return count;
         }
