@@ -59,7 +59,7 @@ namespace HostApp.Tests
             if (folder == null)
             {
                 var configuration = typeof(HostFixture).Assembly.Location.Contains("Release") ? "Release" : "Debug";
-                var build = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../003_HostApp/src/bin", configuration, "net10.0"));
+                var build = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../src/HostApp/bin", configuration, "net10.0"));
                 folder = Path.Combine(Path.GetTempPath(), "hostapp-" + Guid.NewGuid().ToString("N"));
                 CopyDirectory(build, folder);
                 foreach (var state in new[] { "db", "logs", "keys" })
