@@ -52,7 +52,7 @@ namespace HostApp.Controllers.AdminApi.v1
         /// </summary>
 
         [HttpGet("intercoms")]
-        public async Task<ApiResult<Page<IntercomLog>>> GetUnlockLogPageAsync([FromServices] IntercomLogService intercomLogService,
+        public async Task<ApiResult<Page<IntercomLog>>> GetIntercomLogPageAsync([FromServices] IntercomLogService intercomLogService,
             int pageIndex,
             int pageSize,
             string orderBy = "CreateTime desc")
@@ -68,7 +68,7 @@ namespace HostApp.Controllers.AdminApi.v1
         /// </summary>
 
         [HttpGet("indooralarms")]
-        public async Task<ApiResult<Page<IndoorAlarmLog>>> GetUnlockLogPageAsync([FromServices] IndoorAlarmLogService indoorAlarmLogService,
+        public async Task<ApiResult<Page<IndoorAlarmLog>>> GetIndoorAlarmLogPageAsync([FromServices] IndoorAlarmLogService indoorAlarmLogService,
             int pageIndex,
             int pageSize,
             string orderBy = "CreateTime desc")
@@ -86,7 +86,7 @@ namespace HostApp.Controllers.AdminApi.v1
         /// </summary>
 
         [HttpGet("debugs")]
-        public async Task<ApiResult<Page<DebugLog>>> GetUnlockLogPageAsync([FromServices] DebugLogService debugLogService,
+        public async Task<ApiResult<Page<DebugLog>>> GetDebugLogPageAsync([FromServices] DebugLogService debugLogService,
             int pageIndex,
             int pageSize,
             string orderBy = "Id desc")
