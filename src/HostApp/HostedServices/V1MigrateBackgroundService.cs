@@ -59,8 +59,8 @@ namespace HostApp.HostedServices
                     this.logger.LogInformation("正在迁移v1版本的数据..");
                     var v1MigrateService = scope.GetService<V1MigrateService>();
                     var v1WebRoot = this.GetV1WebRoot();
-                    var id = await v1MigrateService.MigrationAsync(v1WebRoot);
-                    this.logger.LogInformation($"迁移v1版本数据完成，迁移了{id}条数据");
+                    var count = await v1MigrateService.MigrationAsync(v1WebRoot);
+                    this.logger.LogInformation($"迁移v1版本数据完成，迁移了{count}条数据");
                 }
                 catch (Exception ex)
                 {

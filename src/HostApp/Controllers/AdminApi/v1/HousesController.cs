@@ -101,8 +101,8 @@ namespace HostApp.Controllers.AdminApi.v1
         public async Task<ApiResult<Face[]>> GetFaces([FromServices] FaceService faceService, string id)
         {
 
-            var cards = await faceService.FindManyAsync(item=>item.HouseId==id);
-            return cards;
+            var faces = await faceService.FindManyAsync(item=>item.HouseId==id);
+            return faces;
         }
 
         [HttpPost("{id}/faces")]
@@ -164,8 +164,8 @@ namespace HostApp.Controllers.AdminApi.v1
         [HttpGet("{id}/HouseRooms")]
         public async Task<ApiResult<HouseRoomView[]>> GetHouseRooms([FromServices] HouseRoomService houseRoomService, string id)
         {
-            var cards = await houseRoomService.GetManyAsync(item => item.HouseId == id);
-            return cards;
+            var houseRooms = await houseRoomService.GetManyAsync(item => item.HouseId == id);
+            return houseRooms;
         }
 
         /// <summary>
