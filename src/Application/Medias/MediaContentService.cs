@@ -56,7 +56,7 @@ namespace Application.Medias
             }).Where(where).ToPageAsync(orderBy, pageIndex, pageSize);
         }
 
-        public async Task<MediaContent[]> GetByPositionIdCoidAsync(string positionId)
+        public async Task<MediaContent[]> GetByPositionIdAsync(string positionId)
         {
             var now = DateTime.Now;
             return await Db.MediaContent.Where(item => item.PositionId == positionId

@@ -38,7 +38,7 @@ namespace MachineApi.Controllers.EntranceApi.v2
         [HttpGet("api/entrance/media/contents/{positionId}")]
         public async Task<ApiResult<MediaContent[]>> GetMediaContentsAsync([FromServices] MediaContentService service, string positionId)
         {
-            return await service.GetByPositionIdCoidAsync(positionId);
+            return await service.GetByPositionIdAsync(positionId);
         }
     }
 }
