@@ -90,10 +90,10 @@ namespace Application.Houses
             {
 
 
-                var rs = new LocalMqttMessage<Card>();
-                rs.Data = item;
-                rs.Type = LocalMessageType.Card_AddOrUpdate;
-                await mqttService.PushAsync(rs, rmIds);
+                var cardMessage = new LocalMqttMessage<Card>();
+                cardMessage.Data = item;
+                cardMessage.Type = LocalMessageType.Card_AddOrUpdate;
+                await mqttService.PushAsync(cardMessage, rmIds);
             }
             return result;
         }
@@ -124,10 +124,10 @@ namespace Application.Houses
             var cardIds = await Db.Card.Where(item => item.HouseId == houseId).Select(item => item.Id).ToArrayAsync();
             foreach (var item in cardIds)
             {
-                var rs = new LocalMqttMessage<DeleteKey>();
-                rs.Data = new DeleteKey(item);
-                rs.Type = LocalMessageType.Card_Delete;
-                await mqttService.PushAsync(rs, rmIds);
+                var cardMessage = new LocalMqttMessage<DeleteKey>();
+                cardMessage.Data = new DeleteKey(item);
+                cardMessage.Type = LocalMessageType.Card_Delete;
+                await mqttService.PushAsync(cardMessage, rmIds);
             }
             return result;
         }

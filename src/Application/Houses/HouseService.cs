@@ -93,8 +93,8 @@ namespace Application.Houses
                     .And(item => item.HouseType == input.HouseType)
                     .And(item => item.IdentityType == input.IdentityType)
                     .And(item => item.CitizenshipNumber == input.CitizenshipNumber);
-                var hasCards = await Db.House.AnyAsync(exp);
-                if (hasCards)
+                var identityExists = await Db.House.AnyAsync(exp);
+                if (identityExists)
                 {
                     throw new ArgumentException(Resx.identity_card_repeat);
                 }
@@ -125,9 +125,9 @@ namespace Application.Houses
             house.OtherIntercomsJson = JsonTextSerializer.Serialize(dataOfHouse.OtherIntercoms);
 
             var result = await Db.SaveChangesAsync();
-            var vm = await GetTargetIdsAsync(house.Id);
+            var targetIds = await GetTargetIdsAsync(house.Id);
             var msg = new LocalMqtts.LocalMqttMessage { Type = LocalMqtts.LocalMessageType.House_AddOrUpdate, Data = house };
-            await mqttService.PushAsync(msg, vm);
+            await mqttService.PushAsync(msg, targetIds);
 
             return result > 0;
         }
@@ -141,8 +141,8 @@ namespace Application.Houses
                      .And(item => item.HouseType == input.HouseType)
                     .And(item => item.IdentityType == input.IdentityType)
                     .And(item => item.CitizenshipNumber == input.CitizenshipNumber);
-                var hasCards = await Db.House.AnyAsync(exp);
-                if (hasCards)
+                var identityExists = await Db.House.AnyAsync(exp);
+                if (identityExists)
                 {
                     throw new ArgumentException(Resx.identity_card_repeat);
                 }
@@ -159,9 +159,9 @@ namespace Application.Houses
             model.LastModifyTime = DateTime.Now;
             await UseRemoteIntercomAsync(model, false);
             var result = await Db.SaveChangesAsync();
-            var vm = await GetTargetIdsAsync(id);
+            var targetIds = await GetTargetIdsAsync(id);
             var msg = new LocalMqtts.LocalMqttMessage { Type = LocalMqtts.LocalMessageType.House_AddOrUpdate, Data = model };
-            await mqttService.PushAsync(msg, vm);
+            await mqttService.PushAsync(msg, targetIds);
             return result > 0;
         }
 
@@ -184,10 +184,10 @@ namespace Application.Houses
         public async Task<int> DeleteAsync(string id)
         {
             await Db.House.RemoveAsync(id);
-            var vm = await GetTargetIdsAsync(id);
+            var targetIds = await GetTargetIdsAsync(id);
             var msg = new LocalMqtts.LocalMqttMessage { Data = new LocalMqtts.DeleteKey(id), Type = LocalMqtts.LocalMessageType.House_Delete };
             var result = await Db.SaveChangesAsync();
-            await mqttService.PushAsync(msg, vm);
+            await mqttService.PushAsync(msg, targetIds);
             return result;
         }
         async Task<string[]> GetTargetIdsAsync(string houseId)

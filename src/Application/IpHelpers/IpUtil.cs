@@ -70,10 +70,10 @@ namespace Application.IpHelpers
         {
             var mba = mask.GetAddressBytes().AsSpan();
             var gba = gateway.GetAddressBytes().AsSpan();
-            var then = ipAddress.GetAddressBytes().AsSpan();
+            var iba = ipAddress.GetAddressBytes().AsSpan();
             for (var i = 0; i < mba.Length; i++)
             {
-                if ((gba[i] & mba[i]) != (then[i] & mba[i]))
+                if ((gba[i] & mba[i]) != (iba[i] & mba[i]))
                 {
                     return false;
                 }

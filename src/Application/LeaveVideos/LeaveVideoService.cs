@@ -67,7 +67,7 @@ namespace Application.LeaveVideos
             this.Db.LeaveVideo.Add(model);
             await this.Db.SaveChangesAsync();
 
-            var masters = await Db.IndoorMachine
+            var indoorIds = await Db.IndoorMachine
                 .Where(item => item.RoomStructId == roomStructId)
                 .Select(item => item.Id)
                 .ToArrayAsync();
@@ -77,7 +77,7 @@ namespace Application.LeaveVideos
                 Data = model,
                 Type = LocalMessageType.LeaveVideo_AddOrUpdate,
             };
-            await this.mqttService.PushAsync(message, masters);
+            await this.mqttService.PushAsync(message, indoorIds);
             return model;
         }
 
@@ -93,7 +93,7 @@ namespace Application.LeaveVideos
             await this.Db.SaveChangesAsync();
             if (model != null)
             {
-                var masters = await Db.IndoorMachine
+                var indoorIds = await Db.IndoorMachine
                     .Where(item => item.RoomStructId == model.RoomStructId)
                     .Select(item => item.Id)
                     .ToArrayAsync();
@@ -102,7 +102,7 @@ namespace Application.LeaveVideos
                     Data = new DeleteKey(model.Id),
                     Type = LocalMessageType.LeaveVideo_Delete,
                 };
-                await this.mqttService.PushAsync(message, masters);
+                await this.mqttService.PushAsync(message, indoorIds);
             }
 
             return true;

@@ -30,9 +30,9 @@ namespace Application.Medias
 
             Db.MediaPositionEqType.Add(model);
             var result = await Db.SaveChangesAsync();
-            var content = await Db.MediaPosition.FindAsync(positionId);
+            var position = await Db.MediaPosition.FindAsync(positionId);
             var machineIds = await Db.EntranceMachine.Where(item => item.Type == eqType).Select(item => item.Id).ToArrayAsync();
-            var msg = new LocalMqttMessage(content, LocalMessageType.MP_AddOrUpdate);
+            var msg = new LocalMqttMessage(position, LocalMessageType.MP_AddOrUpdate);
             await this.mqttService.PushAsync(msg, machineIds);
             return result;
         }

@@ -99,12 +99,12 @@ namespace Application.RoomStructs
         {
             for (var i = structNodeRange.Start; i <= structNodeRange.End; i++)
             {
-                var ls = $"{i}" + structNodeRange.Name;
+                var name = $"{i}" + structNodeRange.Name;
                 var node = new StructNode
                 {
                     ParentId = parent.Id,
-                    Name = ls,
-                    FullName = parent.FullName + ls
+                    Name = name,
+                    FullName = parent.FullName + name
                 };
 
                 if (fullNameIds.TryGetValue(node.FullName, out var id))
@@ -136,12 +136,12 @@ namespace Application.RoomStructs
             {
                 for (var j = roomRange.Start; j <= roomRange.End; j++)
                 {
-                    var ls = $"{i}" + j.ToString().PadLeft(2, '0') + roomRange.Name;
+                    var name = $"{i}" + j.ToString().PadLeft(2, '0') + roomRange.Name;
                     var node = new StructNode
                     {
                         ParentId = parent.Id,
-                        Name = ls,
-                        FullName = parent.FullName + ls
+                        Name = name,
+                        FullName = parent.FullName + name
                     };
 
                     if (fullNameIds.TryGetValue(node.FullName, out var id))
