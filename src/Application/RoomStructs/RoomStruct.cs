@@ -296,7 +296,7 @@ namespace Application.RoomStructs
         {
             var parents = GetAllParents()
                 .Reverse()
-                .Where(item => !item.Value.Id.EqualsIgnoreCase("RS0"));
+                .Where(item => !item.Value.Id.EqualsIgnoreCase(RoomStruct.RootId));
 
             return string.Join(null, parents.Select(item => item.Value.Name)) + Value.Name;
         }

@@ -12,7 +12,7 @@ namespace Application.RoomStructs
         /// 父级ID
         /// </summary>
         [StringLength(50)]
-        public string ParentID { get; set; } = "RS0";
+        public string ParentID { get; set; } = Domain.Models.RoomStruct.RootId;
 
         /// <summary>
         /// 是否房间,是房间则为住户，改字段决定住户是否可以拥有设备

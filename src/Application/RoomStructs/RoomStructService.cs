@@ -33,7 +33,7 @@ namespace Application.RoomStructs
             }
             model.Id = model.Id.NullThen(Guid16.NewGuid16().ToString());
             var fullName = model.Name;
-            if (model.ParentId != "RS0")
+            if (model.ParentId != RoomStruct.RootId)
             {
                 fullName = await Db.RoomStruct
                       .AsNoTracking()
@@ -68,7 +68,7 @@ namespace Application.RoomStructs
                      Id = node.Id,
                      IsRoom = node.Children.Count == 0,
                      LastModifyTime = DateTime.Now,
-                     ParentId = node.ParentId.NullThen("RS0")
+                     ParentId = node.ParentId.NullThen(RoomStruct.RootId)
                  }).ToArray();
             Db.RoomStruct.AddRange(models);
             var result = await Db.SaveChangesAsync();

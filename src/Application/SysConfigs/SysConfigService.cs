@@ -117,7 +117,7 @@ namespace Application.SysConfigs
             model!.LastModifyTime = DateTime.Now;
             model.SkipIPRanges = new SkipIPRanges(model.SkipIPRanges).ToString();
 
-            var root = await Db.RoomStruct.FindAsync("RS0");
+            var root = await Db.RoomStruct.FindAsync(RoomStruct.RootId);
             root.Name = model.Name;
             root.FullName = model.Name;
 

@@ -64,7 +64,7 @@ namespace Application.V1Migrations
                 v1Config.AsMap().Ignore(item => item.Id).To(config);
 
                 // 重新为第一结构更新名字
-                var structFirst = await this.dbContext.RoomStruct.FindAsync("RS0");
+                var structFirst = await this.dbContext.RoomStruct.FindAsync(RoomStruct.RootId);
                 structFirst.Name = config.Name;
                 structFirst.FullName = config.Name;
             }

@@ -98,7 +98,7 @@ namespace HostApp.HostedServices
             {
                 var room = new RoomStruct
                 {
-                    Id = "RS0",
+                    Id = RoomStruct.RootId,
                     CreateTime = DateTime.Now,
                     FullName = "Obdeza",
                     Name = "Obdeza",

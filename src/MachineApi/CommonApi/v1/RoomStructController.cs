@@ -17,7 +17,7 @@ namespace MachineApi.Controllers.CommonApi.v1
         /// <param name="parentId"></param>
         /// <returns></returns>
         [HttpGet("/api/roomstruct/getchildren")]
-        public async Task<ApiResult<RoomStruct[]>> GetChildrenAsync([FromServices] SqlDbContext db, string parentId = "RS0")
+        public async Task<ApiResult<RoomStruct[]>> GetChildrenAsync([FromServices] SqlDbContext db, string parentId = RoomStruct.RootId)
         {
             var items = await db.RoomStruct
                 .Where(item => item.ParentId == parentId)
@@ -34,7 +34,7 @@ namespace MachineApi.Controllers.CommonApi.v1
         /// <param name="parentId"></param>
         /// <returns></returns>
         [HttpGet("/api/roomstruct/getallchildren")]
-        public async Task<ApiResult<RoomStruct[]>> GetAllChildrenAsync([FromServices] RoomStructService service, string parentId = "RS0")
+        public async Task<ApiResult<RoomStruct[]>> GetAllChildrenAsync([FromServices] RoomStructService service, string parentId = RoomStruct.RootId)
         {
             var children = await service.GetChildrensAsync(parentId);
             var sortItems = children.OrderByNumberSegments(item => item.FullName);
