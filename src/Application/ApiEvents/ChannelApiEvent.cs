@@ -13,7 +13,7 @@ namespace Application.ApiEvents
         public string Channel { get; set; }
 
         /// <summary>
-        /// 获取阿皮事件
+        /// 获取Api事件
         /// </summary>
         public ApiEvent ApiEvent { get; set; }
     }

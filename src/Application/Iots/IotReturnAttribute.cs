@@ -24,7 +24,7 @@ namespace Application.Iots
             }
 
             await base.SetResultAsync(context);
-            if (context.Result is IIotResult result && result.Code != 0)
+            if (context.Result is IIotResult result && result.Code != ErrorCode.Success)
             {
                 throw new IotCodeException(result.Msg);
             }

@@ -227,7 +227,7 @@ namespace Application.RoomEntranceMachines
             var id = BinaryPrimitives.ReadUInt32LittleEndian(this.buffer.Span[8..]);
             if (id == (uint)PackType.TP_SEARCH_DEVICE)
             {
-                if ((recvEventAwaitable.RemoteEndPoint as IPEndPoint) is IPEndPoint remote)
+                if (recvEventAwaitable.RemoteEndPoint is IPEndPoint remote)
                 {
                     return new Uri($"http://{remote.Address}");
                 }
