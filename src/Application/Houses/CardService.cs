@@ -150,7 +150,8 @@ namespace Application.Houses
                 return false;
             }
 
-            var condition = Predicate.CreateOrEqual<Domain.Models.Card, string>(item => item.Data, cardNos.Where(item => item.IsNullOrEmpty() == false).Select(item => item.Trim()).ToArray());
+            var numbers = cardNos.Where(item => item.IsNullOrEmpty() == false).Select(item => item.Trim()).ToArray();
+            var condition = Predicate.CreateOrEqual<Domain.Models.Card, string>(item => item.Data, numbers);
             if (await Db.Card.AnyAsync(condition))
             {
                 throw new ArgumentException(Resx.duplicate_card_number);
@@ -177,14 +178,13 @@ namespace Application.Houses
                 RoomStructId = roomId,
             };
 
-            var cards = cardNos
-                .Where(item => item.IsNullOrEmpty() == false)
+            var cards = numbers
                 .Select(item => new Domain.Models.Card
                 {
                     Id = Guid16.NewGuid16().ToString(),
                     HouseId = house.Id,
                     AlgMode = AlgMode.绝对时间算法,
-                    Data = item.Trim()
+                    Data = item
                 }).ToArray();
 
             var houeseEntranceMachines = (await roomStructService.GetParentsMachineIdsAsync<EntranceMachine>(new[] { roomId }))
