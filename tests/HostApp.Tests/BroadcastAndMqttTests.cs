@@ -27,6 +27,7 @@ namespace HostApp.Tests
         {
             using var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
             var server = new IPEndPoint(IPAddress.Loopback, this.host.UdpPort);
+            await udp.SendAsync(Array.Empty<byte>(), server);
             await udp.SendAsync("GET_SERVER_IPADDRESS"u8.ToArray(), server);
             Assert.Equal("THIS_IS_FROM_SERVER", Encoding.ASCII.GetString(await ReceiveAsync(udp)));
 

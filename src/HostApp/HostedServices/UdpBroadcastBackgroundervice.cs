@@ -114,11 +114,7 @@ namespace HostApp.HostedServices
             {
                 try
                 {
-                    var length = await this.RecvAndReplyAsync();
-                    if (length == 0)
-                    {
-                        break;
-                    }
+                    await this.RecvAndReplyAsync();
                 }
                 catch (Exception ex)
                 {
@@ -140,7 +136,7 @@ namespace HostApp.HostedServices
             }
 
             var length = await this.eventAwaitable;
-            if (length == 0) // socket关了
+            if (length == 0) // 空数据包，无需回复
             {
                 return length;
             }
