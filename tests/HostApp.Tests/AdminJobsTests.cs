@@ -341,6 +341,8 @@ namespace HostApp.Tests
             }
             Assert.True((await admin.OkAsync(Delete, $"adminapi/multichannelalarms/{id}")).GetBoolean());
             Assert.Equal(1, (await admin.GetOkAsync($"adminapi/multichannelalarms?pageIndex=0&pageSize=10&roomStructId={unit}")).GetProperty("totalCount").GetInt32());
+            Assert.True((await admin.OkAsync(Post, "adminapi/multichannelalarms", new { roomStructId = unit, multiChannelAlarmCount = 1, channelsPerAlarm = 4 })).GetBoolean());
+            Assert.Equal(2, (await admin.GetOkAsync($"adminapi/multichannelalarms?pageIndex=0&pageSize=10&roomStructId={unit}")).GetProperty("totalCount").GetInt32());
         }
 
         [Fact]

@@ -46,7 +46,7 @@ namespace Application.MultiChannelAlarms
                     };
                     floorAlarms.Add(multiChannelAlarm);
                 }
-                foreach (var item in input.ChannelRooms)
+                foreach (var item in input.ChannelRooms ?? Array.Empty<ChannelRoom>())
                 {
                     var roomIndex = $"{floorIndex}{item.Room:00}";
                     if (rooms.TryGetValue(roomIndex, out var roomStructId) == false) continue;
